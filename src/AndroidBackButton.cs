@@ -76,7 +76,7 @@ public class AndroidBackButton : MonoBehaviour
 
 	private void CallbackWithdrawFromGame(int yesNo)
 	{
-		if(yesNo == ResultValues.YES)
+		if(yesNo == DlgYesNo.YES)
 		{
 			flagShutdown				= 1;
 		}

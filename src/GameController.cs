@@ -216,7 +216,7 @@ public class GameController : MonoBehaviour {
 		
 		// CURSOR/CAM BEHAVIOR	
 		// lock the cam onto the cursor while an action is in progress outside of the user's turn
-		if (!mReg.game.IsUserTurn() && mReg.action.GetState() != Action.STATE_NEUTRAL)
+		if (!mReg.game.IsUserTurn() && mReg.action.GetState() != ManagerAction.ST_START)
 			mReg.camera.Lock(mReg.cursor.transform);
 		else
 			// free the cam again!
@@ -336,7 +336,7 @@ public class GameController : MonoBehaviour {
 								position  = mReg.tileGrid.GetHitPosition(hit);
 							
 							// move onto the tapped tile while an action is pending
-						if(mReg.action.uiState != Action.STATE_NEUTRAL) {	
+						if(mReg.action.uiState != ManagerAction.UI_STATE_START) {	
 							// verify that the target is not occupied by another character
 							if(mReg.charList.Get(position) == null) {
 								mReg.game.previouslyTappedGridPos.Set(mReg.cursor.GetX(), mReg.cursor.GetY());
@@ -361,7 +361,7 @@ public class GameController : MonoBehaviour {
 						if(position != null
 						&& mReg.objList.IsOutpostAlly(position.GetX(), position.GetY())
 						&& mReg.sm.GetScenarioState() == Scenario.STATE_NEUTRAL 
-						&& mReg.action.uiState == Action.STATE_NEUTRAL) {						// pseudo interface for menu action 'charpool'
+						&& mReg.action.uiState == ManagerAction.UI_STATE_START) {						// pseudo interface for menu action 'charpool'
 								mReg.game.previouslyTappedGridPos.Set(mReg.cursor.GetX(), mReg.cursor.GetY());
 								mReg.cursor.SetXY(position);			
 								this.mouseClickStarted = false;
@@ -425,7 +425,7 @@ public class GameController : MonoBehaviour {
 			// call the outposts ally pool as soon as a user taps an outpost (in case no char is currently cursored)
 			if(mReg.ce.GetCharacterCursored() == null
 			&& mReg.objList.IsOutpostAlly(mReg.cursor.GetX(), mReg.cursor.GetY())
-			&& mReg.action.uiState == Action.STATE_NEUTRAL) {
+			&& mReg.action.uiState == ManagerAction.UI_STATE_START) {
 				mReg.mat.RemoveRangeTilesMov();
 				mReg.mat.RemoveRangeTilesSPMAttack();
 				mReg.game.ShowCharPool(Char.TEAM_ALLY);
@@ -511,6 +511,8 @@ public class GameController : MonoBehaviour {
 		mReg.cmps        = new Campaigns(mReg);
  
 		mReg.pm = new ManagerPersistency(mReg);
+		mReg.ce = new EngineCharacter(mReg);
+		mReg.mat = new ManagerActionTiles(mReg);
 		
 		// set up the controllers after everything else is set up properly
 	    mReg.action   = new ManagerAction(mReg, actionPanel);

@@ -822,9 +822,9 @@ public class ManagerAction
 					return false;
 				}
 
-				if (mReg.charList.GetNoOfFactionMembers((int)Faction.ID.ALLY) >= mReg.allyPool.GetMaxActiveFactionMembers())
+				if (mReg.charList.GetNoOfFactionMembers(Faction.ALLY) >= mReg.allyPool.GetMaxActiveFactionMembers())
 				{
-					mReg.game.ShowMessageBox("Info", "Activation limit reached ("+mReg.charList.GetNoOfFactionMembers((int)Faction.ID.ALLY)+"/"+mReg.allyPool.GetMaxActiveFactionMembers()+").");
+					mReg.game.ShowMessageBox("Info", "Activation limit reached ("+mReg.charList.GetNoOfFactionMembers(Faction.ALLY)+"/"+mReg.allyPool.GetMaxActiveFactionMembers()+").");
 					return false;
 				}
 				

@@ -640,8 +640,8 @@ public class ManagerPersistency {
 			int size = br.ReadInt32();
 			for (int i = 0; i < size; i++)
 			{
-				int scenId = br.ReadInt32();
-				cmpRecord.EnforceScenarioAccomplished(scenId);
+				int accomplishedScenId = br.ReadInt32();
+				cmpRecord.EnforceScenarioAccomplished(accomplishedScenId);
 			}		
 			if (strSaveGameFormat.Equals("TM_03"))
 			{

@@ -104,8 +104,8 @@ public class PanelScenarioSelection : MonoBehaviour {
 			sp.SetFrameSequenceSpeed(0.3f);
 			spriteList.Add(sp);
 					
-			if (record.type==ScenarioRecord.BONUS) sp.SetFrameSequence(FRAME_SEQ_BONUS_SCENE);
-			if (record.type==ScenarioRecord.REPEAT) sp.SetFrameSequence(FRAME_SEQ_REPEAT_SCENE);
+			if (record.type==ScenarioRecord.TYPE_BONUS_ONCE) sp.SetFrameSequence(FRAME_SEQ_BONUS_SCENE);
+			if (record.type==ScenarioRecord.TYPE_BONUS_REPEAT) sp.SetFrameSequence(FRAME_SEQ_REPEAT_SCENE);
 			
 			FontBasic fontId = mReg.factory.CreateScreenFont(mReg, mReg.game.orthoCamera);
 			fontId.transform.parent = this.gameObject.transform;
@@ -145,8 +145,8 @@ public class PanelScenarioSelection : MonoBehaviour {
 			// In the tutorial campaign every marker keeps the main animation, whatever the
 			// scenario type.
 			if (!mReg.sm.GetCampaignId().Equals("Tut")) {
-				if (record.type==ScenarioRecord.BONUS) sp.SetFrameSequence(FRAME_SEQ_BONUS_SCENE);
-				if (record.type==ScenarioRecord.REPEAT) sp.SetFrameSequence(FRAME_SEQ_REPEAT_SCENE);				
+				if (record.type==ScenarioRecord.TYPE_BONUS_ONCE) sp.SetFrameSequence(FRAME_SEQ_BONUS_SCENE);
+				if (record.type==ScenarioRecord.TYPE_BONUS_REPEAT) sp.SetFrameSequence(FRAME_SEQ_REPEAT_SCENE);				
 			}
 			FontBasic fontId = (FontBasic)scenIdList[i];
 			if (record.id==190) {

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class CharClassSpecification {
+	public string classImageName;
+	public string className;
+}

@@ -1,0 +1,303 @@
+using UnityEngine;
+using System;
+
+/// <summary>
+/// The game's flow between its screens: main menu, options, campaign, ally camp, battlefield and
+/// the panels and dialogs on top of them, with the input flags that say which part takes input.
+/// </summary>
+public class GameService {
+	private SystemRegistry mReg;
+
+	// panels and cameras of the scene
+	public FontHP textUsedSPM;
+	public Camera orthoCamera;
+	public ScrollListCamera scrollListCamera;
+	public PanelHud panelHud;
+	public PanelTalk panelTalk;
+	public PanelAllyCamp panelAllyCamp;
+	public PanelAction actionPanel;
+	public PanelCharPool panelCharPool;
+	public PanelItemManager panelItemManager;
+	public PanelMissionDescription panelMissionDescription;
+	public PanelMissionResult panelMissionResult;
+	public PanelMissionStatistics panelMissionStatistics;
+	public PanelCampaign panelCampaign;
+	public PanelOptions panelOptions;
+	public PanelCharacterStats panelCharacterStats;
+	public PanelCharacterInv panelCharacterInv;
+	public PanelCharacterStatistics panelCharacterStatistics;
+	public PanelItemEquipping panelItemEquipping;
+	public PanelItemAssignment panelItemAssignment;
+	public PanelMercenaryMarket panelMercenaryMarket;
+	public PanelOptimizeArmy panelOptimizeArmy;
+	public DlgYesNo dlgYesNo;
+	public DlgMessage dlgMessage;
+	public PanelLoadSave panelLoadSave;
+	public MessageDisplayer messageDisplayer;
+	public PanelMainMenu mainMenu;
+	public ScreenSprite gameLogo;
+	public PanelScenarioSelection panelScenarioSelection;
+	public FontBasic gameVersion;
+	public ScreenSprite[] starTwinkle;
+
+	// which part of the screen takes input
+	public bool isBattlefieldInputActive;
+	public bool isScrollListInputActive;
+	public bool isCharPanelInputActive;
+	public bool isHudInputActive;
+	public bool isAllyCampInputActive;
+	public bool flagMainUpdateBlocked;
+	public bool flagCharPoolBlock;
+
+	// busy state, set by GameController every frame
+	public bool isBusy;
+	public bool isCharBusy;
+
+	public Coord previouslyTappedGridPos = new Coord(0, 0);
+
+	private bool flagFullVersion;
+	private bool flagHighscore;
+	private bool flagHighscore2;
+	private bool flagUserTurn = true;
+	private bool flagHurryUp;
+
+	public GameService(SystemRegistry reg, FontHP textUsedSPM, Camera orthoCamera, ScrollListCamera scrollListCamera,
+		PanelHud panelHud, PanelTalk panelTalk, PanelAllyCamp panelAllyCamp,
+		PanelAction actionPanel, PanelCharPool panelCharPool, PanelItemManager panelItemManager, PanelMissionDescription panelMissionDescription, PanelMissionResult panelMissionResult, PanelMissionStatistics panelMissionStatistics,
+		PanelCampaign panelCampaign, PanelOptions panelOptions, PanelCharacterStats panelCharacterStats, PanelCharacterInv panelCharacterInv, PanelCharacterStatistics panelCharacterStatistics, PanelItemEquipping panelItemEquipping,
+		PanelItemAssignment panelItemAssignment, PanelMercenaryMarket panelMercenaryMarket, PanelOptimizeArmy panelOptimizeArmy, DlgYesNo dlgYesNo, DlgMessage dlgMessage, PanelLoadSave panelLoadSave, MessageDisplayer messageDisplayer,
+		PanelMainMenu mainMenu, ScreenSprite gameLogo, PanelScenarioSelection panelScenarioSelection, FontBasic gameVersion, ScreenSprite[] starTwinkle) {
+		this.mReg = reg;
+		this.textUsedSPM = textUsedSPM;
+		this.orthoCamera = orthoCamera;
+		this.scrollListCamera = scrollListCamera;
+		this.panelHud = panelHud;
+		this.panelTalk = panelTalk;
+		this.panelAllyCamp = panelAllyCamp;
+		this.actionPanel = actionPanel;
+		this.panelCharPool = panelCharPool;
+		this.panelItemManager = panelItemManager;
+		this.panelMissionDescription = panelMissionDescription;
+		this.panelMissionResult = panelMissionResult;
+		this.panelMissionStatistics = panelMissionStatistics;
+		this.panelCampaign = panelCampaign;
+		this.panelOptions = panelOptions;
+		this.panelCharacterStats = panelCharacterStats;
+		this.panelCharacterInv = panelCharacterInv;
+		this.panelCharacterStatistics = panelCharacterStatistics;
+		this.panelItemEquipping = panelItemEquipping;
+		this.panelItemAssignment = panelItemAssignment;
+		this.panelMercenaryMarket = panelMercenaryMarket;
+		this.panelOptimizeArmy = panelOptimizeArmy;
+		this.dlgYesNo = dlgYesNo;
+		this.dlgMessage = dlgMessage;
+		this.panelLoadSave = panelLoadSave;
+		this.messageDisplayer = messageDisplayer;
+		this.mainMenu = mainMenu;
+		this.gameLogo = gameLogo;
+		this.panelScenarioSelection = panelScenarioSelection;
+		this.gameVersion = gameVersion;
+		this.starTwinkle = starTwinkle;
+	}
+
+	//----------------------------------------
+	// main menu
+	//----------------------------------------
+	public void SetFullVersionTag(bool flag) {
+		flagFullVersion = flag;
+		gameVersion.Init(mReg, orthoCamera);
+		gameVersion.SetColorMaterial(GameConfiguration.COLOR_GREY);
+		gameVersion.SetText("v" + GameConfiguration.GAME_VERSION + (flagFullVersion ? " Full Version" : " Free Version"), 0f, 0f);
+		gameVersion.SetPosition(1f - gameVersion.GetWidthInScreenSpace() - 0.015f, 0.95f, -1f);
+	}
+
+	/// <summary>
+	/// Scatters the star sprites over the upper part of the logo; each twinkles through its frames.
+	/// </summary>
+	public void CreateStarTwinkles() {
+		for (int i = 0; i < starTwinkle.Length; i++) {
+			starTwinkle[i].Init(mReg, orthoCamera);
+			starTwinkle[i].SetPosition(Randomizer.getInt(5, 90) / 100f, Randomizer.getInt(2, 20) / 100f, 0.5f);
+			starTwinkle[i].SetFrameSequence(new int[] { 0, 1, 2, 1 });
+			starTwinkle[i].SetFrameSequenceSpeed(0.1f + i * 0.05f);
+		}
+	}
+
+	private void SetMainMenuDecorationActive(bool flag) {
+		gameLogo.SetActive(flag);
+		gameVersion.SetActive(flag);
+		for (int i = 0; i < starTwinkle.Length; i++) {
+			starTwinkle[i].SetActive(flag);
+		}
+	}
+
+	public void DisplayMainMenu() {
+		flagHighscore = false;
+		flagHighscore2 = false;
+		SetMainMenuDecorationActive(true);
+		mainMenu.Show(mReg, CallbackMainMenu);
+	}
+
+	private void CallbackMainMenu(int result) {
+		switch (mainMenu.GetItem(result)) {
+			case PanelMainMenu.ITEM_CONTINUE:
+				SetMainMenuDecorationActive(false);
+				ContinueSuspendedGame();
+				break;
+			case PanelMainMenu.ITEM_NEW_CAMPAIGN:
+				panelCampaign.Show(mReg, CallbackCampaignChosen);
+				break;
+			case PanelMainMenu.ITEM_LOAD:
+				SetMainMenuDecorationActive(false);
+				ShowLoadFromMainMenu();
+				break;
+			case PanelMainMenu.ITEM_HIGHSCORE:
+				flagHighscore = true;
+				panelCampaign.Show(mReg, CallbackCampaignChosen);
+				break;
+			case PanelMainMenu.ITEM_HIGHSCORE_2:
+				flagHighscore2 = true;
+				panelCampaign.Show(mReg, CallbackCampaignChosen);
+				break;
+			case PanelMainMenu.ITEM_OPTIONS:
+				panelOptions.Show(mReg, CallbackOptions);
+				break;
+		}
+	}
+
+	private void CallbackOptions(int result) {
+		GameOptions.Save(mReg);
+		mainMenu.Show(mReg, CallbackMainMenu);
+	}
+
+	public bool IsHighscore() {
+		return flagHighscore;
+	}
+
+	public bool IsHighscore2() {
+		return flagHighscore2;
+	}
+
+	//----------------------------------------
+	// dialogs
+	//----------------------------------------
+	public void ShowMessageBox(string header, string message) {
+		dlgMessage.Show(mReg, header, message);
+	}
+
+	//----------------------------------------
+	// campaign
+	//----------------------------------------
+	public CampaignRecord Cmp() {
+		return mReg.sm.GetCampaignRecord();
+	}
+
+	private void CallbackCampaignChosen(int result) {
+		throw new NotImplementedException();
+	}
+
+	public void ShowAllyCamp() {
+		throw new NotImplementedException();
+	}
+
+	public void MenuActionExit() {
+		throw new NotImplementedException();
+	}
+
+	public bool ShowMap() {
+		throw new NotImplementedException();
+	}
+
+	public void ShowCharPoolFromAllyCamp() {
+		throw new NotImplementedException();
+	}
+
+	public void ShowMercenaryMarket(bool flag) {
+		throw new NotImplementedException();
+	}
+
+	//----------------------------------------
+	// battlefield
+	//----------------------------------------
+	public bool IsUserTurn() {
+		return flagUserTurn;
+	}
+
+	public bool IsHurryUp() {
+		return flagHurryUp;
+	}
+
+	public void StartScenario(string campaignId, int scenId, bool flag) {
+		throw new NotImplementedException();
+	}
+
+	public int FinishScenario() {
+		throw new NotImplementedException();
+	}
+
+	public bool IsSameGridPosTappedAgain() {
+		throw new NotImplementedException();
+	}
+
+	public void CheckCursorSwitchRequired() {
+		throw new NotImplementedException();
+	}
+
+	public void SetTextUsedSPM(string text) {
+		throw new NotImplementedException();
+	}
+
+	public void ShowCharPool(int team) {
+		throw new NotImplementedException();
+	}
+
+	public void SwitchOffBattlefield() {
+		throw new NotImplementedException();
+	}
+
+	public void SwitchOnBattlefield() {
+		throw new NotImplementedException();
+	}
+
+	//----------------------------------------
+	// items and army
+	//----------------------------------------
+	public void ShowItemMerchant() {
+		throw new NotImplementedException();
+	}
+
+	public void ShowEquipItem(Char chr) {
+		throw new NotImplementedException();
+	}
+
+	public void MenuActionCharacters() {
+		throw new NotImplementedException();
+	}
+
+	//----------------------------------------
+	// saves
+	//----------------------------------------
+	private void ContinueSuspendedGame() {
+		throw new NotImplementedException();
+	}
+
+	private void ShowLoadFromMainMenu() {
+		throw new NotImplementedException();
+	}
+
+	public void MenuActionLoad() {
+		throw new NotImplementedException();
+	}
+
+	public void MenuActionSave() {
+		throw new NotImplementedException();
+	}
+
+	public void CallbackLoadGame(int fileId, int localCloudMode) {
+		throw new NotImplementedException();
+	}
+
+	public void SuspendSave() {
+		throw new NotImplementedException();
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public interface ICloudStore {
+	void DelteFile(string filename);
+	bool ExistsFile(string filename);
+	byte[] LoadFromCloudFile(string filename);
+	void SaveToCloudFile(string filename, byte[] data);
+	void SynchronizePull(bool flag);
+}

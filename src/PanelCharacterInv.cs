@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class PanelCharacterInv : MonoBehaviour {
+	public void ResetPortraits() {
+		throw new System.NotImplementedException();
+	}
+}

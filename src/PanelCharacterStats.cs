@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class PanelCharacterStats : MonoBehaviour {
+	public void ResetPortraits() {
+		throw new System.NotImplementedException();
+	}
+}

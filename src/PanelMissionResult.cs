@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class PanelMissionResult : MonoBehaviour {
+	public bool flagReplayChosen;
+}

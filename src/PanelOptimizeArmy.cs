@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class PanelOptimizeArmy : MonoBehaviour {
+	public void Show(SystemRegistry reg, GUICallbackDelegate cb) {
+		throw new System.NotImplementedException();
+	}
+}

@@ -1,0 +1,90 @@
+using System;
+using System.Diagnostics;
+using System.Globalization;
+using System.IO;
+using System.Text;
+using Xunit;
+
+/// <summary>
+/// Runs the start (examples/Play) as a player would: a process fed typed commands, reading back the
+/// printed screen after each.
+/// </summary>
+public class PlaySession : IDisposable {
+	private Process process;
+	public string DataDir;
+	public string Screen;
+
+	public PlaySession(string dataDir = null, string platform = "Android") {
+		DataDir = dataDir ?? NewDataDir();
+		ProcessStartInfo psi = new ProcessStartInfo("dotnet");
+		psi.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Play.dll"));
+		psi.ArgumentList.Add("--platform");
+		psi.ArgumentList.Add(platform);
+		psi.ArgumentList.Add("--data");
+		psi.ArgumentList.Add(DataDir);
+		psi.RedirectStandardInput = true;
+		psi.RedirectStandardOutput = true;
+		psi.RedirectStandardError = true;
+		psi.WorkingDirectory = AppContext.BaseDirectory;
+		process = Process.Start(psi);
+		process.ErrorDataReceived += (s, e) => { };
+		process.BeginErrorReadLine();
+		Screen = ReadScreen();
+	}
+
+	public static string NewDataDir() {
+		string dir = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(dir);
+		return dir;
+	}
+
+	private string ReadScreen() {
+		StringBuilder sb = new StringBuilder();
+		string line;
+		while ((line = process.StandardOutput.ReadLine()) != null) {
+			if (line == ">") {
+				return sb.ToString();
+			}
+			sb.Append(line).Append('\n');
+		}
+		return sb.ToString();
+	}
+
+	public string Send(string command) {
+		process.StandardInput.WriteLine(command);
+		process.StandardInput.Flush();
+		Screen = ReadScreen();
+		return Screen;
+	}
+
+	/// <summary>
+	/// Taps the centre of the first printed element whose line contains the given text.
+	/// </summary>
+	public string Tap(string what) {
+		foreach (string line in Screen.Split('\n')) {
+			if (line.Contains(what)) {
+				string[] p = line.Split(' ');
+				float y = Value(p[0]), x = Value(p[1]), w = Value(p[2]), h = Value(p[3]);
+				return Send(string.Format(CultureInfo.InvariantCulture, "tap {0} {1}", x + w / 2, y + h / 2));
+			}
+		}
+		throw new Xunit.Sdk.XunitException("not on the screen: " + what + "\n" + Screen);
+	}
+
+	private static float Value(string field) {
+		return float.Parse(field.Substring(field.IndexOf('=') + 1), CultureInfo.InvariantCulture);
+	}
+
+	public int WaitForExit() {
+		process.StandardInput.Close();
+		process.WaitForExit(30000);
+		return process.ExitCode;
+	}
+
+	public void Dispose() {
+		if (!process.HasExited) {
+			process.Kill();
+		}
+		process.Dispose();
+	}
+}
