@@ -1,216 +1,447 @@
 using UnityEngine;
+using System;
 
+/// <summary>
+/// A unit: its class and level, its place on the battlefield, its state in the turn, its equipment,
+/// focus and skills, and its statistics. The party's silver is shared by all units.
+/// </summary>
 public class Char {
-	public bool IsWalking() {
-		throw new System.NotImplementedException();
-	}
+	public const int TEAM_ALLY = 0;
+	public const int TEAM_ENEMY = 1;
 
-	public void AddCondition(byte c) {
-		throw new System.NotImplementedException();
-	}
-	public bool canLootChest;
-	public bool CanUseSPM(int spmId) {
-		throw new System.NotImplementedException();
-	}
-	public int defaultSkill;
-	public MiniItem[] equipment;
-	public void FaceWest(bool flag) {
-		throw new System.NotImplementedException();
-	}
+	// conditions (bit flags)
+	public const byte CONDITION_NONE = 0;
+	public const byte CONDITION_BEWITCHED = 1;
+	public const byte CONDITION_PROTECTED = 2;
+
+	public const int EXP_PER_LVL = 100;
+	public const int MAX_LVL = 30;
+
+	private static int silver;
+
+	private SystemRegistry mReg;
+	private CharClassSpecification spec;
+	private byte classId;
+	private int lvl;
+	private int exp;
+	private string firstName;
+	private string displayName;
+	private int faction;
+	private bool flagKeyChar;
+	private int eliteLvl;
+	private bool flagSummoned;
+	private bool flagPoolCharacter;
+	private int noOfTimesDefeated;
+	private byte conditions;
+
+	private int x;
+	private int y;
+	private bool flagFacingWest;
+	private bool flagHidden;
+
+	private int hp;
+	private int mp;
+	private int agg;
+	private int turnsStillKnockedOut;
+	private bool flagFinishedTurn;
+	private bool flagActionInvokedFromPool;
+	private SPM spmUsed;
+
+	private int aiRole;
+	private Coord aiCourierTarget = new Coord(0, 0);
+	private Coord aiWaypoint1 = new Coord(0, 0);
+	private Coord aiWaypoint2 = new Coord(0, 0);
+
+	public MiniItem[] equipment = new MiniItem[] { new MiniItem(), new MiniItem(), new MiniItem(), new MiniItem() };
 	public CharFocus focus;
-	public int GetAgg() {
-		throw new System.NotImplementedException();
-	}
-	public Coord GetAICourierTarget() {
-		throw new System.NotImplementedException();
-	}
-	public int GetAIRole() {
-		throw new System.NotImplementedException();
-	}
-	public Coord GetAIWaypoint1() {
-		throw new System.NotImplementedException();
-	}
-	public Coord GetAIWaypoint2() {
-		throw new System.NotImplementedException();
-	}
-	public int GetAtk() {
-		throw new System.NotImplementedException();
-	}
-	public int GetAtkType() {
-		throw new System.NotImplementedException();
-	}
-	public byte GetClassId() {
-		throw new System.NotImplementedException();
-	}
-	public byte GetConditions() {
-		throw new System.NotImplementedException();
-	}
-	public string GetDisplayName() {
-		throw new System.NotImplementedException();
-	}
-	public int GetEliteLvl() {
-		throw new System.NotImplementedException();
-	}
-	public int GetExp() {
-		throw new System.NotImplementedException();
-	}
-	public int GetFaction() {
-		throw new System.NotImplementedException();
-	}
-	public string GetFirstName() {
-		throw new System.NotImplementedException();
-	}
-	public int GetHP() {
-		throw new System.NotImplementedException();
-	}
-	public int GetLvl() {
-		throw new System.NotImplementedException();
-	}
-	public int GetMovRange() {
-		throw new System.NotImplementedException();
-	}
-	public int GetMP() {
-		throw new System.NotImplementedException();
-	}
-	public int GetNoOfTimesDefeated() {
-		throw new System.NotImplementedException();
-	}
-	public int GetPortraitIndex() {
-		throw new System.NotImplementedException();
-	}
-	public int GetRangeType() {
-		throw new System.NotImplementedException();
-	}
-	public static int GetSilver() {
-		throw new System.NotImplementedException();
-	}
-	public SPM GetSPMUsed() {
-		throw new System.NotImplementedException();
-	}
-	public int GetTurnsStillKnockedOut() {
-		throw new System.NotImplementedException();
-	}
-	public int GetX() {
-		throw new System.NotImplementedException();
-	}
-	public Coord GetXY() {
-		throw new System.NotImplementedException();
-	}
-	public int GetY() {
-		throw new System.NotImplementedException();
-	}
-	public bool HasFinishedTurn() {
-		throw new System.NotImplementedException();
-	}
-	public bool IsActionInvokedFromPool() {
-		throw new System.NotImplementedException();
-	}
-	public bool IsAlly() {
-		throw new System.NotImplementedException();
-	}
-	public bool IsBewitched() {
-		throw new System.NotImplementedException();
-	}
-	public bool IsEnemy() {
-		throw new System.NotImplementedException();
-	}
-	public bool IsFacingWest() {
-		throw new System.NotImplementedException();
-	}
-	public bool IsHidden() {
-		throw new System.NotImplementedException();
-	}
-	public bool IsHiddenOrProtected() {
-		throw new System.NotImplementedException();
-	}
-	public bool IsKeyChar() {
-		throw new System.NotImplementedException();
-	}
-	public bool IsPoolCharacter() {
-		throw new System.NotImplementedException();
-	}
-	public bool IsSummoned() {
-		throw new System.NotImplementedException();
-	}
-	public void MoveTo(Coord target, float speed, CoordList movCoords) {
-		throw new System.NotImplementedException();
-	}
+	public int defaultSkill = -1;
 	public int pendingHPLoss;
-	public void SetActionInvokedFromPool(bool f) {
-		throw new System.NotImplementedException();
-	}
-	public void SetAgg(int a) {
-		throw new System.NotImplementedException();
-	}
-	public void SetAICourierTarget(Coord c) {
-		throw new System.NotImplementedException();
-	}
-	public void SetAIRole(int r) {
-		throw new System.NotImplementedException();
-	}
-	public void SetAIWaypoint1(Coord c) {
-		throw new System.NotImplementedException();
-	}
-	public void SetAIWaypoint2(Coord c) {
-		throw new System.NotImplementedException();
-	}
-	public void SetCharBlockedForThisTurn() {
-		throw new System.NotImplementedException();
-	}
-	public void SetExp(int e) {
-		throw new System.NotImplementedException();
-	}
-	public void SetFinishedTurn(bool f) {
-		throw new System.NotImplementedException();
-	}
-	public void SetHidden(bool f) {
-		throw new System.NotImplementedException();
-	}
-	public void SetHP(int hp) {
-		throw new System.NotImplementedException();
-	}
-	public void SetMP(int mp) {
-		throw new System.NotImplementedException();
-	}
-	public void SetNoOfTimesDefeated(int n) {
-		throw new System.NotImplementedException();
-	}
-	public void SetPoolCharacter(bool f) {
-		throw new System.NotImplementedException();
-	}
-	public static void SetSilver(int silver) {
-		throw new System.NotImplementedException();
-	}
-	public void SetSPMUsed(SPM spm) {
-		throw new System.NotImplementedException();
-	}
-	public void SetTurnsStillKnockedOut(int t) {
-		throw new System.NotImplementedException();
-	}
-	public void SetXY(int x, int y) {
-		throw new System.NotImplementedException();
-	}
-	public int statChestsCollected;
-	public int statDamageThisTurn;
+	public bool canLootChest = true;
+	public bool tempMarker;
+
+	// statistics
 	public int statEmployed;
-	public int statGoldLooted;
-	public int statHealingDone;
-	public int statHealingReceived;
-	public int statItemsLooted;
-	public int statMaxDamage;
-	public int statMoved;
-	public int statNoOfAttacks;
-	public int statNoOfDeaths;
 	public int statNoOfKills;
-	public int statNoOfTimesAttacked;
-	public int statOutpostsConquered;
-	public int statPillarsConquered;
+	public int statNoOfDeaths;
+	public int statTurnsSurvived;
+	public int statMoved;
+	public int statMaxDamage;
 	public int statTotalDamageDirect;
 	public int statTotalDamageRetaliation;
 	public int statTotalHPLoss;
-	public int statTurnsSurvived;
+	public int statOutpostsConquered;
+	public int statPillarsConquered;
+	public int statGoldLooted;
+	public int statItemsLooted;
+	public int statChestsCollected;
+	public int statNoOfTimesAttacked;
+	public int statNoOfAttacks;
+	public int statHealingDone;
+	public int statHealingReceived;
 	public int statUnitsAffectedBySkills;
-	public const int TEAM_ALLY = 0;
-	public const int TEAM_ENEMY = 1;
-	public bool tempMarker;
+	public int statDamageThisTurn;
+
+	public Char(SystemRegistry reg, CharClassSpecification spec, byte classId, int lvl, string firstName, string displayName, int faction) {
+		this.mReg = reg;
+		this.spec = spec;
+		this.classId = classId;
+		this.lvl = lvl;
+		this.firstName = firstName;
+		this.displayName = displayName;
+		this.faction = faction;
+		this.focus = new CharFocus(spec);
+	}
+
+	//----------------------------------------
+	// the party's silver
+	//----------------------------------------
+	public static int GetSilver() {
+		return silver;
+	}
+
+	public static void SetSilver(int amount) {
+		silver = amount;
+	}
+
+	//----------------------------------------
+	// identity
+	//----------------------------------------
+	public byte GetClassId() {
+		return classId;
+	}
+
+	public CharClassSpecification GetSpec() {
+		return spec;
+	}
+
+	public string GetFirstName() {
+		return firstName;
+	}
+
+	public string GetDisplayName() {
+		return displayName;
+	}
+
+	public void SetDisplayName(string name) {
+		displayName = name;
+	}
+
+	public int GetFaction() {
+		return faction;
+	}
+
+	public void SetFaction(int faction) {
+		this.faction = faction;
+	}
+
+	public bool IsAlly() {
+		return faction == Faction.ALLY;
+	}
+
+	public bool IsEnemy() {
+		return faction == Faction.ENEMY;
+	}
+
+	public bool IsKeyChar() {
+		return flagKeyChar;
+	}
+
+	public void SetKeyChar(bool flag) {
+		flagKeyChar = flag;
+	}
+
+	public int GetEliteLvl() {
+		return eliteLvl;
+	}
+
+	public void SetEliteLvl(int lvl) {
+		eliteLvl = lvl;
+	}
+
+	public bool IsSummoned() {
+		return flagSummoned;
+	}
+
+	public void SetSummoned(bool flag) {
+		flagSummoned = flag;
+	}
+
+	public bool IsPoolCharacter() {
+		return flagPoolCharacter;
+	}
+
+	public void SetPoolCharacter(bool f) {
+		flagPoolCharacter = f;
+	}
+
+	public int GetPortraitIndex() {
+		return spec.portraitIndex;
+	}
+
+	public int GetNoOfTimesDefeated() {
+		return noOfTimesDefeated;
+	}
+
+	public void SetNoOfTimesDefeated(int n) {
+		noOfTimesDefeated = n;
+	}
+
+	//----------------------------------------
+	// level and experience
+	//----------------------------------------
+	public int GetLvl() {
+		return lvl;
+	}
+
+	public int GetExp() {
+		return exp;
+	}
+
+	public void SetExp(int e) {
+		exp = e;
+	}
+
+	/// <summary>
+	/// Every EXP_PER_LVL points of experience raise the level by one, which brings a focus point and
+	/// full HP. Returns whether the level rose.
+	/// </summary>
+	public bool AddExp(int e) {
+		exp += e;
+		bool flagLvlUp = false;
+		while (exp >= EXP_PER_LVL && lvl < MAX_LVL) {
+			exp -= EXP_PER_LVL;
+			lvl++;
+			flagLvlUp = true;
+		}
+		if (flagLvlUp) {
+			focus.SetLvl(lvl);
+			hp = GetMaxHP();
+		}
+		return flagLvlUp;
+	}
+
+	//----------------------------------------
+	// attributes: class base, level, elite level, focus and equipment
+	//----------------------------------------
+	private int GetEquipmentBonus(Func<Item, int> bonus) {
+		int sum = 0;
+		for (int i = 0; i < equipment.Length; i++) {
+			Item item = mReg.items.GetItem(equipment[i].type, equipment[i].lvl);
+			if (item != null) {
+				sum += bonus(item);
+			}
+		}
+		return sum;
+	}
+
+	public int GetMaxHP() {
+		return spec.hp + spec.hpPerLvl * (lvl - 1) + 5 * eliteLvl + focus.GetAttributeBonus(CharFocus.HP) + GetEquipmentBonus(i => i.hp);
+	}
+
+	public int GetAtk() {
+		return spec.atk + spec.atkPerLvl * (lvl - 1) + 2 * eliteLvl + focus.GetAttributeBonus(CharFocus.ATK) + GetEquipmentBonus(i => i.atk);
+	}
+
+	public int GetDef() {
+		return spec.def + (lvl - 1) / 2 + eliteLvl + focus.GetAttributeBonus(CharFocus.DEF) + GetEquipmentBonus(i => i.def);
+	}
+
+	public int GetMovRange() {
+		return spec.movRange;
+	}
+
+	public int GetRangeType() {
+		return spec.rangeType;
+	}
+
+	/// <summary>
+	/// The attack type of the weapon: a holy weapon item overrides the class's type.
+	/// </summary>
+	public int GetAtkType() {
+		for (int i = 0; i < equipment.Length; i++) {
+			Item item = mReg.items.GetItem(equipment[i].type, equipment[i].lvl);
+			if (item != null && item.atkType != 0) {
+				return item.atkType;
+			}
+		}
+		return spec.atkType;
+	}
+
+	public int GetHP() {
+		return hp;
+	}
+
+	/// <summary>
+	/// HP stays between 0 and the maximum.
+	/// </summary>
+	public void SetHP(int hp) {
+		this.hp = Mathf.Clamp(hp, 0, GetMaxHP());
+	}
+
+	public int GetMP() {
+		return mp;
+	}
+
+	public void SetMP(int mp) {
+		this.mp = mp;
+	}
+
+	public int GetAgg() {
+		return agg;
+	}
+
+	public void SetAgg(int a) {
+		agg = a;
+	}
+
+	//----------------------------------------
+	// conditions
+	//----------------------------------------
+	public byte GetConditions() {
+		return conditions;
+	}
+
+	public void AddCondition(byte c) {
+		conditions |= c;
+	}
+
+	public void RemoveCondition(byte c) {
+		conditions &= (byte)~c;
+	}
+
+	public bool IsBewitched() {
+		return (conditions & CONDITION_BEWITCHED) != 0;
+	}
+
+	public bool IsHidden() {
+		return flagHidden;
+	}
+
+	public void SetHidden(bool f) {
+		flagHidden = f;
+	}
+
+	public bool IsHiddenOrProtected() {
+		return flagHidden || (conditions & CONDITION_PROTECTED) != 0;
+	}
+
+	public int GetTurnsStillKnockedOut() {
+		return turnsStillKnockedOut;
+	}
+
+	public void SetTurnsStillKnockedOut(int t) {
+		turnsStillKnockedOut = t;
+	}
+
+	//----------------------------------------
+	// position
+	//----------------------------------------
+	public int GetX() {
+		return x;
+	}
+
+	public int GetY() {
+		return y;
+	}
+
+	public Coord GetXY() {
+		return new Coord(x, y);
+	}
+
+	public void SetXY(int x, int y) {
+		this.x = x;
+		this.y = y;
+	}
+
+	public bool IsFacingWest() {
+		return flagFacingWest;
+	}
+
+	public void FaceWest(bool flag) {
+		flagFacingWest = flag;
+	}
+
+	public void MoveTo(Coord target, float speed, CoordList movCoords) {
+		throw new NotImplementedException();
+	}
+
+	public bool IsWalking() {
+		return false;
+	}
+
+	//----------------------------------------
+	// turn
+	//----------------------------------------
+	public bool HasFinishedTurn() {
+		return flagFinishedTurn;
+	}
+
+	public void SetFinishedTurn(bool f) {
+		flagFinishedTurn = f;
+	}
+
+	/// <summary>
+	/// The unit has acted and can do nothing more this turn.
+	/// </summary>
+	public void SetCharBlockedForThisTurn() {
+		flagFinishedTurn = true;
+	}
+
+	public bool IsActionInvokedFromPool() {
+		return flagActionInvokedFromPool;
+	}
+
+	public void SetActionInvokedFromPool(bool f) {
+		flagActionInvokedFromPool = f;
+	}
+
+	//----------------------------------------
+	// skills
+	//----------------------------------------
+	public SPM GetSPMUsed() {
+		return spmUsed;
+	}
+
+	public void SetSPMUsed(SPM spm) {
+		spmUsed = spm;
+	}
+
+	public bool CanUseSPM(int spmId) {
+		return Array.IndexOf(spec.skills, spmId) >= 0;
+	}
+
+	//----------------------------------------
+	// computer player
+	//----------------------------------------
+	public int GetAIRole() {
+		return aiRole;
+	}
+
+	public void SetAIRole(int r) {
+		aiRole = r;
+	}
+
+	public Coord GetAICourierTarget() {
+		return aiCourierTarget;
+	}
+
+	public void SetAICourierTarget(Coord c) {
+		aiCourierTarget = c;
+	}
+
+	public Coord GetAIWaypoint1() {
+		return aiWaypoint1;
+	}
+
+	public void SetAIWaypoint1(Coord c) {
+		aiWaypoint1 = c;
+	}
+
+	public Coord GetAIWaypoint2() {
+		return aiWaypoint2;
+	}
+
+	public void SetAIWaypoint2(Coord c) {
+		aiWaypoint2 = c;
+	}
 }

@@ -1,36 +1,85 @@
-using UnityEngine;
-
+/// <summary>
+/// The units of a team that are not on the battlefield: the player's army (ally pool) or the
+/// enemy's reserve. Outposts bring units from the pool onto the battlefield.
+/// </summary>
 public class CharPool : FlexList {
+	public const int DEFAULT_MAX_ACTIVE_FACTION_MEMBERS = 6;
+
+	private SystemRegistry mReg;
+	private int team;
+	private int maxActiveFactionMembers = DEFAULT_MAX_ACTIVE_FACTION_MEMBERS;
+	private int spawnProbability;
+
 	public CharPool(SystemRegistry reg, int team) {
+		mReg = reg;
+		this.team = team;
 	}
-	public void ApplyCurrenSortAlgorithm(int algo) {
-		throw new System.NotImplementedException();
+
+	public FlexList GetChars() {
+		return this;
 	}
+
+	public Char GetCharByName(string name) {
+		foreach (Char chr in items) {
+			if (chr.GetFirstName().Equals(name)) {
+				return chr;
+			}
+		}
+		return null;
+	}
+
+	/// <summary>
+	/// The rounded average level; 1 for an empty pool.
+	/// </summary>
+	public int GetAverageLvl() {
+		if (items.Count == 0) {
+			return 1;
+		}
+		int sum = 0;
+		foreach (Char chr in items) {
+			sum += chr.GetLvl();
+		}
+		return (sum + items.Count / 2) / items.Count;
+	}
+
+	/// <summary>
+	/// The army's size limit by difficulty: 48 on the two easiest, 36 on the default, 24 on the two
+	/// hardest.
+	/// </summary>
+	public int GetMaxSize() {
+		if (GameOptions.difficulty < GameOptions.DIFFICULTY_3) {
+			return 48;
+		}
+		if (GameOptions.difficulty == GameOptions.DIFFICULTY_3) {
+			return 36;
+		}
+		return 24;
+	}
+
+	/// <summary>
+	/// How many units of the team may stand on the battlefield at once.
+	/// </summary>
+	public int GetMaxActiveFactionMembers() {
+		return maxActiveFactionMembers;
+	}
+
+	public void SetMaxActiveFactionMembers(int n) {
+		maxActiveFactionMembers = n;
+	}
+
+	public int GetSpawnProbability() {
+		return spawnProbability;
+	}
+
+	public void SetSpawnProbability(int p) {
+		spawnProbability = p;
+	}
+
 	public void Deactivate(Char chr) {
 		throw new System.NotImplementedException();
 	}
-	public int GetAverageLvl() {
-		throw new System.NotImplementedException();
-	}
-	public Char GetCharByName(string name) {
-		throw new System.NotImplementedException();
-	}
-	public FlexList GetChars() {
-		throw new System.NotImplementedException();
-	}
-	public int GetMaxActiveFactionMembers() {
-		throw new System.NotImplementedException();
-	}
-	public int GetMaxSize() {
-		throw new System.NotImplementedException();
-	}
-	public int GetSpawnProbability() {
-		throw new System.NotImplementedException();
-	}
-	public void SetMaxActiveFactionMembers(int n) {
-		throw new System.NotImplementedException();
-	}
-	public void SetSpawnProbability(int p) {
+
+	public void ApplyCurrenSortAlgorithm(int algo) {
 		throw new System.NotImplementedException();
 	}
 }

@@ -1,11 +1,50 @@
 using System.IO;
 using UnityEngine;
 
+/// <summary>
+/// The item table and the party's inventory.
+/// </summary>
 public class ManagerItems {
+	public const int MAX_ITEM_LVL = 3;
+
+	// per item type (index = type; 0 is the empty slot): name, slot, price per level, attack, defence
+	// and HP per level, attack type
+	private static readonly string[] NAMES = { null, "Sword", "Bow", "Staff", "Holy Mace", "Leather Armour", "Plate Armour", "Shield", "Amulet" };
+	private static readonly int[] SLOTS = { 0, 0, 0, 0, 0, 1, 1, 2, 3 };
+	private static readonly int[] PRICES = { 0, 120, 120, 120, 200, 100, 180, 90, 150 };
+	private static readonly int[] ATK = { 0, 2, 2, 2, 1, 0, 0, 0, 0 };
+	private static readonly int[] DEF = { 0, 0, 0, 0, 0, 1, 2, 1, 0 };
+	private static readonly int[] HP = { 0, 0, 0, 0, 0, 0, 0, 0, 5 };
+	private static readonly int[] ATK_TYPES = { 0, 0, 0, 0, (int)Battle.ATKTYPE.HOLY, 0, 0, 0, 0 };
+
+	private SystemRegistry mReg;
+
 	public ManagerItems(SystemRegistry reg) {
+		mReg = reg;
 	}
+
+	public static int GetNoOfItemTypes() {
+		return NAMES.Length;
+	}
+
+	/// <summary>
+	/// The class's weapon at level 1: a bow for archers, a staff for mages and priests, else a sword.
+	/// </summary>
+	public void EquipDefaultItems(Char chr) {
+		byte classId = chr.GetClassId();
+		byte weapon = (byte)(classId == CharClassIds.CLASS_ID_ARCHER ? 2 : (classId == CharClassIds.CLASS_ID_MAGE || classId == CharClassIds.CLASS_ID_PRIEST) ? 3 : 1);
+		EquipItem(chr, weapon, 1);
+	}
+
+	/// <summary>
+	/// Puts the item into its slot; type 0 (an empty slot) changes nothing.
+	/// </summary>
 	public void EquipItem(Char chr, byte type, byte lvl) {
-		throw new System.NotImplementedException();
+		Item item = GetItem(type, lvl);
+		if (item != null) {
+			chr.equipment[item.slot].type = type;
+			chr.equipment[item.slot].lvl = lvl;
+		}
 	}
 	public int GetAttributeDelatColor(Char chr, Item item) {
 		throw new System.NotImplementedException();
@@ -17,7 +56,10 @@ public class ManagerItems {
 		throw new System.NotImplementedException();
 	}
 	public Item GetItem(byte type, byte lvl) {
-		throw new System.NotImplementedException();
+		if (type == 0 || type >= NAMES.Length || lvl < 1) {
+			return null;
+		}
+		return new Item(NAMES[type] + " " + lvl, type, lvl, SLOTS[type], PRICES[type] * lvl, ATK[type] * lvl, DEF[type] * lvl, HP[type] * lvl, ATK_TYPES[type], lvl >= MAX_ITEM_LVL ? GameConfiguration.COLOR_PURPLE : FontColor.COLOR_UTILITY);
 	}
 	public string GetItemInfo(Item item) {
 		throw new System.NotImplementedException();

@@ -27,38 +27,43 @@ public class SPM {
 	}
 
 	public enum AOETYPE {
+		single,
 		sameFaction,
+		cross,
 	}
 
 	public enum ID {
+		KNOCKOUT_STRIKE,
+		SWIPHT_STRIKE,
+		INTERVENTION,
+		FAN_OF_FLAMES,
+		WARP,
+		DOMINATE,
+		PURGE,
+		SANCTIFY,
+		RESCUE,
+		SEND_HOME,
+		CONVERT,
+		ITEM_LIFT,
+		PICK_POCKET,
+		CONCEAL,
 		BACKSTAB,
 		CALL_UNIT,
-		CONCEAL,
-		CONVERT,
-		DOMINATE,
 		EMPLOY,
-		FAN_OF_FLAMES,
-		INTERVENTION,
-		ITEM_LIFT,
-		KNOCKOUT_STRIKE,
-		PICK_POCKET,
-		PURGE,
 		REPLACE,
-		RESCUE,
-		SANCTIFY,
-		SEND_HOME,
-		SWIPHT_STRIKE,
-		WARP,
 	}
 
 	public enum RANGETYPE {
-		line,
 		self,
+		adjacent,
+		near,
+		far,
+		line,
 	}
 
 	public enum TARGETTYPE {
-		area,
-		friendly,
 		hostile,
+		friendly,
+		area,
 	}
 }
