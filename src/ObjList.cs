@@ -1,34 +1,58 @@
-using System.Collections;
-using UnityEngine;
+/// <summary>
+/// The objects on the battlefield.
+/// </summary>
+public class ObjList : FlexList {
+	private SystemRegistry mReg;
 
-public class ObjList {
 	public ObjList(SystemRegistry reg) {
+		mReg = reg;
 	}
+
 	public void Add(byte objType, string info, int x, int y) {
-		throw new System.NotImplementedException();
+		Add(new Obj(objType, info, x, y));
 	}
-	public void Clear() {
-		throw new System.NotImplementedException();
+
+	public Obj Get(int x, int y) {
+		foreach (Obj obj in items) {
+			if (obj.GetX() == x && obj.GetY() == y) {
+				return obj;
+			}
+		}
+		return null;
 	}
-	public CoordList GetCoords(int faction) {
-		throw new System.NotImplementedException();
+
+	/// <summary>
+	/// The tiles of all objects of a type (Obj.TYPE_OUTPOST_ALLY is 1).
+	/// </summary>
+	public CoordList GetCoords(int objType) {
+		CoordList coords = new CoordList();
+		foreach (Obj obj in items) {
+			if (obj.GetType() == objType) {
+				coords.Add(obj.GetX(), obj.GetY());
+			}
+		}
+		return coords;
 	}
-	public IEnumerator GetEnumerator() {
-		throw new System.NotImplementedException();
+
+	private bool IsType(int x, int y, byte type) {
+		Obj obj = Get(x, y);
+		return obj != null && obj.GetType() == type;
 	}
-	public int GetSize() {
-		throw new System.NotImplementedException();
-	}
+
 	public bool IsOutpost(int x, int y) {
-		throw new System.NotImplementedException();
+		Obj obj = Get(x, y);
+		return obj != null && obj.IsOutpost();
 	}
+
 	public bool IsOutpostAlly(int x, int y) {
-		throw new System.NotImplementedException();
+		return IsType(x, y, Obj.TYPE_OUTPOST_ALLY);
 	}
+
 	public bool IsPillar(int x, int y) {
-		throw new System.NotImplementedException();
+		return IsType(x, y, Obj.TYPE_PILLAR);
 	}
+
 	public bool IsTreasure(int x, int y) {
-		throw new System.NotImplementedException();
+		return IsType(x, y, Obj.TYPE_TREASURE);
 	}
 }
