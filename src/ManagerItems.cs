@@ -2,7 +2,8 @@ using System.IO;
 using UnityEngine;
 
 /// <summary>
-/// The item table and the party's inventory.
+/// The item table and the party's inventory. An item's quality (attack and defence weigh most)
+/// decides which of two items for a slot is better.
 /// </summary>
 public class ManagerItems {
 	public const int MAX_ITEM_LVL = 3;
@@ -18,9 +19,14 @@ public class ManagerItems {
 	private static readonly int[] ATK_TYPES = { 0, 0, 0, 0, (int)Battle.ATKTYPE.HOLY, 0, 0, 0, 0 };
 
 	private SystemRegistry mReg;
+	private FlexList inventory = new FlexList();	// Item, the party's unequipped items
 
 	public ManagerItems(SystemRegistry reg) {
 		mReg = reg;
+	}
+
+	public FlexList GetInventory() {
+		return inventory;
 	}
 
 	public static int GetNoOfItemTypes() {
@@ -65,13 +71,23 @@ public class ManagerItems {
 		throw new System.NotImplementedException();
 	}
 	public int GetItemQuality(Item item) {
-		throw new System.NotImplementedException();
+		if (item == null) {
+			return 0;
+		}
+		return (item.atk + item.def) * 10 + item.hp * 2 + (item.atkType == (int)Battle.ATKTYPE.HOLY ? 5 : 0);
 	}
 	public int GetItemSlot(Item item) {
-		throw new System.NotImplementedException();
+		return item.slot;
 	}
 	public bool IsOptimizedBestStats(Char chr) {
-		throw new System.NotImplementedException();
+		for (int i = 0; i < inventory.Count; i++) {
+			Item item = (Item)inventory[i];
+			MiniItem equipped = chr.equipment[item.slot];
+			if (GetItemQuality(item) > GetItemQuality(GetItem(equipped.type, equipped.lvl))) {
+				return false;
+			}
+		}
+		return true;
 	}
 	public void LoadInventoryItems(BinaryReader br) {
 		throw new System.NotImplementedException();
