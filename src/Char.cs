@@ -38,6 +38,9 @@ public class Char {
 	private int y;
 	private bool flagFacingWest;
 	private bool flagHidden;
+	private FlexList walkPath;	// Coord, the tiles still ahead
+	private float walkSpeed;
+	private float walkStepTime;
 
 	private int hp;
 	private int mp;
@@ -361,12 +364,41 @@ public class Char {
 		flagFacingWest = flag;
 	}
 
+	/// <summary>
+	/// Walks to the target along a shortest way over the given tiles, a tile every speed seconds.
+	/// </summary>
 	public void MoveTo(Coord target, float speed, CoordList movCoords) {
-		throw new NotImplementedException();
+		walkPath = mReg.mat.GetPath(GetXY(), target, movCoords);
+		walkSpeed = speed;
+		walkStepTime = Time.time;
 	}
 
 	public bool IsWalking() {
-		return false;
+		return walkPath != null;
+	}
+
+	/// <summary>
+	/// Called every frame: steps on when the time has come (at once in hurry-up mode); at the end of
+	/// the way a unit of the user's turn reports to ManagerAction.CallbackMoved.
+	/// </summary>
+	public void UpdateWalk() {
+		while (walkPath != null && (Time.time - walkStepTime >= walkSpeed || mReg.game.IsHurryUp())) {
+			Coord c = (Coord)walkPath[0];
+			walkPath.RemoveAt(0);
+			FaceWest(c.GetX() < x);
+			SetXY(c.GetX(), c.GetY());
+			walkStepTime += walkSpeed;
+			if (walkPath.Count == 0) {
+				walkPath = null;
+				if (mReg.game.IsUserTurn()) {
+					mReg.action.CallbackMoved(this);
+				}
+			}
+		}
+	}
+
+	public void StopWalking() {
+		walkPath = null;
 	}
 
 	//----------------------------------------

@@ -227,24 +227,238 @@ public class GameService {
 		return flagHurryUp;
 	}
 
-	public void StartScenario(string campaignId, int scenId, bool flag) {
-		throw new NotImplementedException();
+	public void SetUserTurn(bool flag) {
+		flagUserTurn = flag;
 	}
 
+	public void SetHurryUp(bool flag) {
+		flagHurryUp = flag;
+	}
+
+	/// <summary>
+	/// Scenario 0 is the camp. Any other first writes the autosave (the camp as it is before the
+	/// battle), reads the scenario file and shows the mission description; the battle starts when it
+	/// is tapped away.
+	/// </summary>
+	public void StartScenario(string campaignId, int scenId, bool flag) {
+		mReg.cmdQueue.Reset();
+		flagUserTurn = true;
+		flagHurryUp = false;
+		if (scenId == GameConfiguration.DEF_SCENARIO_CAMP) {
+			mReg.sm.CreateScenario(campaignId, scenId, false);
+			mReg.mgrSound.FadeToDialogMusic();
+			ShowAllyCamp();
+			return;
+		}
+		mReg.pm.Save(mReg, GameSavesList.MODE_LOCAL, GameSavesList.FILE_ID_AUTOSAVE, campaignId, mReg.sm.GetScenId(), mReg.sm.GetTurnNo(), mReg.tileGrid);
+		mReg.sm.CreateScenario(campaignId, scenId, false);
+		mReg.sm.SetTurnNo(1);
+		Faction.DeclareWarNeutralAlly(false);
+		Faction.DeclareWarNeutralEnemy(false);
+		ScenarioRecord record = mReg.sm.GetScenarioRecord();
+		panelMissionDescription.Show(mReg, record.title, record.level, mReg.sm.goal, CallbackMissionDescription);
+	}
+
+	/// <summary>
+	/// Places the scenario's objects and units: the allies from the pool (up to the active limit)
+	/// on the file's ally positions, or on the ally outposts when it has none; enemies and neutrals
+	/// as the file has them. Then the battlefield, its music and the start events.
+	/// </summary>
+	private void CallbackMissionDescription(int result) {
+		mReg.camera.Init(mReg.tileGrid);
+		mReg.objList.Clear();
+		foreach (Obj obj in mReg.sm.objects) {
+			mReg.objList.Add(obj);
+		}
+		mReg.charList.Clear();
+		CoordList spots = new CoordList();
+		foreach (ManagerScenario.UnitRecord u in mReg.sm.units) {
+			if (u.faction == Faction.ALLY) {
+				spots.Add(u.x, u.y);
+			} else {
+				mReg.charList.Add(CharFactory.Create(mReg, true, u.classId, u.lvl, u.firstName, u.displayName, u.x, u.y, u.faction, u.keyChar, u.eliteLvl, false, true, u.lvl));
+			}
+		}
+		if (spots.IsEmpty()) {
+			spots = mReg.objList.GetCoords(Obj.TYPE_OUTPOST_ALLY);
+		}
+		FlexList pool = new FlexList();
+		foreach (Char chr in mReg.allyPool) {
+			if (chr.GetTurnsStillKnockedOut() <= 0 && pool.Count < spots.Count && pool.Count < mReg.allyPool.GetMaxActiveFactionMembers()) {
+				pool.Add(chr);
+			}
+		}
+		for (int i = 0; i < pool.Count; i++) {
+			Char chr = pool.GetChar(i);
+			mReg.allyPool.Remove(chr);
+			chr.SetPoolCharacter(true);
+			chr.SetFinishedTurn(false);
+			chr.SetXY(spots.GetCoord(i).GetX(), spots.GetCoord(i).GetY());
+			chr.statEmployed++;
+			mReg.sm.GetCurrentScenarioStats().statEmployedAllies++;
+			mReg.charList.Insert(i, chr);
+		}
+		mReg.cursor.SetXY(spots.IsEmpty() ? new Coord(1, 1) : spots.GetFirst());
+		mReg.gameTimeSecondsScenario = 0;
+		mReg.timestampAtScenarioStart = DateTime.Now;
+		SwitchOnBattlefield();
+		mReg.mgrSound.SetActiveBattleMusic(mReg.sm.GetScenId());
+		mReg.mgrSound.PlayGameMusic();
+		mReg.sm.ProcessBattleEvents(GameEvent.EVT_NEW_SCENARIO);
+	}
+
+	private void ClearBattlefield() {
+		SwitchOffBattlefield();
+		mReg.mat.RemoveRangeTilesMov();
+		mReg.mat.RemoveRangeTilesSPMAttack();
+		mReg.mat.RemoveAffectedAreaTiles();
+		mReg.mat.RemoveSelectionTile();
+		mReg.ce.SetActionChar(null);
+		mReg.action.uiState = ManagerAction.UI_STATE_START;
+		mReg.action.SetState(ManagerAction.ST_START);
+		mReg.cmdQueue.Reset();
+		flagUserTurn = true;
+		flagHurryUp = false;
+		SetTextUsedSPM(string.Empty);
+	}
+
+	/// <summary>
+	/// Ends the scenario: after a victory it counts as accomplished and its rewards and the chests
+	/// collected are handed out. The allies go back to the pool, healed. Returns the next scenario:
+	/// the camp.
+	/// </summary>
 	public int FinishScenario() {
-		throw new NotImplementedException();
+		ClearBattlefield();
+		if (mReg.sm.GetScenarioState() == Scenario.STATE_VICTORY) {
+			Cmp().SetScenarioAccomplished(mReg.sm.GetScenId());
+			Cmp().accomplishedScenarios++;
+			for (int i = 0; i < mReg.sm.rewards.Count; i++) {
+				ApplyReward(mReg.sm.rewards[i]);
+			}
+			for (int i = 0; i < mReg.sm.collectedChests.Count; i++) {
+				ApplyReward(mReg.sm.collectedChests[i]);
+			}
+		}
+		foreach (Char chr in mReg.charList) {
+			if (chr.IsPoolCharacter()) {
+				mReg.allyPool.Add(chr);
+			}
+		}
+		mReg.charList.Clear();
+		mReg.objList.Clear();
+		mReg.buffList.Clear();
+		foreach (Char chr in mReg.allyPool) {
+			chr.SetPoolCharacter(false);
+			chr.SetTurnsStillKnockedOut(0);
+			chr.SetFinishedTurn(false);
+			chr.SetHP(chr.GetMaxHP());
+		}
+		return GameConfiguration.DEF_SCENARIO_CAMP;
+	}
+
+	/// <summary>
+	/// A companion joins the pool (a unit of the battlefield named in info, or a new one of the
+	/// class); a mercenary becomes hirable (a survivor's only if the unit named in info is alive).
+	/// </summary>
+	private void ApplyReward(Reward r) {
+		r.GetText(mReg);
+		switch (r.type) {
+			case Reward.TYPE_SILVER:
+				Char.SetSilver(Char.GetSilver() + r.lvlAmount);
+				break;
+			case Reward.TYPE_ITEM:
+				mReg.items.GetInventory().Add(mReg.items.GetItem((byte)r.subType, (byte)r.lvlAmount));
+				break;
+			case Reward.TYPE_COMPANION:
+				Char chr = r.subType == CharClassIds.CLASS_ID_NONE ? mReg.charList.GetCharByName(r.info)
+					: CharFactory.Create(mReg, true, (byte)r.subType, r.lvlAmount, r.info, r.info, 0, 0, Faction.ALLY, false, 0, false, true, r.lvlAmount);
+				if (chr != null) {
+					mReg.charList.Remove(chr);
+					chr.SetFaction(Faction.ALLY);
+					mReg.allyPool.Add(chr);
+					mReg.sm.flagNewAllyAvailable = true;
+				}
+				break;
+			case Reward.TYPE_MERCENARY_SURVIVOR:
+			case Reward.TYPE_MERCENARY_ALWAYS:
+				if (r.type == Reward.TYPE_MERCENARY_ALWAYS || mReg.charList.GetCharByName(r.info) != null) {
+					Cmp().AddHirableMerc((byte)r.subType, r.info, r.info, r.lvlAmount, 0, 0, false, false);
+					mReg.sm.flagNewMercenaryAvailable = true;
+				}
+				break;
+		}
+	}
+
+	/// <summary>
+	/// The result of a won or lost scenario, then its statistics; closing them lets GameController
+	/// finish the scenario.
+	/// </summary>
+	public void ShowMissionResult() {
+		isBattlefieldInputActive = false;
+		isHudInputActive = false;
+		actionPanel.SetActive(false);
+		panelMissionResult.Show(mReg, CallbackMissionResult);
+	}
+
+	private void CallbackMissionResult(int result) {
+		panelMissionStatistics.Show(mReg, CallbackMissionStatistics);
+	}
+
+	private void CallbackMissionStatistics(int result) {
+		mReg.sm.SetCanBeFinished(true);
+	}
+
+	/// <summary>
+	/// The HUD menu's retreat: back to the camp as the autosave has it, counted as a retreat.
+	/// </summary>
+	public void MenuActionRetreat() {
+		dlgYesNo.Show(mReg, "Retreat", "Retreat to the camp? The battle is lost for now.", CallbackRetreat);
+	}
+
+	private void CallbackRetreat(int choice) {
+		if (choice == DlgYesNo.YES) {
+			ClearBattlefield();
+			CallbackLoadGame(GameSavesList.FILE_ID_AUTOSAVE, GameSavesList.MODE_LOCAL);
+			mReg.noOfRetreats++;
+			mReg.mgrSound.FadeToDialogMusic();
+			ShowAllyCamp();
+		}
+	}
+
+	public void MenuActionOptions() {
+		SwitchOffBattlefield();
+		panelOptions.Show(mReg, CallbackBattlefieldOptions);
+	}
+
+	private void CallbackBattlefieldOptions(int result) {
+		GameOptions.Save(mReg);
+		SwitchOnBattlefield();
 	}
 
 	public bool IsSameGridPosTappedAgain() {
-		throw new NotImplementedException();
+		return previouslyTappedGridPos.Equals(mReg.cursor.GetXY());
 	}
 
+	/// <summary>
+	/// The cursor shows what a tap would do: use a skill, attack the unit under it, or nothing.
+	/// </summary>
 	public void CheckCursorSwitchRequired() {
-		throw new NotImplementedException();
+		if (mReg.cursor.IsWalking()) {
+			return;
+		}
+		Char chr = mReg.ce.GetActionChar();
+		if (chr != null && mReg.action.uiState == ManagerAction.UI_STATE_SKILL_USAGE) {
+			mReg.cursor.SetCursorSPM();
+		} else if (chr != null && mReg.action.uiState == ManagerAction.UI_STATE_SELECTED && mReg.mat.IsPositionAttackable(chr, mReg.cursor.GetXY())) {
+			mReg.cursor.SetCursorAttack();
+		} else {
+			mReg.cursor.SetCursorNormal();
+		}
 	}
 
 	public void SetTextUsedSPM(string text) {
-		throw new NotImplementedException();
+		textUsedSPM.SetText(text);
+		textUsedSPM.SetPosition(0.01f, 0.01f, -1f);
 	}
 
 	public void ShowCharPool(int team) {
@@ -252,11 +466,20 @@ public class GameService {
 	}
 
 	public void SwitchOffBattlefield() {
-		throw new NotImplementedException();
+		mReg.battlefield.SetActive(false);
+		mReg.cursor.SetActive(false);
+		panelHud.SetActive(false);
+		actionPanel.SetActive(false);
+		isBattlefieldInputActive = false;
+		isHudInputActive = false;
 	}
 
 	public void SwitchOnBattlefield() {
-		throw new NotImplementedException();
+		mReg.battlefield.SetActive(true);
+		mReg.cursor.SetActive(true);
+		panelHud.SetActive(true);
+		isBattlefieldInputActive = true;
+		isHudInputActive = true;
 	}
 
 	//----------------------------------------
@@ -293,8 +516,12 @@ public class GameService {
 		throw new NotImplementedException();
 	}
 
+	/// <summary>
+	/// Loads a save; the scenario-start autosave (file 0) brings back the camp before the battle.
+	/// </summary>
 	public void CallbackLoadGame(int fileId, int localCloudMode) {
-		throw new NotImplementedException();
+		mReg.cmdQueue.Reset();
+		mReg.pm.Load(localCloudMode, fileId);
 	}
 
 	public void SuspendSave() {

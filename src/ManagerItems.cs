@@ -90,9 +90,16 @@ public class ManagerItems {
 		return true;
 	}
 	public void LoadInventoryItems(BinaryReader br) {
-		throw new System.NotImplementedException();
+		inventory.Clear();
+		for (int i = br.ReadInt32(); i > 0; i--) {
+			inventory.Add(GetItem(br.ReadByte(), br.ReadByte()));
+		}
 	}
 	public void SaveInventoryItems(BinaryWriter bw) {
-		throw new System.NotImplementedException();
+		bw.Write(inventory.Count);
+		foreach (Item item in inventory) {
+			bw.Write(item.type);
+			bw.Write(item.lvl);
+		}
 	}
 }

@@ -186,6 +186,75 @@ public class ManagerScenario {
 		flagCanBeFinished = f;
 	}
 
+	//----------------------------------------
+	// battle events
+	//----------------------------------------
+	/// <summary>
+	/// Runs the battle actions of the events of a type that have not fired yet.
+	/// </summary>
+	public void ProcessBattleEvents(int eventType) {
+		foreach (GameEvent evt in events) {
+			if (evt.GetEventType() == eventType && !evt.IsFired()) {
+				ProcessBattleAction(evt);
+			}
+		}
+	}
+
+	/// <summary>
+	/// The unit named (any ally when no name is given) stands on the event's tile.
+	/// </summary>
+	private bool IsPositionReached(GameEvent evt) {
+		Char chr = mReg.charList.Get(evt.GetCoord());
+		return chr != null && (evt.GetCharName().Length == 0 ? chr.IsAlly() : chr.GetFirstName().Equals(evt.GetCharName()));
+	}
+
+	private void EndScenario(GameEvent evt, int state) {
+		if (scenarioState == Scenario.STATE_NEUTRAL) {
+			evt.SetFired(true);
+			scenarioState = state;
+		}
+	}
+
+	/// <summary>
+	/// Talks; won when all enemies or the unit named are beaten, or a position is reached; lost when
+	/// the unit named or all allies are beaten.
+	/// </summary>
+	private void ProcessBattleAction(GameEvent evt) {
+		switch (evt.GetActionType()) {
+			case GameEvent.ACTION_TALK_AFTER_POSITION_REACHED:
+				if (IsPositionReached(evt)) {
+					goto case GameEvent.ACTION_TALK;
+				}
+				break;
+			case GameEvent.ACTION_TALK:
+				if (!mReg.game.panelTalk.IsBusy()) {
+					evt.SetFired(true);
+					mReg.game.panelTalk.StartDialog(mReg, evt.GetDataArray());
+				}
+				break;
+			case GameEvent.ACTION_SCEN_WON:
+				if (evt.GetCharName().Length == 0 ? mReg.charList.GetNoOfFactionMembers(Faction.ENEMY) == 0 : mReg.charList.GetCharByName(evt.GetCharName()) == null) {
+					EndScenario(evt, Scenario.STATE_VICTORY);
+				}
+				break;
+			case GameEvent.ACTION_SCEN_WON_AFTER_POSITION_REACHED:
+				if (IsPositionReached(evt)) {
+					EndScenario(evt, Scenario.STATE_VICTORY);
+				}
+				break;
+			case GameEvent.ACTION_SCEN_LOSS:
+				if (mReg.charList.GetCharByName(evt.GetCharName()) == null) {
+					EndScenario(evt, Scenario.STATE_DEFEAT);
+				}
+				break;
+			case GameEvent.ACTION_SCEN_LOSS_ALL_DEFEATED:
+				if (mReg.charList.GetNoOfAllies() == 0) {
+					EndScenario(evt, Scenario.STATE_DEFEAT);
+				}
+				break;
+		}
+	}
+
 	public int GetSpecialSpawnLvl() {
 		throw new System.NotImplementedException();
 	}

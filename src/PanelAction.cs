@@ -1,13 +1,63 @@
 using UnityEngine;
 
+/// <summary>
+/// The actions of the selected unit in the right column: wait (0), attack (1) and its skills (2
+/// on). A tap returns the action through the callback; the panel stays until ManagerAction hides it.
+/// </summary>
 public class PanelAction : MonoBehaviour {
-	public void PreselectAction(int skill) {
-		throw new System.NotImplementedException();
-	}
-	public void SetActive(bool flag) {
-		throw new System.NotImplementedException();
-	}
+	private SystemRegistry mReg;
+	private Char chr;
+	private GUICallbackDelegateActionPanel callInputHandler;
+	private FlexList buttons = new FlexList();	// Button
+	private MouseController mouseController = new MouseController();
+
 	public void Show(SystemRegistry reg, Char chr, GUICallbackDelegateActionPanel cb) {
-		throw new System.NotImplementedException();
+		mReg = reg;
+		this.chr = chr;
+		callInputHandler = cb;
+		int[] skills = chr.GetSpec().skills;
+		for (int i = buttons.Count; i < skills.Length + 2; i++) {
+			Button button = mReg.factory.CreateButton(mReg, false);
+			button.transform.parent = transform;
+			button.SetPosition(GameConfiguration.BUTTON_RIGHT_X, 0.1f + 0.075f * i, -1f);
+			buttons.Add(button);
+		}
+		for (int i = 0; i < buttons.Count; i++) {
+			Button button = (Button)buttons[i];
+			button.gameObject.SetActive(i < skills.Length + 2);
+			button.SetText(i == 0 ? "Wait" : i == 1 ? "Attack" : i < skills.Length + 2 ? ((SPM.ID)skills[i - 2]).ToString().Replace('_', ' ') : "");
+		}
+		SetActive(true);
+		mouseController.Reset();
+	}
+
+	/// <summary>
+	/// Chooses the unit's default skill as if its button had been tapped.
+	/// </summary>
+	public void PreselectAction(int skill) {
+		Choose(System.Array.IndexOf(chr.GetSpec().skills, skill) + 2);
+	}
+
+	public void SetActive(bool flag) {
+		gameObject.SetActive(flag);
+	}
+
+	private void Choose(int item) {
+		if (item >= 2) {
+			chr.SetSPMUsed(SPMFactory.Create(mReg, chr.GetSpec().skills[item - 2]));
+		}
+		callInputHandler(item, false);
+	}
+
+	private void Update() {
+		if (mouseController.IsButtonReleased() && mReg.game.isHudInputActive && !mReg.game.isBusy) {
+			for (int i = 0; i < buttons.Count; i++) {
+				Button button = (Button)buttons[i];
+				if (button.gameObject.activeSelf && button.HitTest(Input.mousePosition)) {
+					Choose(i);
+					return;
+				}
+			}
+		}
 	}
 }

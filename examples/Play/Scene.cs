@@ -45,7 +45,7 @@ public static class Scene {
 		new GameObject("Battlefield").SetActive(false);
 
 		// cameras
-		Camera main = NewCamera("Main Camera", false, new Rect(0f, 0f, GameConfiguration.BATTLEFIELD_WIDTH, 1f - GameConfiguration.BATTLEFIELD_Y));
+		Camera main = NewCamera("Main Camera", false, new Rect(0f, GameConfiguration.BATTLEFIELD_Y, GameConfiguration.BATTLEFIELD_WIDTH, 1f - GameConfiguration.BATTLEFIELD_Y));
 		main.gameObject.tag = "MainCamera";
 		main.gameObject.AddComponent<TileGridCamera>();
 		Camera ortho = NewCamera("Ortho Camera", true, new Rect(0f, 0f, 1f, 1f));

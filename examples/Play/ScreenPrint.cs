@@ -67,6 +67,9 @@ public static class ScreenPrint {
 			sb.Append(row.Value).Append('\n');
 		}
 		SystemRegistry reg = GetRegistry(gc);
+		if (reg != null && reg.battlefield != null && reg.battlefield.activeSelf) {
+			RenderBattlefield(reg, sb);
+		}
 		if (reg != null && reg.mgrSound != null) {
 			string music = reg.mgrSound.GetMusicPlaying();
 			sb.Append("music: ").Append(music == null ? "none" : music).Append('\n');
@@ -76,6 +79,60 @@ public static class ScreenPrint {
 			}
 		}
 		return sb.ToString();
+	}
+
+	private static char Letter(int i) {
+		return (char)(i < 26 ? 'A' + i : 'a' + i - 26);
+	}
+
+	/// <summary>
+	/// The battlefield grid, three characters a tile: '[' at the cursor; what stands there (the
+	/// unit's letter from the legend, or 1 2 3 an ally, enemy or neutral outpost, '|' a pillar, '$' a
+	/// treasure chest, '.' walkable, '#' blocked); the mark: '*' affected area, '+' movement range,
+	/// 'x' attack range, ':' and '-' both greyed out.
+	/// </summary>
+	private static void RenderBattlefield(SystemRegistry reg, StringBuilder sb) {
+		TileGrid grid = reg.tileGrid;
+		GridCursor cursor = reg.cursor;
+		sb.Append("battlefield ").Append(grid.GetColsCount()).Append('x').Append(grid.GetRowsCount()).Append(", turn ").Append(reg.sm.GetTurnNo())
+			.Append(reg.game.IsUserTurn() ? ", your turn" : ", computer's turn").Append(", cursor ").Append(cursor.GetX()).Append(',').Append(cursor.GetY())
+			.Append(' ').Append(cursor.GetMode()).Append(cursor.GetText().Length > 0 ? " \"" + cursor.GetText() + "\"" : "").Append('\n').Append("   ");
+		for (int c = 1; c <= grid.GetColsCount(); c++) {
+			sb.Append(c.ToString().PadLeft(3));
+		}
+		sb.Append('\n');
+		for (int r = 1; r <= grid.GetRowsCount(); r++) {
+			sb.Append(r.ToString().PadLeft(3));
+			for (int c = 1; c <= grid.GetColsCount(); c++) {
+				Coord pos = new Coord(c, r);
+				Char chr = reg.charList.Get(pos);
+				Obj obj = reg.objList.Get(c, r);
+				char what = chr != null ? Letter(IndexOf(reg, chr)) : obj != null ? "?123|$"[obj.GetType()] : grid.IsWalkable(c, r) ? '.' : '#';
+				char mark = reg.affectedAreaTiles.Contains(pos) ? '*' : reg.rangeTilesMov.Contains(pos) ? (reg.mat.flagGreyedOut ? ':' : '+')
+					: reg.rangeTilesSPMAttack.Contains(pos) ? (reg.mat.flagGreyedOut ? '-' : 'x') : ' ';
+				sb.Append(cursor.GetX() == c && cursor.GetY() == r ? '[' : ' ').Append(what).Append(mark);
+			}
+			sb.Append('\n');
+		}
+		for (int i = 0; i < reg.charList.GetSize(); i++) {
+			Char chr = reg.charList.GetChar(i);
+			sb.Append(Letter(i)).Append(' ').Append(chr.GetDisplayName()).Append(" (").Append(chr.GetFirstName()).Append(") ")
+				.Append(chr.IsAlly() ? "ally" : chr.IsEnemy() ? "enemy" : "neutral").Append(' ').Append(chr.GetSpec().className).Append(" Lv").Append(chr.GetLvl())
+				.Append(" HP ").Append(chr.GetHP()).Append('/').Append(chr.GetMaxHP()).Append(" at ").Append(chr.GetX()).Append(',').Append(chr.GetY())
+				.Append(chr.HasFinishedTurn() ? " finished" : "").Append(chr.IsWalking() ? " walking" : "").Append('\n');
+		}
+		foreach (KeyValuePair<int, Coord> e in reg.effects.GetActive()) {
+			sb.Append("effect ").Append(e.Key).Append(" at ").Append(e.Value.GetX()).Append(',').Append(e.Value.GetY()).Append('\n');
+		}
+	}
+
+	private static int IndexOf(SystemRegistry reg, Char chr) {
+		for (int i = 0; i < reg.charList.GetSize(); i++) {
+			if (reg.charList.GetChar(i) == chr) {
+				return i;
+			}
+		}
+		return 0;
 	}
 
 	private static KeyValuePair<float, string> Row(float x, float y, float w, float h, string what) {
