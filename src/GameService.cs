@@ -131,7 +131,11 @@ public class GameService {
 		}
 	}
 
+	/// <summary>
+	/// Once the main menu is up the first start is over: the cloud default chosen for it is kept.
+	/// </summary>
 	public void DisplayMainMenu() {
+		GameOptions.flagFirstGameStart = false;
 		flagHighscore = false;
 		flagHighscore2 = false;
 		SetMainMenuDecorationActive(true);
@@ -160,6 +164,7 @@ public class GameService {
 				panelCampaign.Show(mReg, CallbackCampaignChosen);
 				break;
 			case PanelMainMenu.ITEM_OPTIONS:
+				SetMainMenuDecorationActive(false);
 				panelOptions.Show(mReg, CallbackOptions);
 				break;
 		}
@@ -167,7 +172,7 @@ public class GameService {
 
 	private void CallbackOptions(int result) {
 		GameOptions.Save(mReg);
-		mainMenu.Show(mReg, CallbackMainMenu);
+		DisplayMainMenu();
 	}
 
 	public bool IsHighscore() {
