@@ -17,11 +17,14 @@ public static class Program {
 	public static int Main(string[] args) {
 		Application.platform = RuntimePlatform.Android;
 		Application.persistentDataPath = "./save";
+		string dropbox = null;
 		for (int i = 0; i + 1 < args.Length; i += 2) {
 			if (args[i] == "--platform") {
 				Application.platform = (RuntimePlatform)Enum.Parse(typeof(RuntimePlatform), args[i + 1]);
 			} else if (args[i] == "--data") {
 				Application.persistentDataPath = args[i + 1];
+			} else if (args[i] == "--dropbox") {
+				dropbox = args[i + 1];
 			}
 		}
 		Directory.CreateDirectory(Application.persistentDataPath);
@@ -31,6 +34,9 @@ public static class Program {
 		Input.SetMouse(new Vector3(0, 0, 0), false);
 
 		gc = Scene.Build();
+		if (dropbox != null) {
+			gc.boxitClient.baseUrl = dropbox;
+		}
 		RunUntilIdle();
 		Print();
 		string line;

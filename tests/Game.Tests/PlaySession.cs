@@ -14,7 +14,7 @@ public class PlaySession : IDisposable {
 	public string DataDir;
 	public string Screen;
 
-	public PlaySession(string dataDir = null, string platform = "Android") {
+	public PlaySession(string dataDir = null, string platform = "Android", params string[] options) {
 		DataDir = dataDir ?? NewDataDir();
 		ProcessStartInfo psi = new ProcessStartInfo("dotnet");
 		psi.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Play.dll"));
@@ -22,6 +22,9 @@ public class PlaySession : IDisposable {
 		psi.ArgumentList.Add(platform);
 		psi.ArgumentList.Add("--data");
 		psi.ArgumentList.Add(DataDir);
+		foreach (string option in options) {
+			psi.ArgumentList.Add(option);
+		}
 		psi.RedirectStandardInput = true;
 		psi.RedirectStandardOutput = true;
 		psi.RedirectStandardError = true;
