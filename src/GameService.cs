@@ -193,27 +193,89 @@ public class GameService {
 	}
 
 	private void CallbackCampaignChosen(int result) {
-		throw new NotImplementedException();
+		// the index counts the campaigns PanelCampaign lists: in highscore modes only "Tut"
+		FlexList campaigns = mReg.cmps.GetCampaigns();
+		for (int i = 0; i < campaigns.Count; i++) {
+			CampaignRecord record = (CampaignRecord)campaigns[i];
+			if ((IsHighscore() || IsHighscore2()) && !record.GetId().Equals("Tut")) {
+				continue;
+			}
+			if (result-- == 0) {
+				StartNewCampaign(record.GetId());
+				return;
+			}
+		}
+	}
+
+	private const int STARTING_SILVER = 1000;
+
+	/// <summary>
+	/// Resets the campaign's progress, takes the camp's (scenario 0's) units as the starting army
+	/// and its events' hirable mercs, starts the clocks and shows the ally camp.
+	/// </summary>
+	public void StartNewCampaign(string campaignId) {
+		CampaignRecord record = mReg.cmps.GetCampaignRecord(campaignId);
+		record.ResetScenarioAccomplished();
+		record.accomplishedScenarios = 0;
+		record.flagFinishedCampaign = false;
+		record.ResetHirableMercs();
+		record.ResetCharAssignments();
+		mReg.noOfDefeats = 0;
+		mReg.noOfRetreats = 0;
+		mReg.rating = 0;
+		Char.SetSilver(STARTING_SILVER);
+		mReg.items.GetInventory().Clear();
+		mReg.sm.CreateScenario(campaignId, 0, false);
+		mReg.allyPool.Clear();
+		foreach (ManagerScenario.UnitRecord u in mReg.sm.units) {
+			mReg.allyPool.Add(CharFactory.Create(mReg, true, u.classId, u.lvl, u.firstName, u.displayName, u.x, u.y, u.faction, u.keyChar, u.eliteLvl, false, true, u.lvl));
+		}
+		mReg.sm.flagNewAllyAvailable = true;
+		mReg.sm.ProcessEvents(GameEvent.EVT_NEW_SCENARIO);
+		mReg.gameTimeSecondsCampaign = 0;
+		mReg.gameTimeSecondsScenario = 0;
+		mReg.timestampAtReload = DateTime.Now;
+		mReg.timestampAtScenarioStart = mReg.timestampAtReload;
+		SetMainMenuDecorationActive(false);
+		ShowAllyCamp();
 	}
 
 	public void ShowAllyCamp() {
-		throw new NotImplementedException();
+		mReg.mgrSound.FadeToDialogMusic();
+		panelAllyCamp.Show(mReg, CallbackBackToAllyCamp);
+	}
+
+	/// <summary>
+	/// The panels opened from the camp return to it.
+	/// </summary>
+	private void CallbackBackToAllyCamp(int result) {
+		ShowAllyCamp();
 	}
 
 	public void MenuActionExit() {
-		throw new NotImplementedException();
+		panelAllyCamp.SetActive(false);
+		DisplayMainMenu();
 	}
 
 	public bool ShowMap() {
-		throw new NotImplementedException();
+		panelScenarioSelection.Show(mReg, CallbackScenarioChosen);
+		return true;
+	}
+
+	private void CallbackScenarioChosen(int scenId) {
+		if (scenId == -1) {
+			ShowAllyCamp();
+		} else {
+			StartScenario(mReg.sm.GetCampaignId(), scenId, false);
+		}
 	}
 
 	public void ShowCharPoolFromAllyCamp() {
-		throw new NotImplementedException();
+		panelCharPool.Show(mReg, CallbackBackToAllyCamp, PanelCharPool.MODE_ALLY_CAMP);
 	}
 
 	public void ShowMercenaryMarket(bool flag) {
-		throw new NotImplementedException();
+		panelMercenaryMarket.Show(mReg, CallbackBackToAllyCamp);
 	}
 
 	//----------------------------------------

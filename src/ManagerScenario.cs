@@ -186,7 +186,30 @@ public class ManagerScenario {
 		flagCanBeFinished = f;
 	}
 
+	/// <summary>
+	/// The level shown for scenarios of level 0: the army's average level.
+	/// </summary>
 	public int GetSpecialSpawnLvl() {
-		throw new System.NotImplementedException();
+		return mReg.allyPool.GetAverageLvl();
+	}
+
+	/// <summary>
+	/// Runs every event of the type that has not fired yet, once.
+	/// </summary>
+	public void ProcessEvents(int eventType) {
+		for (int i = 0; i < events.Count; i++) {
+			GameEvent evt = (GameEvent)events[i];
+			if (evt.GetEventType() != eventType || evt.IsFired()) {
+				continue;
+			}
+			evt.SetFired(true);
+			switch (evt.GetActionType()) {
+				case GameEvent.ACTION_ADD_HIRABLE_MERC:
+					// the merc's name, its class id as number, its level and elite level as coord
+					GetCampaignRecord().AddHirableMerc((byte)evt.GetNumber(), evt.GetCharName(), evt.GetCharName(), evt.GetCoord().GetX(), evt.GetCoord().GetY(), 0, false, false);
+					flagNewMercenaryAvailable = true;
+					break;
+			}
+		}
 	}
 }
