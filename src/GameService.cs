@@ -149,6 +149,7 @@ public class GameService {
 				ContinueSuspendedGame();
 				break;
 			case PanelMainMenu.ITEM_NEW_CAMPAIGN:
+				SetMainMenuDecorationActive(false);
 				panelCampaign.Show(mReg, CallbackCampaignChosen);
 				break;
 			case PanelMainMenu.ITEM_LOAD:
@@ -157,10 +158,12 @@ public class GameService {
 				break;
 			case PanelMainMenu.ITEM_HIGHSCORE:
 				flagHighscore = true;
+				SetMainMenuDecorationActive(false);
 				panelCampaign.Show(mReg, CallbackCampaignChosen);
 				break;
 			case PanelMainMenu.ITEM_HIGHSCORE_2:
 				flagHighscore2 = true;
+				SetMainMenuDecorationActive(false);
 				panelCampaign.Show(mReg, CallbackCampaignChosen);
 				break;
 			case PanelMainMenu.ITEM_OPTIONS:
