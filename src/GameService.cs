@@ -143,31 +143,26 @@ public class GameService {
 	}
 
 	private void CallbackMainMenu(int result) {
+		SetMainMenuDecorationActive(false);
 		switch (mainMenu.GetItem(result)) {
 			case PanelMainMenu.ITEM_CONTINUE:
-				SetMainMenuDecorationActive(false);
 				ContinueSuspendedGame();
 				break;
 			case PanelMainMenu.ITEM_NEW_CAMPAIGN:
-				SetMainMenuDecorationActive(false);
 				panelCampaign.Show(mReg, CallbackCampaignChosen);
 				break;
 			case PanelMainMenu.ITEM_LOAD:
-				SetMainMenuDecorationActive(false);
 				ShowLoadFromMainMenu();
 				break;
 			case PanelMainMenu.ITEM_HIGHSCORE:
 				flagHighscore = true;
-				SetMainMenuDecorationActive(false);
 				panelCampaign.Show(mReg, CallbackCampaignChosen);
 				break;
 			case PanelMainMenu.ITEM_HIGHSCORE_2:
 				flagHighscore2 = true;
-				SetMainMenuDecorationActive(false);
 				panelCampaign.Show(mReg, CallbackCampaignChosen);
 				break;
 			case PanelMainMenu.ITEM_OPTIONS:
-				SetMainMenuDecorationActive(false);
 				panelOptions.Show(mReg, CallbackOptions);
 				break;
 		}
