@@ -55,7 +55,7 @@ public class CommandQueue {
 		}
 		if (flagCheckPending) {
 			flagCheckPending = false;
-			mReg.sm.ProcessBattleEvents(GameEvent.EVT_TURN_ENDED);
+			mReg.sm.ProcessEvents(GameEvent.EVT_TURN_ENDED);
 			if (mReg.game.IsUserTurn() && GameOptions.flagAutoEndTurn && AllAlliesFinished()) {
 				EndUserTurn();
 			}
@@ -172,6 +172,6 @@ public class CommandQueue {
 		mReg.game.SetUserTurn(true);
 		mReg.action.SetState(ManagerAction.ST_START);
 		mReg.game.panelHud.SetButtonMode(1);
-		mReg.sm.ProcessBattleEvents(GameEvent.EVT_TURN_STARTED);
+		mReg.sm.ProcessEvents(GameEvent.EVT_TURN_STARTED);
 	}
 }

@@ -93,7 +93,7 @@ public class EngineCharacter : IEngineCharacter {
 		}
 		mReg.game.SetTextUsedSPM(text);
 		if (target.GetHP() <= 0 || attacker.GetHP() <= 0) {
-			mReg.sm.ProcessBattleEvents(GameEvent.EVT_KILLED);
+			mReg.sm.ProcessEvents(GameEvent.EVT_KILLED);
 		}
 	}
 

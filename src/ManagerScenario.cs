@@ -186,16 +186,48 @@ public class ManagerScenario {
 		flagCanBeFinished = f;
 	}
 
-	//----------------------------------------
-	// battle events
-	//----------------------------------------
 	/// <summary>
-	/// Runs the battle actions of the events of a type that have not fired yet.
+	/// The level shown for scenarios of level 0: the army's average level.
 	/// </summary>
-	public void ProcessBattleEvents(int eventType) {
-		foreach (GameEvent evt in events) {
-			if (evt.GetEventType() == eventType && !evt.IsFired()) {
-				ProcessBattleAction(evt);
+	public int GetSpecialSpawnLvl() {
+		return mReg.allyPool.GetAverageLvl();
+	}
+
+	/// <summary>
+	/// Runs every event of the type that has not fired yet, once.
+	/// </summary>
+	public void ProcessEvents(int eventType) {
+		for (int i = 0; i < events.Count; i++) {
+			GameEvent evt = (GameEvent)events[i];
+			if (evt.GetEventType() != eventType || evt.IsFired()) {
+				continue;
+			}
+			evt.SetFired(true);
+			switch (evt.GetActionType()) {
+				case GameEvent.ACTION_ADD_HIRABLE_MERC:
+					// the merc's name, its class id as number, its level and elite level as coord
+					GetCampaignRecord().AddHirableMerc((byte)evt.GetNumber(), evt.GetCharName(), evt.GetCharName(), evt.GetCoord().GetX(), evt.GetCoord().GetY(), 0, false, false);
+					flagNewMercenaryAvailable = true;
+					break;
+				case GameEvent.ACTION_TALK_AFTER_POSITION_REACHED:
+				case GameEvent.ACTION_TALK:
+					evt.SetFired(!mReg.game.panelTalk.IsBusy() && (evt.GetActionType() == GameEvent.ACTION_TALK || IsPositionReached(evt)));
+					if (evt.IsFired()) {
+						mReg.game.panelTalk.StartDialog(mReg, evt.GetDataArray());
+					}
+					break;
+				case GameEvent.ACTION_SCEN_WON:
+					EndScenario(evt, evt.GetCharName().Length == 0 ? mReg.charList.GetNoOfFactionMembers(Faction.ENEMY) == 0 : mReg.charList.GetCharByName(evt.GetCharName()) == null, Scenario.STATE_VICTORY);
+					break;
+				case GameEvent.ACTION_SCEN_WON_AFTER_POSITION_REACHED:
+					EndScenario(evt, IsPositionReached(evt), Scenario.STATE_VICTORY);
+					break;
+				case GameEvent.ACTION_SCEN_LOSS:
+					EndScenario(evt, mReg.charList.GetCharByName(evt.GetCharName()) == null, Scenario.STATE_DEFEAT);
+					break;
+				case GameEvent.ACTION_SCEN_LOSS_ALL_DEFEATED:
+					EndScenario(evt, mReg.charList.GetNoOfAllies() == 0, Scenario.STATE_DEFEAT);
+					break;
 			}
 		}
 	}
@@ -208,54 +240,13 @@ public class ManagerScenario {
 		return chr != null && (evt.GetCharName().Length == 0 ? chr.IsAlly() : chr.GetFirstName().Equals(evt.GetCharName()));
 	}
 
-	private void EndScenario(GameEvent evt, int state) {
-		if (scenarioState == Scenario.STATE_NEUTRAL) {
-			evt.SetFired(true);
+	/// <summary>
+	/// Won or lost once the condition holds; the event stays unfired until then.
+	/// </summary>
+	private void EndScenario(GameEvent evt, bool condition, int state) {
+		evt.SetFired(condition && scenarioState == Scenario.STATE_NEUTRAL);
+		if (evt.IsFired()) {
 			scenarioState = state;
 		}
-	}
-
-	/// <summary>
-	/// Talks; won when all enemies or the unit named are beaten, or a position is reached; lost when
-	/// the unit named or all allies are beaten.
-	/// </summary>
-	private void ProcessBattleAction(GameEvent evt) {
-		switch (evt.GetActionType()) {
-			case GameEvent.ACTION_TALK_AFTER_POSITION_REACHED:
-				if (IsPositionReached(evt)) {
-					goto case GameEvent.ACTION_TALK;
-				}
-				break;
-			case GameEvent.ACTION_TALK:
-				if (!mReg.game.panelTalk.IsBusy()) {
-					evt.SetFired(true);
-					mReg.game.panelTalk.StartDialog(mReg, evt.GetDataArray());
-				}
-				break;
-			case GameEvent.ACTION_SCEN_WON:
-				if (evt.GetCharName().Length == 0 ? mReg.charList.GetNoOfFactionMembers(Faction.ENEMY) == 0 : mReg.charList.GetCharByName(evt.GetCharName()) == null) {
-					EndScenario(evt, Scenario.STATE_VICTORY);
-				}
-				break;
-			case GameEvent.ACTION_SCEN_WON_AFTER_POSITION_REACHED:
-				if (IsPositionReached(evt)) {
-					EndScenario(evt, Scenario.STATE_VICTORY);
-				}
-				break;
-			case GameEvent.ACTION_SCEN_LOSS:
-				if (mReg.charList.GetCharByName(evt.GetCharName()) == null) {
-					EndScenario(evt, Scenario.STATE_DEFEAT);
-				}
-				break;
-			case GameEvent.ACTION_SCEN_LOSS_ALL_DEFEATED:
-				if (mReg.charList.GetNoOfAllies() == 0) {
-					EndScenario(evt, Scenario.STATE_DEFEAT);
-				}
-				break;
-		}
-	}
-
-	public int GetSpecialSpawnLvl() {
-		throw new System.NotImplementedException();
 	}
 }
