@@ -83,6 +83,7 @@ public class CommandQueue {
 	}
 
 	public void VisualizeNormalMode(Char chr) {
+		mReg.mat.RemoveAffectedAreaTiles();
 		mReg.action.VisualizeStartMode();
 	}
 
@@ -93,6 +94,7 @@ public class CommandQueue {
 		mReg.game.SetUserTurn(false);
 		mReg.action.SetState(ManagerAction.ST_SELECTED);
 		mReg.game.panelHud.SetButtonMode(0);
+		mReg.mat.RemoveAffectedAreaTiles();
 		aiChars.Clear();
 		foreach (Char chr in mReg.charList) {
 			if (chr.IsEnemy()) {

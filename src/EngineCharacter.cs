@@ -39,11 +39,11 @@ public class EngineCharacter : IEngineCharacter {
 			attacker.statTotalDamageDirect += dmg.amount;
 			attacker.statNoOfAttacks++;
 			target.statNoOfTimesAttacked++;
-			stats.statAttacks++;
 		}
 		attacker.statMaxDamage = Mathf.Max(attacker.statMaxDamage, dmg.amount);
 		target.statTotalHPLoss += dmg.amount;
 		if (attacker.IsAlly()) {
+			stats.statAttacks += retaliation ? 0 : 1;
 			stats.statDamageDealt += dmg.amount;
 		}
 		if (target.IsAlly()) {

@@ -458,9 +458,8 @@ public class GameService {
 	/// finish the scenario.
 	/// </summary>
 	public void ShowMissionResult() {
-		isBattlefieldInputActive = false;
-		isHudInputActive = false;
-		actionPanel.SetActive(false);
+		SwitchOffBattlefield();
+		SetTextUsedSPM(string.Empty);
 		panelMissionResult.Show(mReg, CallbackMissionResult);
 	}
 

@@ -193,7 +193,7 @@ public static class Program {
 
 	private static bool IsBusy() {
 		SystemRegistry reg = ScreenPrint.GetRegistry(gc);
-		return reg != null && reg.game != null && reg.game.isBusy;
+		return reg != null && reg.game != null && (reg.game.isBusy || reg.camera.IsPanningActive());
 	}
 
 	/// <summary>

@@ -42,7 +42,7 @@ public static class Scene {
 		// named objects GameController.InitOnce finds
 		new GameObject("PrefabFactory").AddComponent<PrefabFactory>();
 		new GameObject("ManagerSound").AddComponent<ManagerSound>();
-		new GameObject("Battlefield").SetActive(false);
+		new GameObject("Battlefield");
 
 		// cameras
 		Camera main = NewCamera("Main Camera", false, new Rect(0f, GameConfiguration.BATTLEFIELD_Y, GameConfiguration.BATTLEFIELD_WIDTH, 1f - GameConfiguration.BATTLEFIELD_Y));

@@ -67,7 +67,7 @@ public static class ScreenPrint {
 			sb.Append(row.Value).Append('\n');
 		}
 		SystemRegistry reg = GetRegistry(gc);
-		if (reg != null && reg.battlefield != null && reg.battlefield.activeSelf) {
+		if (reg != null && reg.battlefield != null && reg.battlefield.activeSelf && reg.cursor.gameObject.activeSelf) {
 			RenderBattlefield(reg, sb);
 		}
 		if (reg != null && reg.mgrSound != null) {
@@ -96,7 +96,22 @@ public static class ScreenPrint {
 		GridCursor cursor = reg.cursor;
 		sb.Append("battlefield ").Append(grid.GetColsCount()).Append('x').Append(grid.GetRowsCount()).Append(", turn ").Append(reg.sm.GetTurnNo())
 			.Append(reg.game.IsUserTurn() ? ", your turn" : ", computer's turn").Append(", cursor ").Append(cursor.GetX()).Append(',').Append(cursor.GetY())
-			.Append(' ').Append(cursor.GetMode()).Append(cursor.GetText().Length > 0 ? " \"" + cursor.GetText() + "\"" : "").Append('\n').Append("   ");
+			.Append(' ').Append(cursor.GetMode()).Append(cursor.GetText().Length > 0 ? " \"" + cursor.GetText() + "\"" : "").Append('\n');
+		int c0 = 99, c1 = 0, r0 = 99, r1 = 0;
+		Rect view = Camera.main.rect;
+		for (int c = 1; c <= grid.GetColsCount(); c++) {
+			for (int r = 1; r <= grid.GetRowsCount(); r++) {
+				Vector3 p = Camera.main.WorldToScreenPoint(grid.GetWorldPosition(c, r));
+				if (p.x >= view.x * Screen.width && p.x <= view.xMax * Screen.width && p.y >= view.y * Screen.height && p.y <= view.yMax * Screen.height) {
+					c0 = Math.Min(c0, c);
+					c1 = Math.Max(c1, c);
+					r0 = Math.Min(r0, r);
+					r1 = Math.Max(r1, r);
+				}
+			}
+		}
+		sb.Append("camera distance ").Append(F(-Camera.main.transform.position.z)).Append(", tiles in view: columns ").Append(c0).Append('-').Append(c1)
+			.Append(", rows ").Append(r0).Append('-').Append(r1).Append('\n').Append("   ");
 		for (int c = 1; c <= grid.GetColsCount(); c++) {
 			sb.Append(c.ToString().PadLeft(3));
 		}
