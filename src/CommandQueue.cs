@@ -174,6 +174,5 @@ public class CommandQueue {
 		mReg.game.SetUserTurn(true);
 		mReg.action.SetState(ManagerAction.ST_START);
 		mReg.game.panelHud.SetButtonMode(1);
-		mReg.sm.ProcessEvents(GameEvent.EVT_TURN_STARTED);
 	}
 }

@@ -222,9 +222,6 @@ public class ManagerScenario {
 				case GameEvent.ACTION_SCEN_WON_AFTER_POSITION_REACHED:
 					EndScenario(evt, IsPositionReached(evt), Scenario.STATE_VICTORY);
 					break;
-				case GameEvent.ACTION_SCEN_LOSS:
-					EndScenario(evt, mReg.charList.GetCharByName(evt.GetCharName()) == null, Scenario.STATE_DEFEAT);
-					break;
 				case GameEvent.ACTION_SCEN_LOSS_ALL_DEFEATED:
 					EndScenario(evt, mReg.charList.GetNoOfAllies() == 0, Scenario.STATE_DEFEAT);
 					break;
