@@ -320,7 +320,7 @@ public class GameService {
 		Faction.DeclareWarNeutralAlly(false);
 		Faction.DeclareWarNeutralEnemy(false);
 		ScenarioRecord record = mReg.sm.GetScenarioRecord();
-		panelMissionDescription.Show(mReg, record.title, record.level, mReg.sm.goal, CallbackMissionDescription);
+		panelMissionDescription.Show(mReg, record.title, record.level == 0 ? mReg.sm.GetSpecialSpawnLvl() : record.level, mReg.sm.goal, CallbackMissionDescription);
 	}
 
 	/// <summary>
