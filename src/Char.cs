@@ -270,15 +270,16 @@ public class Char {
 		return spec.atkType;
 	}
 
+	/// <summary>
+	/// HP stays between 0 and the maximum: the value set is capped when read, since a reload sets HP
+	/// before the focus levels that raise the maximum.
+	/// </summary>
 	public int GetHP() {
-		return hp;
+		return Mathf.Min(hp, GetMaxHP());
 	}
 
-	/// <summary>
-	/// HP stays between 0 and the maximum.
-	/// </summary>
 	public void SetHP(int hp) {
-		this.hp = Mathf.Clamp(hp, 0, GetMaxHP());
+		this.hp = Mathf.Max(hp, 0);
 	}
 
 	public int GetMP() {

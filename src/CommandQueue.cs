@@ -174,5 +174,6 @@ public class CommandQueue {
 		mReg.game.SetUserTurn(true);
 		mReg.action.SetState(ManagerAction.ST_START);
 		mReg.game.panelHud.SetButtonMode(1);
+		mReg.game.SaveAtUserTurnStart();
 	}
 }

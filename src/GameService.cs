@@ -246,6 +246,7 @@ public class GameService {
 	public void ShowAllyCamp() {
 		mReg.mgrSound.FadeToDialogMusic();
 		panelAllyCamp.Show(mReg, CallbackBackToAllyCamp);
+		SuspendSave();
 	}
 
 	/// <summary>
@@ -316,6 +317,7 @@ public class GameService {
 		}
 		mReg.pm.Save(mReg, GameSavesList.MODE_LOCAL, GameSavesList.FILE_ID_AUTOSAVE, campaignId, mReg.sm.GetScenId(), mReg.sm.GetTurnNo(), mReg.tileGrid);
 		mReg.sm.CreateScenario(campaignId, scenId, false);
+		mReg.sm.collectedChests = new RewardList();
 		mReg.sm.SetTurnNo(1);
 		Faction.DeclareWarNeutralAlly(false);
 		Faction.DeclareWarNeutralEnemy(false);
@@ -368,6 +370,7 @@ public class GameService {
 		SwitchOnBattlefield();
 		mReg.mgrSound.SetActiveBattleMusic(mReg.sm.GetScenId());
 		mReg.mgrSound.PlayGameMusic();
+		SaveAtUserTurnStart();
 		mReg.sm.ProcessEvents(GameEvent.EVT_NEW_SCENARIO);
 	}
 
@@ -563,30 +566,70 @@ public class GameService {
 	// saves
 	//----------------------------------------
 	private void ContinueSuspendedGame() {
-		throw new NotImplementedException();
+		CallbackLoadGame(GameSavesList.FILE_ID_SUSPENSION, GameSavesList.MODE_LOCAL);
 	}
 
 	private void ShowLoadFromMainMenu() {
-		throw new NotImplementedException();
+		panelLoadSave.Show(mReg, PanelLoadSave.LOAD, r => DisplayMainMenu());
 	}
 
 	public void MenuActionLoad() {
-		throw new NotImplementedException();
+		ShowLoadSave(PanelLoadSave.LOAD);
 	}
 
 	public void MenuActionSave() {
-		throw new NotImplementedException();
+		ShowLoadSave(PanelLoadSave.SAVE);
 	}
 
 	/// <summary>
-	/// Loads a save; the scenario-start autosave (file 0) brings back the camp before the battle.
+	/// Opened from the battlefield's HUD or the camp; cancel returns there.
 	/// </summary>
-	public void CallbackLoadGame(int fileId, int localCloudMode) {
-		mReg.cmdQueue.Reset();
-		mReg.pm.Load(localCloudMode, fileId);
+	private void ShowLoadSave(int mode) {
+		SwitchOffBattlefield();
+		panelLoadSave.Show(mReg, mode, mReg.sm.GetScenId() != GameConfiguration.DEF_SCENARIO_CAMP ? (GUICallbackDelegate)(r => SwitchOnBattlefield()) : CallbackBackToAllyCamp);
 	}
 
+	/// <summary>
+	/// Loads a save and shows the camp or the battlefield it holds; the scenario-start autosave
+	/// (file 0) brings back the camp before the battle. An unreadable save leads to the main menu; an
+	/// unreadable suspension save is marked corrupted, so "Continue" disappears.
+	/// </summary>
+	public void CallbackLoadGame(int fileId, int localCloudMode) {
+		ClearBattlefield();
+		if (mReg.pm.Load(localCloudMode, fileId) == null) {
+			if (fileId == GameSavesList.FILE_ID_SUSPENSION) {
+				mReg.gameSavesList.SetSuspensionFileCorrupted();
+				mReg.gameSavesList.Save();
+			} else {
+				ShowMessageBox("Load Game", "The save could not be read.");
+			}
+			DisplayMainMenu();
+			return;
+		}
+		if (mReg.sm.GetScenId() == GameConfiguration.DEF_SCENARIO_CAMP) {
+			ShowAllyCamp();
+			return;
+		}
+		SwitchOnBattlefield();
+		panelHud.SetButtonMode(1);
+		mReg.mgrSound.SetActiveBattleMusic(mReg.sm.GetScenId());
+		mReg.mgrSound.PlayGameMusic();
+	}
+
+	/// <summary>
+	/// The game rests where the player could quit: the camp, a user turn's start, the team check.
+	/// </summary>
 	public void SuspendSave() {
-		throw new NotImplementedException();
+		mReg.pm.Save(mReg, GameSavesList.MODE_LOCAL, GameSavesList.FILE_ID_SUSPENSION, mReg.sm.GetCampaignId(), mReg.sm.GetScenId(), mReg.sm.GetTurnNo(), mReg.tileGrid);
+	}
+
+	/// <summary>
+	/// A user turn starts: with Scum Loading on the turn's autosave, then the suspension save.
+	/// </summary>
+	public void SaveAtUserTurnStart() {
+		if (GameOptions.flagScumLoading != 0) {
+			mReg.pm.Save(mReg, GameSavesList.MODE_LOCAL, GameSavesList.FILE_ID_AUTOSAVE_TURN, mReg.sm.GetCampaignId(), mReg.sm.GetScenId(), mReg.sm.GetTurnNo(), mReg.tileGrid);
+		}
+		SuspendSave();
 	}
 }

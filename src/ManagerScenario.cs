@@ -56,7 +56,7 @@ public class ManagerScenario {
 
 	/// <summary>
 	/// Reads the scenario file and builds its grid and events; objects and units are only read, for
-	/// StartScenario to place (a loaded save brings its own). The chests collected start empty.
+	/// StartScenario to place (a loaded save brings its own, and its chests collected).
 	/// flagAutosave rebuilds the camp from the autosave: the turn starts at 0.
 	/// </summary>
 	public TileGrid CreateScenario(string campaignId, int scenId, bool flagAutosave) {
@@ -67,7 +67,6 @@ public class ManagerScenario {
 		}
 		scenarioState = Scenario.STATE_NEUTRAL;
 		flagCanBeFinished = false;
-		collectedChests = new RewardList();
 		currentScenarioStats = new ScenarioStats();
 		objects = new FlexList();
 		units = new FlexList();
