@@ -1,9 +1,14 @@
 using UnityEngine;
 
 /// <summary>
-/// A temporary change of an attribute for the units of a faction, for a number of turns.
+/// A temporary change for a number of turns: attrib ATTRIB_ATKTYPE gives the weapon the attack type
+/// amount, ATTRIB_FACTION puts a unit into faction amount until it returns to factionSrc. name is
+/// the first name of the unit it applies to; empty, it applies to every unit of factionSrc.
 /// </summary>
 public class Buff {
+	public const byte ATTRIB_ATKTYPE = 1;
+	public const byte ATTRIB_FACTION = 2;
+
 	public Buff(string name, int factionSrc, byte attrib, int amount, int duration) {
 		this.name = name;
 		this.factionSrc = factionSrc;

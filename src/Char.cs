@@ -258,9 +258,13 @@ public class Char {
 	}
 
 	/// <summary>
-	/// The attack type of the weapon: a holy weapon item overrides the class's type.
+	/// The attack type of the weapon: a buff or else a holy weapon item overrides the class's type.
 	/// </summary>
 	public int GetAtkType() {
+		Buff buff = mReg.buffList.Get(this, Buff.ATTRIB_ATKTYPE);
+		if (buff != null) {
+			return buff.amount;
+		}
 		for (int i = 0; i < equipment.Length; i++) {
 			Item item = mReg.items.GetItem(equipment[i].type, equipment[i].lvl);
 			if (item != null && item.atkType != 0) {

@@ -36,10 +36,13 @@ public class CharList : FlexList {
 		return null;
 	}
 
+	/// <summary>
+	/// The active allies: units of the Ally faction not summoned by a skill.
+	/// </summary>
 	public int GetNoOfAllies() {
 		int n = 0;
 		foreach (Char chr in items) {
-			if (chr.IsAlly()) {
+			if (chr.IsAlly() && !chr.IsSummoned()) {
 				n++;
 			}
 		}

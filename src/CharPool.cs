@@ -75,8 +75,31 @@ public class CharPool : FlexList {
 		spawnProbability = p;
 	}
 
+	/// <summary>
+	/// A unit of the pool enters the battlefield on the tile, ready to act; it counts as employed.
+	/// A summoned unit (called by a skill) does not count among the active allies.
+	/// </summary>
+	public void Activate(Char chr, int x, int y, bool summoned) {
+		Remove(chr);
+		chr.SetPoolCharacter(true);
+		chr.SetSummoned(summoned);
+		chr.SetFinishedTurn(false);
+		chr.SetHidden(false);
+		chr.SetXY(x, y);
+		chr.statEmployed++;
+		mReg.sm.GetCurrentScenarioStats().statEmployedAllies++;
+		mReg.charList.Add(chr);
+	}
+
+	/// <summary>
+	/// A unit leaves the battlefield; a unit of the pool goes back to it.
+	/// </summary>
 	public void Deactivate(Char chr) {
-		throw new System.NotImplementedException();
+		mReg.charList.Remove(chr);
+		if (chr.IsPoolCharacter()) {
+			chr.SetSummoned(false);
+			Add(chr);
+		}
 	}
 
 	public void ApplyCurrenSortAlgorithm(int algo) {

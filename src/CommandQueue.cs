@@ -77,8 +77,14 @@ public class CommandQueue {
 		return true;
 	}
 
+	/// <summary>
+	/// An ally ending its turn on a treasure chest loots it, unless it is hidden or gave it up.
+	/// </summary>
 	public void SetFinishedTurnChar(Char chr, bool flag) {
 		chr.SetFinishedTurn(flag);
+		if (flag && chr.IsAlly() && chr.canLootChest && !chr.IsHidden() && mReg.charList.Contains(chr) && mReg.objList.IsTreasure(chr.GetX(), chr.GetY())) {
+			mReg.objList.LootTreasure(chr);
+		}
 		flagCheckPending = true;
 	}
 
@@ -110,7 +116,7 @@ public class CommandQueue {
 
 	/// <summary>
 	/// One step of the computer's turn: the unit that walked strikes if it can, or the next unit
-	/// goes for the nearest opponent: it strikes from where it stands, or walks to a free tile of
+	/// that is not knocked out or bewitched goes for the nearest opponent not hidden or protected: it strikes from where it stands, or walks to a free tile of
 	/// its range from which it can strike, else to the one nearest to the opponent.
 	/// </summary>
 	private void ProcessComputerTurn() {
@@ -125,14 +131,14 @@ public class CommandQueue {
 		while (aiChars.Count > 0) {
 			Char chr = aiChars.GetChar(0);
 			aiChars.RemoveAt(0);
-			if (!mReg.charList.Contains(chr)) {
+			if (!mReg.charList.Contains(chr) || chr.GetTurnsStillKnockedOut() > 0 || chr.IsBewitched()) {
 				continue;
 			}
 			aiChar = chr;
 			aiTarget = null;
 			mReg.cursor.SetXY(chr.GetXY());
 			foreach (Char c in mReg.charList) {
-				if (Faction.IsWarBetween(c.GetFaction(), chr.GetFaction()) && (aiTarget == null || chr.GetXY().GetDistance(c.GetXY()) < chr.GetXY().GetDistance(aiTarget.GetXY()))) {
+				if (Faction.IsWarBetween(c.GetFaction(), chr.GetFaction()) && !c.IsHiddenOrProtected() && (aiTarget == null || chr.GetXY().GetDistance(c.GetXY()) < chr.GetXY().GetDistance(aiTarget.GetXY()))) {
 					aiTarget = c;
 				}
 			}
@@ -155,13 +161,16 @@ public class CommandQueue {
 	}
 
 	/// <summary>
-	/// The user's next turn: the turn counter rises, every unit may act again, knocked-out units
-	/// recover a turn and buffs run down.
+	/// The user's next turn: the turn counter rises, every unit may act again (unless still knocked
+	/// out), knocked-out units recover a turn, protection ends and buffs run down.
 	/// </summary>
 	private void StartUserTurn() {
 		mReg.sm.SetTurnNo(mReg.sm.GetTurnNo() + 1);
 		foreach (Char chr in mReg.charList) {
-			chr.SetFinishedTurn(false);
+			chr.SetTurnsStillKnockedOut(Mathf.Max(0, chr.GetTurnsStillKnockedOut() - 1));
+			chr.SetFinishedTurn(chr.GetTurnsStillKnockedOut() > 0);
+			chr.RemoveCondition(Char.CONDITION_PROTECTED);
+			chr.canLootChest = true;
 			if (chr.IsAlly()) {
 				chr.statTurnsSurvived++;
 			}

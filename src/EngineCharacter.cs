@@ -30,7 +30,7 @@ public class EngineCharacter : IEngineCharacter {
 		return dmg;
 	}
 
-	private string Strike(Char attacker, Char target, Damage dmg, int effectId, bool retaliation) {
+	public string Strike(Char attacker, Char target, Damage dmg, int effectId, bool retaliation) {
 		ScenarioStats stats = mReg.sm.GetCurrentScenarioStats();
 		target.SetHP(target.GetHP() - dmg.amount);
 		if (retaliation) {
@@ -85,8 +85,10 @@ public class EngineCharacter : IEngineCharacter {
 	/// <summary>
 	/// The target loses HP; if it survives and the attacker stands in its range, it strikes back.
 	/// The outcome shows in the text over the battlefield, and a defeat fires the EVT_KILLED events.
+	/// Attacking ends the attacker's stealth.
 	/// </summary>
 	public void Attack(Char attacker, Char target, int atk, int atkType, int effectId) {
+		attacker.SetHidden(false);
 		string text = Strike(attacker, target, GetDamage(atk, atkType, target), effectId, false);
 		if (target.GetHP() > 0 && CanAttack(target, attacker)) {
 			text += Strike(target, attacker, GetDamage(target.GetAtk(), target.GetAtkType(), attacker), EffectFactory.GetWpnRelatedEffectId(target), true);
@@ -98,7 +100,7 @@ public class EngineCharacter : IEngineCharacter {
 	}
 
 	public bool CanAttack(Char attacker, Char target) {
-		return target != null && target != attacker && ActRng.IsInRange(attacker.GetXY(), target.GetXY(), attacker.GetRangeType());
+		return target != null && target != attacker && attacker.GetTurnsStillKnockedOut() <= 0 && ActRng.IsInRange(attacker.GetXY(), target.GetXY(), attacker.GetRangeType());
 	}
 
 	public Char GetActionChar() {
@@ -109,16 +111,35 @@ public class EngineCharacter : IEngineCharacter {
 		return actionCharOrigCoord;
 	}
 
+	/// <summary>
+	/// The first unit standing 1 to n tiles from the tile, or null.
+	/// </summary>
 	public Char GetAdjacentCharacter(Coord pos, int n) {
-		throw new System.NotImplementedException();
+		foreach (Char chr in mReg.charList) {
+			int d = chr.GetXY().GetDistance(pos);
+			if (d >= 1 && d <= n) {
+				return chr;
+			}
+		}
+		return null;
 	}
 
 	public Char GetCharacterCursored() {
 		return mReg.charList.Get(mReg.cursor.GetXY());
 	}
 
+	/// <summary>
+	/// No blocked tile, pillar or unit between the two tiles of a row or column.
+	/// </summary>
 	public bool IsFreeLineOfSight(Coord from, Coord to) {
-		throw new System.NotImplementedException();
+		int dx = System.Math.Sign(to.GetX() - from.GetX());
+		int dy = System.Math.Sign(to.GetY() - from.GetY());
+		for (Coord c = new Coord(from.GetX() + dx, from.GetY() + dy); !c.Equals(to); c = new Coord(c.GetX() + dx, c.GetY() + dy)) {
+			if (!IsWalkable(c.GetX(), c.GetY()) || mReg.objList.IsPillar(c.GetX(), c.GetY()) || mReg.charList.Get(c) != null) {
+				return false;
+			}
+		}
+		return true;
 	}
 
 	public bool IsWalkable(int x, int y) {

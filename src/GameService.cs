@@ -413,6 +413,9 @@ public class GameService {
 		mReg.buffList.Clear();
 		foreach (Char chr in mReg.allyPool) {
 			chr.SetPoolCharacter(false);
+			chr.SetSummoned(false);
+			chr.SetHidden(false);
+			chr.RemoveCondition(Char.CONDITION_PROTECTED);
 			chr.SetTurnsStillKnockedOut(0);
 			chr.SetFinishedTurn(false);
 			chr.SetHP(chr.GetMaxHP());
@@ -523,8 +526,29 @@ public class GameService {
 		textUsedSPM.SetPosition(0.01f, 0.01f, -1f);
 	}
 
+	/// <summary>
+	/// A tapped ally outpost offers the pool's units, up to the limit of active allies.
+	/// </summary>
 	public void ShowCharPool(int team) {
-		throw new NotImplementedException();
+		if (mReg.charList.GetNoOfAllies() >= mReg.allyPool.GetMaxActiveFactionMembers()) {
+			ShowMessageBox("Info", "Maximum of active allies reached (" + mReg.charList.GetNoOfAllies() + "/" + mReg.allyPool.GetMaxActiveFactionMembers() + ").");
+			return;
+		}
+		SwitchOffBattlefield();
+		panelCharPool.Show(mReg, CallbackCharPoolOutpost, PanelCharPool.MODE_OUTPOST);
+	}
+
+	/// <summary>
+	/// The unit chosen stands on the outpost, selected; a cancel sends it back to the pool.
+	/// </summary>
+	private void CallbackCharPoolOutpost(int choice) {
+		SwitchOnBattlefield();
+		if (choice != -1) {
+			Char chr = mReg.allyPool.GetCharByName(mReg.action.allyCallName);
+			mReg.allyPool.Activate(chr, mReg.cursor.GetX(), mReg.cursor.GetY(), false);
+			chr.SetActionInvokedFromPool(true);
+			mReg.action.Execute(chr);
+		}
 	}
 
 	public void SwitchOffBattlefield() {

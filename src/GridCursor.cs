@@ -76,10 +76,18 @@ public class GridCursor : MonoBehaviour {
 
 	public void SetCursorAttack() {
 		mode = MODE_ATTACK;
+		text = string.Empty;
 	}
 
+	/// <summary>
+	/// The skill mode shows the text of the acting unit's skill.
+	/// </summary>
 	public void SetCursorSPM() {
 		mode = MODE_SPM;
+		Char chr = mReg.ce.GetActionChar();
+		if (chr != null && chr.GetSPMUsed() != null) {
+			text = chr.GetSPMUsed().GetCursorText(chr);
+		}
 	}
 
 	public void SetCursorTalk() {

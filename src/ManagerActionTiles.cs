@@ -126,12 +126,12 @@ public class ManagerActionTiles {
 	}
 
 	/// <summary>
-	/// The tile aimed at; a cross-shaped area adds its four neighbours.
+	/// The tile aimed at; a cross-shaped or same-faction area adds its four neighbours.
 	/// </summary>
 	public void SetAffectedAreaTiles(int targetType, Coord pos, int aoeType) {
 		mReg.affectedAreaTiles.Clear();
 		mReg.affectedAreaTiles.Add(pos.GetX(), pos.GetY());
-		if (aoeType == (int)SPM.AOETYPE.cross) {
+		if (aoeType != (int)SPM.AOETYPE.single) {
 			foreach (Coord n in Neighbours(pos)) {
 				mReg.affectedAreaTiles.Add(n.GetX(), n.GetY());
 			}

@@ -55,4 +55,30 @@ public class ObjList : FlexList {
 	public bool IsTreasure(int x, int y) {
 		return IsType(x, y, Obj.TYPE_TREASURE);
 	}
+
+	/// <summary>
+	/// Loot (type -1: amount silver, else an item of the type at level amount) joins the chests
+	/// collected, handed out after a victory; returns its text.
+	/// </summary>
+	public string Loot(Char chr, ChestContent content) {
+		if (content.type < 0) {
+			mReg.sm.collectedChests.Add(Reward.TYPE_SILVER, 0, content.amount);
+			chr.statGoldLooted += content.amount;
+		} else {
+			mReg.sm.collectedChests.Add(Reward.TYPE_ITEM, content.type, content.amount);
+			chr.statItemsLooted++;
+		}
+		return mReg.sm.collectedChests[mReg.sm.collectedChests.Count - 1].GetText(mReg);
+	}
+
+	/// <summary>
+	/// The unit opens the chest on its tile; the chest's info holds its content: "type amount".
+	/// </summary>
+	public void LootTreasure(Char chr) {
+		Obj obj = Get(chr.GetX(), chr.GetY());
+		string[] content = obj.GetInfo().Split(' ');
+		Remove(obj);
+		chr.statChestsCollected++;
+		mReg.game.SetTextUsedSPM(chr.GetDisplayName() + " finds " + Loot(chr, new ChestContent(int.Parse(content[0]), int.Parse(content[1]))));
+	}
 }

@@ -2,10 +2,13 @@ using UnityEngine;
 
 /// <summary>
 /// The army's units, one row each. From the ally camp (MODE_ALLY_CAMP) a tapped unit may be
-/// released after a yes/no.
+/// released after a yes/no. On the battlefield (modes 1 and 2 of the Replace and Call Unit skills,
+/// MODE_OUTPOST of an ally outpost) a unit not knocked out is chosen: its first name goes to
+/// ManagerAction.allyCallName and its index to the callback.
 /// </summary>
 public class PanelCharPool : PanelUnitList {
 	public const int MODE_ALLY_CAMP = 0;
+	public const int MODE_OUTPOST = 3;
 
 	private int mode;
 	private Char chosen;
@@ -17,10 +20,10 @@ public class PanelCharPool : PanelUnitList {
 
 	override protected void Refresh() {
 		CharPool pool = mReg.allyPool;
-		SetHeader("Units", pool.GetSize() + "/" + pool.GetMaxSize(), "No units.");
+		SetHeader(mode == MODE_ALLY_CAMP ? "Units" : "Choose a unit", pool.GetSize() + "/" + pool.GetMaxSize(), "No units.");
 		for (int i = 0; i < pool.GetSize(); i++) {
 			Char chr = pool.GetChar(i);
-			AddRow(chr.GetClassId(), chr.GetLvl(), chr.GetDisplayName(), chr.GetEliteLvl(), -1);
+			AddRow(chr.GetClassId(), chr.GetLvl(), chr.GetDisplayName() + (chr.GetTurnsStillKnockedOut() > 0 ? " (knocked out)" : ""), chr.GetEliteLvl(), -1);
 		}
 	}
 
@@ -28,6 +31,9 @@ public class PanelCharPool : PanelUnitList {
 		if (mode == MODE_ALLY_CAMP) {
 			chosen = mReg.allyPool.GetChar(index);
 			mReg.game.dlgYesNo.Show(mReg, "Release", "Release " + chosen.GetDisplayName() + "? The unit leaves your army for good.", CallbackRelease);
+		} else if (mReg.allyPool.GetChar(index).GetTurnsStillKnockedOut() <= 0) {
+			mReg.action.allyCallName = mReg.allyPool.GetChar(index).GetFirstName();
+			ReturnResult(index);
 		}
 	}
 

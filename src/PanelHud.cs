@@ -86,12 +86,13 @@ public class PanelHud : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// The action the selected unit will take: attack or its skill.
+	/// The action the selected unit will take: attack or its skill; the cursor shows it at once.
 	/// </summary>
 	public void SetSPMInfo() {
 		Char chr = mReg.ce.GetActionChar();
 		fontSPM.SetText(chr.GetSPMUsed() == null ? "Attack" : chr.GetSPMUsed().GetName(chr));
 		fontSPMText.SetActive(true);
+		mReg.game.CheckCursorSwitchRequired();
 	}
 
 	private void Refresh() {
@@ -100,7 +101,9 @@ public class PanelHud : MonoBehaviour {
 		tabNonChar.SetActive(chr == null);
 		if (chr != null) {
 			fontChar.SetText(chr.GetDisplayName() + "  " + chr.GetSpec().className + " Lv" + chr.GetLvl() + "  HP " + chr.GetHP() + "/" + chr.GetMaxHP()
-				+ "  Atk " + chr.GetAtk() + "  Def " + chr.GetDef() + "  " + Faction.GetName(chr.GetFaction()) + (chr.HasFinishedTurn() ? "  finished" : ""));
+				+ "  Atk " + chr.GetAtk() + "  Def " + chr.GetDef() + "  " + Faction.GetName(chr.GetFaction()) + (chr.HasFinishedTurn() ? "  finished" : "")
+				+ (chr.GetAtkType() == (int)Battle.ATKTYPE.HOLY ? "  holy" : "") + (chr.IsHidden() ? "  hidden" : "") + ((chr.GetConditions() & Char.CONDITION_PROTECTED) != 0 ? "  protected" : "")
+				+ (chr.IsBewitched() ? "  bewitched" : "") + (chr.GetTurnsStillKnockedOut() > 0 ? "  knocked out" : ""));
 			fontChar.SetColorMaterial(Faction.GetColor(chr.GetFaction()));
 		} else {
 			Obj obj = mReg.objList.Get(mReg.cursor.GetX(), mReg.cursor.GetY());

@@ -2,6 +2,6 @@ using UnityEngine;
 
 public static class SPMFactory {
 	public static SPM Create(SystemRegistry reg, int spmId) {
-		throw new System.NotImplementedException();
+		return new SPM(reg, spmId);
 	}
 }

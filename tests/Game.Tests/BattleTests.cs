@@ -83,7 +83,7 @@ public class BattleTests {
 			s.Send("cell 3 3");
 			Assert.Contains("text \"Wait\"", s.Screen);
 			Assert.Contains("text \"Attack\"", s.Screen);
-			Assert.Contains("text \"KNOCKOUT STRIKE\"", s.Screen);
+			Assert.Contains("text \"Knockout Strike\"", s.Screen);
 			Assert.Contains("text \"Back\"", s.Screen);
 			// Old Pete blocks the way to 3,6
 			Assert.Contains("  6 C  .+ .  .+ .  .  .  $ \n", s.Screen);
@@ -243,6 +243,7 @@ public class BattleTests {
 			null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null);
 		reg.ce = new EngineCharacter(reg);
 		reg.mat = new ManagerActionTiles(reg);
+		reg.buffList = new BuffList(reg);
 		return reg;
 	}
 
