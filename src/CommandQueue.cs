@@ -116,8 +116,9 @@ public class CommandQueue {
 
 	/// <summary>
 	/// One step of the computer's turn: the unit that walked strikes if it can, or the next unit
-	/// that is not knocked out or bewitched goes for the nearest opponent not hidden or protected: it strikes from where it stands, or walks to a free tile of
-	/// its range from which it can strike, else to the one nearest to the opponent.
+	/// (not knocked out or bewitched) goes for the nearest opponent not hidden or protected: it
+	/// strikes from where it stands, or walks to a free tile of its range from which it can strike,
+	/// else to the one nearest to the opponent.
 	/// </summary>
 	private void ProcessComputerTurn() {
 		if (aiChar != null) {

@@ -224,7 +224,7 @@ public class BattleTests {
 	//----------------------------------------
 	// rules
 	//----------------------------------------
-	private static SystemRegistry Registry(params string[] rows) {
+	internal static SystemRegistry Registry(params string[] rows) {
 		SystemRegistry reg = new SystemRegistry();
 		int[,] tiles = new int[rows.Length, rows[0].Length];
 		for (int r = 0; r < rows.Length; r++) {
@@ -247,7 +247,7 @@ public class BattleTests {
 		return reg;
 	}
 
-	private static Char Unit(SystemRegistry reg, byte classId, string name, int x, int y, int faction) {
+	internal static Char Unit(SystemRegistry reg, byte classId, string name, int x, int y, int faction) {
 		Char chr = CharFactory.Create(reg, true, classId, 1, name, name, x, y, faction, false, 0, false, true, 1);
 		reg.charList.Add(chr);
 		return chr;

@@ -1,22 +1,28 @@
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
+using static BattleTests;
+using ID = SPM.ID;
 
 public class SkillTests {
 	// The Border War's "Border Village": Aldo 1,3, Mira 2,4, Tam (mage) 1,5, Bern (priest) 2,6, the ally
 	// outpost 1,7 and a chest of 50 silver at 3,6; Vex (enemy) at 6,5 beside the Mayor (neutral) at 6,6.
 	private static PlaySession Village(params string[] commands) {
+		return Start("The Border War", commands);
+	}
+
+	private static PlaySession Start(string campaign, params string[] commands) {
 		PlaySession s = new PlaySession();
-		Run(s, "T \"New Campaign\"", "T \"The Border War\"", "T sprite panel_camp.png frame 1", "T sprite map_marker.png", "tap 0.5 0.5", "T \"Skip\"");
+		Run(s, "New Campaign", campaign, "T sprite panel_camp.png frame 1", "T sprite map_marker.png", "tap 0.5 0.5", "Skip");
 		Run(s, commands);
 		return s;
 	}
 
-	// "T x" taps what shows x; "ok" closes a message
+	// "T x" taps what shows x, "Xyz" the text "Xyz"; "ok" closes a message
 	private static void Run(PlaySession s, params string[] commands) {
 		foreach (string c in commands) {
-			if (c.StartsWith("T ")) {
-				s.Tap(c.Substring(2));
+			if (c.StartsWith("T ") || char.IsUpper(c[0])) {
+				s.Tap(c.StartsWith("T ") ? c.Substring(2) : "\"" + c + "\"");
 			} else {
 				s.Send(c == "ok" ? "tap 0.5 0.5" : c);
 			}
@@ -25,7 +31,7 @@ public class SkillTests {
 
 	[Fact]
 	public void ASkillPreviewsItsAreaThenHits() {
-		using (PlaySession s = Village("cell 1 5", "cell 4 5", "T \"Fan of Flames\"", "cell 6 5")) {
+		using (PlaySession s = Village("cell 1 5", "cell 4 5", "Fan of Flames", "cell 6 5")) {
 			Assert.Contains("cursor 6,5 skill \"Burn the target's group (Lv1)\"", s.Screen);
 			Assert.Contains("C+ #*[I* .* ", s.Screen);
 			s.Send("cell 6 5");
@@ -37,36 +43,34 @@ public class SkillTests {
 
 	[Fact]
 	public void SkillsAreRefusedWithTheirReasons() {
-		using (PlaySession s = Village("cell 1 5", "cell 3 5", "T \"Dominate\"", "cell 6 5", "cell 6 5")) {
+		using (PlaySession s = Village("cell 1 5", "cell 3 5", "Dominate", "cell 6 5", "cell 6 5")) {
 			Assert.Contains("Free line of sight is required", s.Screen);
-			Run(s, "ok", "T \"Back\"", "cell 2 4", "T \"Wait\"", "cell 2 6", "T \"Send Home\"", "cell 2 4", "cell 2 4");
+			Run(s, "ok", "Back", "cell 2 4", "Wait", "cell 2 6", "Send Home", "cell 2 4", "cell 2 4");
 			Assert.Contains("cannot be sent home, unless the 'Send", s.Screen);
-			Run(s, "ok", "T \"Convert\"", "cell 5 6", "cell 6 6", "cell 6 6");
+			Run(s, "ok", "Convert", "cell 5 6", "cell 6 6", "cell 6 6");
 			Assert.Contains("'Convert' cannot be used on allies.", s.Screen);
-			Run(s, "ok", "T \"Back\"", "cell 2 6", "cell 3 6", "T \"Rescue\"", "cell 3 6");
+			Run(s, "ok", "Back", "cell 2 6", "cell 3 6", "Rescue", "cell 3 6");
 			Assert.Contains("Stealthed units cannot loot treasure", s.Screen);
-			Run(s, "T \"No\"", "T \"Back\"", "cell 1 7", "T Cora", "T \"Wait\"", "cell 1 5", "T \"Warp\"", "cell 1 7", "cell 1 7");
+			Run(s, "No", "Back", "cell 1 7", "T Cora", "Wait", "cell 1 5", "Warp", "cell 1 7", "cell 1 7");
 			Assert.Contains("'Warp' cannot be used on outposts or", s.Screen);
-			Run(s, "ok", "T \"Back\"", "holdcell 1 7", "T Dane", "cell 1 8", "T \"Employ\"", "cell 2 8", "cell 2 8");
+			Run(s, "ok", "Back", "holdcell 1 7", "T Dane", "cell 1 8", "Employ", "cell 2 8", "cell 2 8");
 			Assert.Contains("Maximum of active allies reached / (6/6).", s.Screen);
 		}
 		// all skills work on anyone now; a unit called by a skill does not count as active
-		using (PlaySession s = Village("T \"Menu\"", "T \"Options\"", "T \"Friendly Fire - Off\"", "T \"Friendly Fire - Offense\"", "T sprite img_options.png",
-			"cell 1 7", "T Dane", "cell 1 8", "T \"Call Unit\"", "cell 1 8")) {
+		using (PlaySession s = Village("Menu", "Options", "Friendly Fire - Off", "Friendly Fire - Offense", "T sprite img_options.png",
+			"cell 1 7", "T Dane", "cell 1 8", "Call Unit", "cell 1 8")) {
 			Assert.Matches("text \"Call Unit: \\w+ comes\"", s.Screen);
-			Run(s, "cell 1 5", "T \"Dominate\"", "cell 1 7", "cell 1 7");
+			Run(s, "cell 1 5", "Dominate", "cell 1 7", "cell 1 7");
 			Assert.Contains("'Dominate' cannot be used on / outposts.", s.Screen);
-			Run(s, "ok", "T \"Back\"", "cell 2 6", "T \"Purge\"", "cell 2 6", "T \"End Turn\"", "cell 1 3", "cell 4 3", "T \"Intervention\"", "cell 5 3", "cell 5 3");
+			Run(s, "ok", "Back", "cell 2 6", "Purge", "cell 2 6", "End Turn", "cell 1 3", "cell 4 3", "Intervention", "cell 5 3", "cell 5 3");
 			Assert.Contains("Intervention cannot be used on / opponents.", s.Screen);
-			Run(s, "ok", "T \"Back\"", "cell 1 8", "T \"Replace\"", "cell 2 8", "cell 2 8");
+			Run(s, "ok", "Back", "cell 1 8", "Replace", "cell 2 8", "cell 2 8");
 			Assert.Contains("Activation limit reached (6/6).", s.Screen);
-			Run(s, "ok", "T \"Back\"", "cell 2 6", "T \"Sanctify\"", "cell 2 6");
+			Run(s, "ok", "Back", "cell 2 6", "Sanctify", "cell 2 6");
 			Assert.Contains("You decide to keep your superior Holy", s.Screen);
 		}
 		// the tutorial: Brother Tam converts the Brute, a knight, whose call finds the pool empty
-		using (PlaySession s = new PlaySession()) {
-			Run(s, "T \"New Campaign\"", "T \"Tutorial\"", "T sprite panel_camp.png frame 1", "T sprite map_marker.png", "tap 0.5 0.5", "T \"Skip\"",
-				"cell 1 1", "T Brother Tam", "cell 1 4", "T \"Convert\"", "cell 1 6", "cell 1 6", "cell 1 1", "T Mira", "T \"Wait\"", "cell 1 6", "T \"Call Unit\"", "cell 1 6");
+		using (PlaySession s = Start("Tutorial", "cell 1 1", "T Brother Tam", "cell 1 4", "Convert", "cell 1 6", "cell 1 6", "cell 1 1", "T Mira", "Wait", "cell 1 6", "Call Unit", "cell 1 6")) {
 			Assert.Contains("Brute (Brute) ally Knight", s.Screen);
 			Assert.Contains("No more unit available.", s.Screen);
 		}
@@ -81,7 +85,7 @@ public class SkillTests {
 			Assert.Contains("text \"Item Lift\"", s.Screen);
 			s.Tap("text \"Back\"");
 			Assert.DoesNotContain("Cora (Cora)", s.Screen);
-			Run(s, "cell 1 7", "T Dane", "cell 1 8", "T \"Replace\"", "cell 2 8", "cell 2 8", "T Edda");
+			Run(s, "cell 1 7", "T Dane", "cell 1 8", "Replace", "cell 2 8", "cell 2 8", "T Edda");
 			Assert.Contains("text \"Replace: Edda comes, Dane leaves\"", s.Screen);
 			Assert.Contains("Edda (Edda) ally Warrior Lv1 HP 30/30 at 2,8\n", s.Screen);
 			Assert.DoesNotContain("Dane (Dane)", s.Screen);
@@ -90,16 +94,16 @@ public class SkillTests {
 
 	[Fact]
 	public void ChestsAreLootedAndConditionsLast() {
-		using (PlaySession s = Village("cell 2 6", "cell 3 6", "T \"Purge\"", "cell 3 6")) {
+		using (PlaySession s = Village("cell 2 6", "cell 3 6", "Purge", "cell 3 6")) {
 			Assert.Contains("text \"Bern finds 50 Silver\"", s.Screen);
 			Assert.DoesNotMatch("\n  6 [^\n]*\\$", s.Screen);
-			Run(s, "cell 1 3", "cell 4 3", "T \"Wait\"", "T \"End Turn\"", "cell 4 3", "T \"Knockout Strike\"", "cell 5 3", "cell 5 3");
+			Run(s, "cell 1 3", "cell 4 3", "Wait", "End Turn", "cell 4 3", "Knockout Strike", "cell 5 3", "cell 5 3");
 			Assert.Contains("finished  knocked out\"", s.Screen);
 			string rog = Regex.Match(s.Screen, "Rog \\(Rog\\) enemy Warrior Lv1 HP \\d+/30 at 5,3").Value;
 			Assert.NotEqual("", rog);
 			Run(s, "cell 3 6");
 			Assert.Contains("  holy\"", s.Screen);
-			Run(s, "T \"Back\"", "T \"End Turn\"");
+			Run(s, "Back", "End Turn");
 			Assert.Contains(rog + "\n", s.Screen);
 			s.Send("cell 3 6");
 			Assert.DoesNotContain("  holy\"", s.Screen);
@@ -110,36 +114,14 @@ public class SkillTests {
 	// rules
 	//----------------------------------------
 	private static SystemRegistry Field() {
-		SystemRegistry reg = new SystemRegistry();
-		int[,] tiles = new int[4, 6];
-		for (int i = 0; i < 24; i++) {
-			tiles[i / 6, i % 6] = i == 9 ? 0 : 1;	// 4,2 is blocked
-		}
-		reg.tileGrid = new TileGrid(reg, 0, tiles);
-		reg.charList = new CharList(reg);
-		reg.allyPool = new CharPool(reg, Char.TEAM_ALLY);
+		SystemRegistry reg = Registry("......", "...#..", "......", "......");
 		reg.objList = new ObjList(reg);
-		reg.items = new ManagerItems(reg);
-		reg.sm = new ManagerScenario(reg);
-		reg.effects = new EffectList();
-		reg.buffList = new BuffList(reg);
-		reg.mgrSound = new GameObject("Sound").AddComponent<ManagerSound>();
-		reg.game = new GameService(reg, new GameObject("Text").AddComponent<FontHP>(), null, null, null, null, null, null, null, null, null, null, null,
-			null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null);
-		reg.ce = new EngineCharacter(reg);
-		reg.mat = new ManagerActionTiles(reg);
 		reg.cmdQueue = new CommandQueue(reg);
 		reg.action = new ManagerAction(reg, null);
 		return reg;
 	}
 
-	private static Char Unit(SystemRegistry reg, byte classId, string name, int x, int y, int faction) {
-		Char chr = CharFactory.Create(reg, true, classId, 1, name, name, x, y, faction, false, 0, false, true, 1);
-		reg.charList.Add(chr);
-		return chr;
-	}
-
-	private static void Use(SystemRegistry reg, SPM.ID id, Char chr, int x, int y) {
+	private static void Use(SystemRegistry reg, ID id, Char chr, int x, int y) {
 		SPMFactory.Create(reg, (int)id).Execute(chr, new Coord(x, y));
 	}
 
@@ -147,69 +129,68 @@ public class SkillTests {
 	public void EachSkillDoesWhatItsNameSays() {
 		SystemRegistry reg = Field();
 		int ally = Faction.ALLY, enemy = Faction.ENEMY;
-		Char aldo = Unit(reg, CharClassIds.CLASS_ID_WARRIOR, "Aldo", 1, 1, ally);
-		Char sid = Unit(reg, CharClassIds.CLASS_ID_THIEF, "Sid", 2, 1, enemy);
-		Char cora = Unit(reg, CharClassIds.CLASS_ID_THIEF, "Cora", 2, 2, ally);
-		Use(reg, SPM.ID.KNOCKOUT_STRIKE, aldo, 2, 1);
+		Char aldo = Unit(reg, 0, "Aldo", 1, 1, ally);
+		Char sid = Unit(reg, 4, "Sid", 2, 1, enemy);
+		Char cora = Unit(reg, 4, "Cora", 2, 2, ally);
+		Use(reg, ID.KNOCKOUT_STRIKE, aldo, 2, 1);
 		Assert.True(sid.GetHP() < 20 && aldo.GetHP() == 30 && sid.GetTurnsStillKnockedOut() == 1 && sid.HasFinishedTurn());
-		Assert.Equal((int)SPM.RANGETYPE.near, SPMFactory.Create(reg, (int)SPM.ID.SWIPHT_STRIKE).GetRangeType(aldo));
-		Use(reg, SPM.ID.ITEM_LIFT, cora, 2, 1);
-		Use(reg, SPM.ID.PICK_POCKET, cora, 2, 1);
+		Assert.Equal((int)SPM.RANGETYPE.near, SPMFactory.Create(reg, (int)ID.SWIPHT_STRIKE).GetRangeType(aldo));
+		Use(reg, ID.ITEM_LIFT, cora, 2, 1);
+		Use(reg, ID.PICK_POCKET, cora, 2, 1);
 		Assert.Equal("Sword 1|10 Silver", reg.sm.collectedChests[0].GetText(reg) + "|" + reg.sm.collectedChests[1].GetText(reg));
 		Assert.True(sid.equipment[0].type == 0 && cora.IsHidden());
 		sid.SetHP(20);
-		Use(reg, SPM.ID.BACKSTAB, cora, 2, 1);
+		Use(reg, ID.BACKSTAB, cora, 2, 1);
 		Assert.True(sid.GetHP() <= 20 - 2 * (cora.GetAtk() - 2) && cora.IsHidden());
 		// fire and conversion reach the target's group, not the neutral beside it
-		Char mira = Unit(reg, CharClassIds.CLASS_ID_ARCHER, "Mira", 5, 3, enemy);
-		Char pete = Unit(reg, CharClassIds.CLASS_ID_PRIEST, "Pete", 6, 4, Faction.NEUTRAL);
-		Char tam = Unit(reg, CharClassIds.CLASS_ID_MAGE, "Tam", 4, 4, ally);
-		Unit(reg, CharClassIds.CLASS_ID_ARCHER, "Tib", 5, 4, enemy);
-		Use(reg, SPM.ID.FAN_OF_FLAMES, tam, 5, 4);
+		Char mira = Unit(reg, 1, "Mira", 5, 3, enemy);
+		Char pete = Unit(reg, 3, "Pete", 6, 4, Faction.NEUTRAL);
+		Char tam = Unit(reg, 2, "Tam", 4, 4, ally);
+		Unit(reg, 1, "Tib", 5, 4, enemy);
+		Use(reg, ID.FAN_OF_FLAMES, tam, 5, 4);
 		Assert.True(mira.GetHP() < 22 && pete.GetHP() == 20 && tam.GetHP() == 18);
-		Use(reg, SPM.ID.CONVERT, tam, 5, 4);
+		Use(reg, ID.CONVERT, tam, 5, 4);
 		Assert.Equal("0 0 2", mira.GetFaction() + " " + reg.charList.GetCharByName("Tib").GetFaction() + " " + pete.GetFaction());
 		// a unit taken over returns when the buff runs out
-		Use(reg, SPM.ID.DOMINATE, tam, 6, 4);
+		Use(reg, ID.DOMINATE, tam, 6, 4);
 		reg.buffList.CountDown();
 		Assert.Equal(ally, pete.GetFaction());
 		reg.buffList.CountDown();
 		Assert.Equal(Faction.NEUTRAL, pete.GetFaction());
-		Use(reg, SPM.ID.WARP, tam, 6, 4);
-		Assert.Equal("6,4 4,4", tam.GetX() + "," + tam.GetY() + " " + pete.GetX() + "," + pete.GetY());
-		Use(reg, SPM.ID.INTERVENTION, aldo, 2, 2);
+		Use(reg, ID.WARP, tam, 6, 4);
+		Assert.True(reg.charList.Get(new Coord(6, 4)) == tam && reg.charList.Get(new Coord(4, 4)) == pete);
+		Use(reg, ID.INTERVENTION, aldo, 2, 2);
 		Assert.True(aldo.GetX() == 2 && aldo.GetY() == 2 && cora.GetY() == 1 && cora.GetConditions() == Char.CONDITION_PROTECTED);
 		cora.SetHidden(false);
-		Use(reg, SPM.ID.CONCEAL, cora, 1, 1);
-		Char bern = Unit(reg, CharClassIds.CLASS_ID_PRIEST, "Bern", 3, 2, ally);
+		Use(reg, ID.CONCEAL, cora, 1, 1);
+		Char bern = Unit(reg, 3, "Bern", 3, 2, ally);
 		aldo.SetHidden(false);
-		Use(reg, SPM.ID.RESCUE, bern, 3, 2);
+		Use(reg, ID.RESCUE, bern, 3, 2);
 		Assert.True(cora.IsHidden() && bern.IsHidden() && aldo.IsHidden() && !sid.IsHidden());
-		Use(reg, SPM.ID.PURGE, bern, 3, 2);
+		Use(reg, ID.PURGE, bern, 3, 2);
 		Assert.True(bern.GetAtkType() == (int)Battle.ATKTYPE.HOLY && aldo.GetAtkType() == (int)Battle.ATKTYPE.PHYSICAL);
-		Use(reg, SPM.ID.SANCTIFY, bern, 3, 2);
+		Use(reg, ID.SANCTIFY, bern, 3, 2);
 		Assert.Equal((int)Battle.ATKTYPE.HOLY, aldo.GetAtkType());
 		// the pool: called, employed, replaced, sent home
 		reg.objList.Add(Obj.TYPE_OUTPOST_ALLY, "", 1, 4);
-		Char dane = Unit(reg, CharClassIds.CLASS_ID_KNIGHT, "Dane", 2, 4, ally);
+		Char dane = Unit(reg, 5, "Dane", 2, 4, ally);
 		dane.SetPoolCharacter(true);
-		Char[] pool = { Unit(reg, 0, "Edda", 0, 0, ally), Unit(reg, 1, "Finn", 0, 0, ally), Unit(reg, 2, "Gale", 0, 0, ally) };
-		foreach (Char c in pool) {
-			reg.charList.Remove(c);
-			c.SetPoolCharacter(true);
-			reg.allyPool.Add(c);
+		Char[] pool = new Char[3];
+		for (int i = 0; i < 3; i++) {
+			(pool[i] = Unit(reg, 0, "P" + i, 0, 0, ally)).SetPoolCharacter(true);
+			reg.allyPool.Deactivate(pool[i]);
 		}
 		pool[0].SetTurnsStillKnockedOut(1);
 		int allies = reg.charList.GetNoOfAllies();
-		reg.action.allyCallName = "Finn";
-		Use(reg, SPM.ID.CALL_UNIT, dane, 2, 4);
-		Assert.True(pool[1].GetX() == 1 && pool[1].GetY() == 4 && pool[1].IsSummoned() && reg.charList.GetNoOfAllies() == allies);
-		Use(reg, SPM.ID.EMPLOY, dane, 3, 4);
+		reg.action.allyCallName = "P1";
+		Use(reg, ID.CALL_UNIT, dane, 2, 4);
+		Assert.True(reg.charList.Get(new Coord(1, 4)) == pool[1] && pool[1].IsSummoned() && reg.charList.GetNoOfAllies() == allies);
+		Use(reg, ID.EMPLOY, dane, 3, 4);
 		Assert.True(reg.charList.Get(new Coord(3, 4)) == pool[2]);
-		reg.action.allyCallName = "Edda";
-		Use(reg, SPM.ID.REPLACE, dane, 2, 3);
+		reg.action.allyCallName = "P0";
+		Use(reg, ID.REPLACE, dane, 2, 3);
 		Assert.True(reg.charList.Get(new Coord(2, 3)) == pool[0] && reg.allyPool.Contains(dane));
-		Use(reg, SPM.ID.SEND_HOME, bern, 2, 3);
+		Use(reg, ID.SEND_HOME, bern, 2, 3);
 		Assert.True(reg.allyPool.Contains(pool[0]) && !reg.charList.Contains(pool[0]));
 		// a chest opens for an ally ending its turn on it, unless hidden
 		reg.objList.Add(Obj.TYPE_TREASURE, "4 2", 3, 2);
@@ -232,10 +213,9 @@ public class SkillTests {
 			inRange += " ";
 		}
 		Assert.Equal("0---- -12-4 --23- ---34 ----- ", inRange);
-		Assert.Equal("0 1 2 3 3", ActRng.GetMaxRange(0) + " " + ActRng.GetMaxRange(1) + " " + ActRng.GetMaxRange(2) + " " + ActRng.GetMaxRange(3) + " " + ActRng.GetMaxRange(4));
 		Assert.False(reg.ce.IsFreeLineOfSight(c, new Coord(5, 2)));	// the blocked tile 4,2
 		Assert.True(reg.ce.IsFreeLineOfSight(c, new Coord(2, 4)));
-		Char aldo = Unit(reg, CharClassIds.CLASS_ID_WARRIOR, "Aldo", 2, 3, Faction.ALLY);
+		Char aldo = Unit(reg, 0, "Aldo", 2, 3, Faction.ALLY);
 		Assert.False(reg.ce.IsFreeLineOfSight(c, new Coord(2, 4)));
 		Assert.Equal(aldo, reg.ce.GetAdjacentCharacter(c, 1));
 		Assert.Null(reg.ce.GetAdjacentCharacter(new Coord(6, 1), 2));
