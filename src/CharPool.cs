@@ -79,7 +79,19 @@ public class CharPool : FlexList {
 		throw new System.NotImplementedException();
 	}
 
+	/// <summary>
+	/// Orders the units: 0 by class, 1 by level (highest first), else by name.
+	/// </summary>
 	public void ApplyCurrenSortAlgorithm(int algo) {
-		throw new System.NotImplementedException();
+		Sort(delegate(object a, object b) {
+			Char c1 = (Char)a, c2 = (Char)b;
+			if (algo == 0) {
+				return c1.GetClassId() <= c2.GetClassId();
+			}
+			if (algo == 1) {
+				return c1.GetLvl() >= c2.GetLvl();
+			}
+			return string.CompareOrdinal(c1.GetDisplayName(), c2.GetDisplayName()) <= 0;
+		});
 	}
 }

@@ -262,16 +262,57 @@ public class GameService {
 	//----------------------------------------
 	// items and army
 	//----------------------------------------
+	private Char charPanelChr;
+	private GUICallbackDelegate charPanelCallback;
+
 	public void ShowItemMerchant() {
-		throw new NotImplementedException();
+		panelItemManager.Show(mReg, CallbackItemPanel);
 	}
 
 	public void ShowEquipItem(Char chr) {
-		throw new NotImplementedException();
+		panelItemEquipping.Show(mReg, chr, CallbackItemPanel);
 	}
 
+	private void CallbackItemPanel(int result) {
+		ShowAllyCamp();
+	}
+
+	/// <summary>
+	/// The character panels of the unit under the cursor (a long tap on the battlefield).
+	/// </summary>
 	public void MenuActionCharacters() {
-		throw new NotImplementedException();
+		Char chr = mReg.charList.Get(mReg.cursor.GetXY());
+		if (chr == null) {
+			return;
+		}
+		bool flagHud = isHudInputActive;
+		isBattlefieldInputActive = false;
+		isHudInputActive = false;
+		ShowCharacterPanels(chr, delegate(int result) {
+			isBattlefieldInputActive = true;
+			isHudInputActive = flagHud;
+		});
+	}
+
+	/// <summary>
+	/// The stats panel of the unit first; its tabs switch panels, back calls the callback.
+	/// </summary>
+	public void ShowCharacterPanels(Char chr, GUICallbackDelegate callback) {
+		charPanelChr = chr;
+		charPanelCallback = callback;
+		CallbackCharacterPanel(1);
+	}
+
+	private void CallbackCharacterPanel(int result) {
+		if (result == 1) {
+			panelCharacterStats.Show(mReg, charPanelChr, CallbackCharacterPanel);
+		} else if (result == 2) {
+			panelCharacterInv.Show(mReg, charPanelChr, CallbackCharacterPanel);
+		} else if (result == 3) {
+			panelCharacterStatistics.Show(mReg, charPanelChr, CallbackCharacterPanel);
+		} else {
+			charPanelCallback(result);
+		}
 	}
 
 	//----------------------------------------

@@ -52,14 +52,88 @@ public class ManagerItems {
 			chr.equipment[item.slot].lvl = lvl;
 		}
 	}
+	/// <summary>
+	/// Green when the item is better than what the unit has in its slot, red when worse.
+	/// </summary>
 	public int GetAttributeDelatColor(Char chr, Item item) {
-		throw new System.NotImplementedException();
+		int gain = GetQualityGain(chr, item);
+		return gain > 0 ? FontColor.COLOR_POSITIVE : gain < 0 ? FontColor.COLOR_NEGATIVE : FontColor.COLOR_UTILITY;
 	}
+	/// <summary>
+	/// How the unit's attributes change with the item instead of its slot's item; empty for none.
+	/// </summary>
 	public string GetAttributeDeltaInfo(Char chr, Item item) {
-		throw new System.NotImplementedException();
+		Item old = GetEquippedItem(chr, item.slot);
+		return old == null ? GetItemInfo(item) : GetAttributesInfo(item.atk - old.atk, item.def - old.def, item.hp - old.hp, false);
 	}
+	/// <summary>
+	/// The unit whose slot the item improves most; null when it improves nobody's.
+	/// </summary>
 	public Char GetCharNameForItemImprovement(FlexList chars, Item item) {
-		throw new System.NotImplementedException();
+		Char best = null;
+		int bestGain = 0;
+		for (int i = 0; i < chars.Count; i++) {
+			int gain = GetQualityGain((Char)chars[i], item);
+			if (gain > bestGain) {
+				best = (Char)chars[i];
+				bestGain = gain;
+			}
+		}
+		return best;
+	}
+	public Item GetEquippedItem(Char chr, int slot) {
+		return GetItem(chr.equipment[slot].type, chr.equipment[slot].lvl);
+	}
+	private int GetQualityGain(Char chr, Item item) {
+		return GetItemQuality(item) - GetItemQuality(GetEquippedItem(chr, item.slot));
+	}
+	/// <summary>
+	/// Equips an item of the inventory; the unit's item of that slot goes into the inventory.
+	/// </summary>
+	public void AssignItem(Char chr, Item item) {
+		Item old = GetEquippedItem(chr, item.slot);
+		inventory.Remove(item);
+		EquipItem(chr, item.type, item.lvl);
+		if (old != null) {
+			inventory.Add(old);
+		}
+	}
+	/// <summary>
+	/// Equips the inventory's items where they improve the units most, until no item improves any.
+	/// </summary>
+	public void OptimizeEquipment(FlexList chars) {
+		while (true) {
+			Item bestItem = null;
+			Char bestChr = null;
+			int bestGain = 0;
+			foreach (Item item in inventory) {
+				Char chr = GetCharNameForItemImprovement(chars, item);
+				if (chr != null && GetQualityGain(chr, item) > bestGain) {
+					bestItem = item;
+					bestChr = chr;
+					bestGain = GetQualityGain(chr, item);
+				}
+			}
+			if (bestItem == null) {
+				return;
+			}
+			AssignItem(bestChr, bestItem);
+		}
+	}
+	public bool BuyItem(Item item) {
+		if (item.price > Char.GetSilver()) {
+			return false;
+		}
+		Char.SetSilver(Char.GetSilver() - item.price);
+		inventory.Add(GetItem(item.type, item.lvl));
+		return true;
+	}
+	/// <summary>
+	/// Brings SELL_PER_CENT of the price, rounded down as the sell list shows it.
+	/// </summary>
+	public void SellItem(Item item) {
+		inventory.Remove(item);
+		Char.SetSilver(Char.GetSilver() + item.price * GameConfiguration.SELL_PER_CENT / 100);
 	}
 	public Item GetItem(byte type, byte lvl) {
 		if (type == 0 || type >= NAMES.Length || lvl < 1) {
@@ -68,7 +142,12 @@ public class ManagerItems {
 		return new Item(NAMES[type] + " " + lvl, type, lvl, SLOTS[type], PRICES[type] * lvl, ATK[type] * lvl, DEF[type] * lvl, HP[type] * lvl, ATK_TYPES[type], lvl >= MAX_ITEM_LVL ? GameConfiguration.COLOR_PURPLE : FontColor.COLOR_UTILITY);
 	}
 	public string GetItemInfo(Item item) {
-		throw new System.NotImplementedException();
+		return GetAttributesInfo(item.atk, item.def, item.hp, item.atkType == (int)Battle.ATKTYPE.HOLY);
+	}
+	private static string GetAttributesInfo(int atk, int def, int hp, bool holy) {
+		string s = (atk != 0 ? " ATK " + atk.ToString("+0;-0") : "") + (def != 0 ? " DEF " + def.ToString("+0;-0") : "")
+			+ (hp != 0 ? " HP " + hp.ToString("+0;-0") : "") + (holy ? " Holy" : "");
+		return s.Trim();
 	}
 	public int GetItemQuality(Item item) {
 		if (item == null) {
@@ -89,10 +168,21 @@ public class ManagerItems {
 		}
 		return true;
 	}
+	/// <summary>
+	/// The inventory in a save: the number of items, then each item's type and level (bytes).
+	/// </summary>
 	public void LoadInventoryItems(BinaryReader br) {
-		throw new System.NotImplementedException();
+		inventory.Clear();
+		for (int i = br.ReadInt32(); i > 0; i--) {
+			byte type = br.ReadByte();
+			inventory.Add(GetItem(type, br.ReadByte()));
+		}
 	}
 	public void SaveInventoryItems(BinaryWriter bw) {
-		throw new System.NotImplementedException();
+		bw.Write(inventory.Count);
+		foreach (Item item in inventory) {
+			bw.Write(item.type);
+			bw.Write(item.lvl);
+		}
 	}
 }

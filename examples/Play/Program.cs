@@ -144,7 +144,7 @@ public static class Program {
 					if (UnityEngine.UI.InputField.focused == null) {
 						return "no input field has the focus";
 					}
-					UnityEngine.UI.InputField.focused.Type(line.Substring(line.IndexOf(' ') + 1));
+					UnityEngine.UI.InputField.focused.Type(line.Substring(line.IndexOf(' ') + 1).Replace("\\b", "\b"));
 					return null;
 				case "pause":
 					FrameLoop.Pause(true);

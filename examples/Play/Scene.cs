@@ -122,6 +122,14 @@ public static class Scene {
 		input.canvasObject.SetActive(false);
 		input.textHeader = Child<Text>(input.canvasObject.transform, "Header");
 		input.textContent = Child<InputField>(input.canvasObject.transform, "Content");
+		input.textHeader.rect = new Rect(0.2f, 0.3f, 0.6f, 0.05f);
+		input.textContent.rect = new Rect(0.2f, 0.36f, 0.6f, 0.06f);
+		UnityEngine.UI.Button ok = Child<UnityEngine.UI.Button>(input.canvasObject.transform, "OK");
+		ok.rect = new Rect(0.3f, 0.45f, 0.15f, 0.07f);
+		ok.onClick = input.OnClickOk;
+		UnityEngine.UI.Button cancel = Child<UnityEngine.UI.Button>(input.canvasObject.transform, "Cancel");
+		cancel.rect = new Rect(0.55f, 0.45f, 0.15f, 0.07f);
+		cancel.onClick = input.OnClickCancel;
 
 		controllerObject.SetActive(true);
 		return gc;

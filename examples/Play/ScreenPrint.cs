@@ -52,6 +52,18 @@ public static class ScreenPrint {
 				rows.Add(Row(sprite.GetX(), sprite.GetScreenY(), sprite.GetWidthInScreenSpace(), h,
 					"sprite " + sprite.imageName + " " + frame + name));
 			}
+			UnityEngine.UI.Text uiText = go.GetComponent<UnityEngine.UI.Text>();
+			if (uiText != null) {
+				rows.Add(Row(uiText.rect, "text \"" + uiText.text + "\""));
+			}
+			UnityEngine.UI.InputField input = go.GetComponent<UnityEngine.UI.InputField>();
+			if (input != null) {
+				rows.Add(Row(input.rect, "input \"" + input.text + "\"" + (input.isFocused ? " focused" : "")));
+			}
+			UnityEngine.UI.Button button = go.GetComponent<UnityEngine.UI.Button>();
+			if (button != null) {
+				rows.Add(Row(button.rect, "button \"" + go.name + "\""));
+			}
 			FontBasic font = go.GetComponent<FontBasic>();
 			if (font != null && IsShown(font.GetCamera(), font.GetY(), font.GetHeightInScreenSpace())) {
 				string text = string.Join(" / ", font.GetShownLines());
@@ -76,6 +88,10 @@ public static class ScreenPrint {
 			}
 		}
 		return sb.ToString();
+	}
+
+	private static KeyValuePair<float, string> Row(Rect r, string what) {
+		return Row(r.x, r.y, r.width, r.height, what);
 	}
 
 	private static KeyValuePair<float, string> Row(float x, float y, float w, float h, string what) {
