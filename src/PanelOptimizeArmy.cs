@@ -67,6 +67,7 @@ public class PanelOptimizeArmy : MonoBehaviour {
 					line += ", " + mReg.items.GetEquippedItem(chr, slot).name;
 				}
 			}
+			string focus = string.Empty;
 			while (chr.focus.GetPoints() > 0) {
 				int lowest = 0;
 				for (int e = 1; e < chr.focus.GetNoOfElements(); e++) {
@@ -77,7 +78,10 @@ public class PanelOptimizeArmy : MonoBehaviour {
 				if (chr.focus.Raise(lowest) == false) {
 					break;
 				}
-				line += ", focus " + PanelCharacterStats.GetFocusElementName(chr, lowest);
+				focus += ", " + PanelCharacterStats.GetFocusElementName(chr, lowest);
+			}
+			if (focus.Length > 0) {
+				line += ", focus " + focus.Substring(2);
 			}
 			if (line.Length > 0) {
 				changes += "^" + chr.GetDisplayName() + ": " + line.Substring(2);
