@@ -39,7 +39,7 @@ public class PanelCharacterStats : PanelCharacter {
 		for (int i = 0; i < MAX_ELEMENTS; i++) {
 			bool used = i < chr.focus.GetNoOfElements();
 			fontElements[i].gameObject.SetActive(used);
-			btnRaise[i].gameObject.SetActive(used && points > 0 && chr.focus.GetLevel(i) < CharFocus.MAX_LVL);
+			btnRaise[i].gameObject.SetActive(used && chr.IsAlly() && points > 0 && chr.focus.GetLevel(i) < CharFocus.MAX_LVL);
 			if (used) {
 				fontElements[i].SetText(GetFocusElementName(chr, i) + ": focus " + chr.focus.GetLevel(i) + "/" + CharFocus.MAX_LVL);
 			}
