@@ -2,17 +2,36 @@ using UnityEngine;
 
 /// <summary>
 /// The army's units, one row each. From the ally camp (MODE_ALLY_CAMP) a tapped unit may be
-/// released after a yes/no.
+/// released after a yes/no, or after "Details" its character panels shown.
 /// </summary>
 public class PanelCharPool : PanelUnitList {
 	public const int MODE_ALLY_CAMP = 0;
 
 	private int mode;
 	private Char chosen;
+	private Button btnDetails;
+	private bool flagDetails;
 
 	public void Show(SystemRegistry reg, GUICallbackDelegate cb, int mode) {
 		this.mode = mode;
+		if (btnDetails == null) {
+			btnDetails = reg.factory.CreateButton(reg, false);
+			btnDetails.transform.parent = gameObject.transform;
+			btnDetails.SetPosition(0.015f, 0.9f, -1f);
+		}
+		flagDetails = false;
+		btnDetails.SetText("Details");
+		btnDetails.gameObject.SetActive(mode == MODE_ALLY_CAMP);
 		Open(reg, cb);
+	}
+
+	override protected bool ButtonTapped(Vector3 pos) {
+		if (mode != MODE_ALLY_CAMP || !btnDetails.HitTest(pos)) {
+			return false;
+		}
+		flagDetails = !flagDetails;
+		btnDetails.SetText(flagDetails ? "Pick unit" : "Details");
+		return true;
 	}
 
 	override protected void Refresh() {
@@ -27,6 +46,12 @@ public class PanelCharPool : PanelUnitList {
 	override protected void RowChosen(int index) {
 		if (mode == MODE_ALLY_CAMP) {
 			chosen = mReg.allyPool.GetChar(index);
+			if (flagDetails) {
+				mReg.game.scrollListCamera.SetActive(false);
+				gameObject.SetActive(false);
+				mReg.game.ShowCharacterPanels(chosen, delegate(int result) { Show(mReg, callInputHandler, mode); });
+				return;
+			}
 			mReg.game.dlgYesNo.Show(mReg, "Release", "Release " + chosen.GetDisplayName() + "? The unit leaves your army for good.", CallbackRelease);
 		}
 	}

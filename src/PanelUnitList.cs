@@ -57,6 +57,13 @@ public class PanelUnitList : MonoBehaviour {
 	}
 
 	/// <summary>
+	/// A subclass's own button; true when the release hit it.
+	/// </summary>
+	virtual protected bool ButtonTapped(Vector3 pos) {
+		return false;
+	}
+
+	/// <summary>
 	/// Sets the texts at the top and the one an empty list shows, and empties the list.
 	/// </summary>
 	protected void SetHeader(string title, string info, string emptyText) {
@@ -115,6 +122,9 @@ public class PanelUnitList : MonoBehaviour {
 		if (mouseController.IsButtonReleased()) {
 			if (btnBack.HitTest(Input.mousePosition)) {
 				ReturnResult(-1);
+				return;
+			}
+			if (ButtonTapped(Input.mousePosition)) {
 				return;
 			}
 			ScrollListCamera scroll = mReg.game.scrollListCamera;

@@ -2,6 +2,123 @@ using System.IO;
 using Xunit;
 
 public class ItemTests {
+	private static PlaySession StartBorderWar() {
+		PlaySession s = new PlaySession();
+		s.Tap("text \"New Campaign\"");
+		s.Tap("text \"The Border War\"");
+		return s;
+	}
+
+	[Fact]
+	public void MerchantBuysAndSells() {
+		using (PlaySession s = StartBorderWar()) {
+			s.Tap("sprite panel_camp.png frame 2");
+			Assert.Contains("text \"Silver: 1000\"", s.Screen);
+			Assert.Contains("sprite up_down.png frame 0", s.Screen);
+			s.Tap("text \"Sword 3\"");
+			s.Tap("text \"Sword 3\"");
+			Assert.Contains("text \"Silver: 280\"", s.Screen);
+			Assert.Contains("text \"Sword 3\" dark grey", s.Screen);
+			s.Tap("text \"Sell\"");
+			Assert.Contains("text \"72\"", s.Screen);
+			s.Tap("text \"Sword 3\"");
+			Assert.Contains("text \"Silver: 352\"", s.Screen);
+			s.Tap("text \"Back\"");
+			Assert.Contains("text \"Victories: 0\"", s.Screen);
+			Assert.Contains("text \"Silver: 352\"", s.Screen);
+		}
+	}
+
+	[Fact]
+	public void EquipAssignsAnItemToAUnit() {
+		using (PlaySession s = StartBorderWar()) {
+			s.Tap("sprite panel_camp.png frame 2");
+			s.Tap("text \"Sword 3\"");
+			s.Tap("text \"Back\"");
+			s.Tap("sprite panel_camp.png frame 4");
+			Assert.Contains("text \"Equip for\"", s.Screen);
+			s.Tap("text \"Sword 3\"");
+			Assert.Contains("text \"Equip Sword 3 (ATK +6)\"", s.Screen);
+			Assert.Contains("text \"ATK +4\" green", s.Screen);
+			s.Tap("text \"Next\"");
+			Assert.Contains("text \"Page 2/2\"", s.Screen);
+			Assert.Contains("text \"13\"", s.Screen);
+			s.Tap("text \"Prev\"");
+			s.Tap("text \"Tam\"");
+			Assert.Contains("sprite dlg_yes.png", s.Screen);
+			s.Tap("text \"Back\"");
+			Assert.Contains("text \"Equipped\"", s.Screen);
+			Assert.Contains("text \"Staff 1\"", s.Screen);
+			Assert.Contains("text \"Obsolete\"", s.Screen);
+			s.Tap("text \"Back\"");
+			Assert.Contains("text \"Victories: 0\"", s.Screen);
+		}
+	}
+
+	[Fact]
+	public void TeamCheckSpendsFocusPointsAndPreparesTheTeam() {
+		using (PlaySession s = StartBorderWar()) {
+			Assert.Contains("sprite question_mark.png frame 2", s.Screen);
+			s.Tap("sprite panel_camp.png frame 5");
+			Assert.Contains("Mira: focus HP", s.Screen);
+			s.Tap("text \"OK\"");
+			Assert.Contains("sprite question_mark.png frame 0", s.Screen);
+		}
+	}
+
+	[Fact]
+	public void CharacterPanelsFromTheUnitsList() {
+		using (PlaySession s = StartBorderWar()) {
+			s.Tap("sprite panel_camp.png frame 0");
+			s.Tap("text \"Details\"");
+			s.Tap("Mira\"");
+			Assert.Contains("text \"Archer   Level 2\"", s.Screen);
+			Assert.Contains("sprite character_portraits_new.png frame 1", s.Screen);
+			Assert.Contains("text \"Focus points: 1\"", s.Screen);
+			s.Tap("text \"+\"");
+			Assert.Contains("text \"HP: focus 2/3\"", s.Screen);
+			Assert.Contains("text \"Focus points: 0\"", s.Screen);
+			s.Tap("text \"Items\"");
+			Assert.Contains("text \"Weapon: Bow 1 / ATK +2\"", s.Screen);
+			s.Tap("text \"Statistics\"");
+			Assert.Contains("Kills: 0", s.Screen);
+			s.Tap("text \"Back\"");
+			s.Tap("text \"Back\"");
+			s.Tap("sprite icon_menu.png");
+			s.Tap("text \"Options\"");
+			s.Tap("text \"Portraits - Off\"");
+			s.Tap("sprite img_options.png");
+			s.Tap("text \"New Campaign\"");
+			s.Tap("text \"The Border War\"");
+			s.Tap("sprite panel_camp.png frame 0");
+			s.Tap("text \"Details\"");
+			s.Tap("Mira\"");
+			Assert.Contains("sprite character_portraits.png frame 1", s.Screen);
+		}
+	}
+
+	[Fact]
+	public void RenamingAUnit() {
+		using (PlaySession s = StartBorderWar()) {
+			s.Tap("sprite panel_camp.png frame 0");
+			s.Tap("text \"Details\"");
+			s.Tap("Mira\"");
+			s.Tap("text \"Mira\"");
+			Assert.Contains("input \"Mira\" focused", s.Screen);
+			s.Send("type \\b");
+			s.Tap("button \"OK\"");
+			Assert.Contains("button \"OK\"", s.Screen);
+			s.Send("type Zed");
+			s.Tap("button \"Cancel\"");
+			Assert.Contains("text \"Mira\"", s.Screen);
+			s.Tap("text \"Mira\"");
+			s.Send("type Mirabel");
+			s.Tap("button \"OK\"");
+			Assert.DoesNotContain("button", s.Screen);
+			s.Tap("text \"Back\"");
+			Assert.Contains("Archer   Lv.2   Mirabel\"", s.Screen);
+		}
+	}
 	private static SystemRegistry NewRegistry() {
 		SystemRegistry reg = new SystemRegistry();
 		reg.items = new ManagerItems(reg);
