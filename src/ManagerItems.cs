@@ -174,8 +174,7 @@ public class ManagerItems {
 	public void LoadInventoryItems(BinaryReader br) {
 		inventory.Clear();
 		for (int i = br.ReadInt32(); i > 0; i--) {
-			byte type = br.ReadByte();
-			inventory.Add(GetItem(type, br.ReadByte()));
+			inventory.Add(GetItem(br.ReadByte(), br.ReadByte()));
 		}
 	}
 	public void SaveInventoryItems(BinaryWriter bw) {

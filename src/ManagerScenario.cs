@@ -209,7 +209,41 @@ public class ManagerScenario {
 					GetCampaignRecord().AddHirableMerc((byte)evt.GetNumber(), evt.GetCharName(), evt.GetCharName(), evt.GetCoord().GetX(), evt.GetCoord().GetY(), 0, false, false);
 					flagNewMercenaryAvailable = true;
 					break;
+				case GameEvent.ACTION_TALK_AFTER_POSITION_REACHED:
+				case GameEvent.ACTION_TALK:
+					evt.SetFired(!mReg.game.panelTalk.IsBusy() && (evt.GetActionType() == GameEvent.ACTION_TALK || IsPositionReached(evt)));
+					if (evt.IsFired()) {
+						mReg.game.panelTalk.StartDialog(mReg, evt.GetDataArray());
+					}
+					break;
+				case GameEvent.ACTION_SCEN_WON:
+					EndScenario(evt, evt.GetCharName().Length == 0 ? mReg.charList.GetNoOfFactionMembers(Faction.ENEMY) == 0 : mReg.charList.GetCharByName(evt.GetCharName()) == null, Scenario.STATE_VICTORY);
+					break;
+				case GameEvent.ACTION_SCEN_WON_AFTER_POSITION_REACHED:
+					EndScenario(evt, IsPositionReached(evt), Scenario.STATE_VICTORY);
+					break;
+				case GameEvent.ACTION_SCEN_LOSS_ALL_DEFEATED:
+					EndScenario(evt, mReg.charList.GetNoOfAllies() == 0, Scenario.STATE_DEFEAT);
+					break;
 			}
+		}
+	}
+
+	/// <summary>
+	/// The unit named (any ally when no name is given) stands on the event's tile.
+	/// </summary>
+	private bool IsPositionReached(GameEvent evt) {
+		Char chr = mReg.charList.Get(evt.GetCoord());
+		return chr != null && (evt.GetCharName().Length == 0 ? chr.IsAlly() : chr.GetFirstName().Equals(evt.GetCharName()));
+	}
+
+	/// <summary>
+	/// Won or lost once the condition holds; the event stays unfired until then.
+	/// </summary>
+	private void EndScenario(GameEvent evt, bool condition, int state) {
+		evt.SetFired(condition && scenarioState == Scenario.STATE_NEUTRAL);
+		if (evt.IsFired()) {
+			scenarioState = state;
 		}
 	}
 }
