@@ -93,10 +93,6 @@ public static class ScreenPrint {
 		return sb.ToString();
 	}
 
-<<<<<<< HEAD
-	private static KeyValuePair<float, string> Row(Rect r, string what) {
-		return Row(r.x, r.y, r.width, r.height, what);
-=======
 	private static char Letter(int i) {
 		return (char)(i < 26 ? 'A' + i : 'a' + i - 26);
 	}
@@ -164,7 +160,10 @@ public static class ScreenPrint {
 			}
 		}
 		return 0;
->>>>>>> main
+	}
+
+	private static KeyValuePair<float, string> Row(Rect r, string what) {
+		return Row(r.x, r.y, r.width, r.height, what);
 	}
 
 	private static KeyValuePair<float, string> Row(float x, float y, float w, float h, string what) {
