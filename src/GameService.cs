@@ -573,7 +573,9 @@ public class GameService {
 		bool flagHud = isHudInputActive;
 		isBattlefieldInputActive = false;
 		isHudInputActive = false;
+		panelHud.SetActive(false);
 		ShowCharacterPanels(chr, delegate(int result) {
+			panelHud.SetActive(true);
 			isBattlefieldInputActive = true;
 			isHudInputActive = flagHud;
 		});

@@ -24,7 +24,7 @@ public class ItemTests {
 			s.Tap("text \"Sword 3\"");
 			Assert.Contains("text \"Silver: 352\"", s.Screen);
 			s.Tap("text \"Back\"");
-			Assert.Contains("text \"Victories: 0\"", s.Screen);
+			Assert.Contains("sprite panel_camp.png", s.Screen);
 			Assert.Contains("text \"Silver: 352\"", s.Screen);
 		}
 	}
@@ -94,6 +94,24 @@ public class ItemTests {
 			s.Tap("text \"Details\"");
 			s.Tap("Mira\"");
 			Assert.Contains("sprite character_portraits.png frame 1", s.Screen);
+		}
+	}
+
+	[Fact]
+	public void CharacterPanelsByALongTapOnTheBattlefield() {
+		using (PlaySession s = new PlaySession()) {
+			s.Tap("text \"New Campaign\"");
+			s.Tap("text \"Tutorial\"");
+			s.Tap("sprite panel_camp.png frame 1");
+			s.Tap("sprite map_marker.png");
+			s.Send("tap 0.5 0.5");
+			s.Tap("text \"Skip\"");
+			s.Send("holdcell 8 3");
+			Assert.Contains("text \"Grub\" white", s.Screen);
+			Assert.DoesNotContain("End Turn", s.Screen);
+			s.Tap("text \"Back\"");
+			s.Send("cell 3 3");
+			Assert.Contains("text \"Attack\"", s.Screen);
 		}
 	}
 
