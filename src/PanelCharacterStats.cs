@@ -17,8 +17,7 @@ public class PanelCharacterStats : PanelCharacter {
 		if (element < CharFocus.NO_OF_ATTRIBUTES) {
 			return ATTRIBUTE_NAMES[element];
 		}
-		string id = ((SPM.ID)chr.GetSpec().skills[element - CharFocus.NO_OF_ATTRIBUTES]).ToString().Replace('_', ' ');
-		return System.Globalization.CultureInfo.InvariantCulture.TextInfo.ToTitleCase(id.ToLower());
+		return SPMFactory.Create(null, chr.GetSpec().skills[element - CharFocus.NO_OF_ATTRIBUTES]).GetName(chr);
 	}
 
 	protected override void CreateContent() {

@@ -5,15 +5,16 @@ using static BattleTests;
 using ID = SPM.ID;
 
 public class SkillTests {
-	// The Border War's "Border Village": Aldo 1,3, Mira 2,4, Tam (mage) 1,5, Bern (priest) 2,6, the ally
-	// outpost 1,7 and a chest of 50 silver at 3,6; Vex (enemy) at 6,5 beside the Mayor (neutral) at 6,6.
+	// "Border Village": Aldo 1,3, Mira 2,4, Tam (mage) 1,5, Bern (priest) 2,6, ally outpost 1,7, a chest
+	// (50 silver) 3,6; Vex (enemy) 6,5 beside the Mayor (neutral) 6,6. Camp steps may follow the campaign.
 	private static PlaySession Village(params string[] commands) {
 		return Start("The Border War", commands);
 	}
 
 	private static PlaySession Start(string campaign, params string[] commands) {
 		PlaySession s = new PlaySession();
-		Run(s, "New Campaign", campaign, "T sprite panel_camp.png frame 1", "T sprite map_marker.png", "tap 0.5 0.5", "Skip");
+		Run(s, ("New Campaign\n" + campaign).Split('\n'));
+		Run(s, "T sprite panel_camp.png frame 1", "T sprite map_marker.png", "tap 0.5 0.5", "Skip");
 		Run(s, commands);
 		return s;
 	}
@@ -56,10 +57,10 @@ public class SkillTests {
 			Run(s, "ok", "Back", "holdcell 1 7", "T Dane", "cell 1 8", "Employ", "cell 2 8", "cell 2 8");
 			Assert.Contains("Maximum of active allies reached / (6/6).", s.Screen);
 		}
-		// all skills work on anyone now; a unit called by a skill does not count as active
-		using (PlaySession s = Village("Menu", "Options", "Friendly Fire - Off", "Friendly Fire - Offense", "T sprite img_options.png",
-			"cell 1 7", "T Dane", "cell 1 8", "Call Unit", "cell 1 8")) {
-			Assert.Matches("text \"Call Unit: \\w+ comes\"", s.Screen);
+		// Dane's Call Unit at level 2 lets him choose; all skills work on anyone; called units are not active
+		using (PlaySession s = Start("The Border War\nT sprite panel_camp.png frame 0\nDetails\nT Dane\ntap 0.9 0.55\nBack\nBack", "Menu", "Options",
+			"Friendly Fire - Off", "Friendly Fire - Offense", "T sprite img_options.png", "cell 1 7", "T Dane", "cell 1 8", "Call Unit", "cell 1 8", "T Gale")) {
+			Assert.Contains("text \"Call Unit: Gale comes\"", s.Screen);
 			Run(s, "cell 1 5", "Dominate", "cell 1 7", "cell 1 7");
 			Assert.Contains("'Dominate' cannot be used on / outposts.", s.Screen);
 			Run(s, "ok", "Back", "cell 2 6", "Purge", "cell 2 6", "End Turn", "cell 1 3", "cell 4 3", "Intervention", "cell 5 3", "cell 5 3");
