@@ -27,15 +27,6 @@ public class CharList : FlexList {
 		return (Char)items[i];
 	}
 
-	public Char GetCharByName(string name) {
-		foreach (Char chr in items) {
-			if (chr.GetFirstName().Equals(name)) {
-				return chr;
-			}
-		}
-		return null;
-	}
-
 	/// <summary>
 	/// The active allies: units of the Ally faction not summoned by a skill.
 	/// </summary>

@@ -19,15 +19,6 @@ public class CharPool : FlexList {
 		return this;
 	}
 
-	public Char GetCharByName(string name) {
-		foreach (Char chr in items) {
-			if (chr.GetFirstName().Equals(name)) {
-				return chr;
-			}
-		}
-		return null;
-	}
-
 	/// <summary>
 	/// The rounded average level; 1 for an empty pool.
 	/// </summary>

@@ -30,6 +30,18 @@ public class FlexList : IEnumerable {
 		return (Char)items[index];
 	}
 
+	/// <summary>
+	/// In a list of units: the first one with that first name, or null.
+	/// </summary>
+	public Char GetCharByName(string name) {
+		foreach (Char chr in items) {
+			if (chr.GetFirstName().Equals(name)) {
+				return chr;
+			}
+		}
+		return null;
+	}
+
 	public int GetSize() {
 		return items.Count;
 	}
