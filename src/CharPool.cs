@@ -19,15 +19,6 @@ public class CharPool : FlexList {
 		return this;
 	}
 
-	public Char GetCharByName(string name) {
-		foreach (Char chr in items) {
-			if (chr.GetFirstName().Equals(name)) {
-				return chr;
-			}
-		}
-		return null;
-	}
-
 	/// <summary>
 	/// The rounded average level; 1 for an empty pool.
 	/// </summary>
@@ -75,11 +66,46 @@ public class CharPool : FlexList {
 		spawnProbability = p;
 	}
 
-	public void Deactivate(Char chr) {
-		throw new System.NotImplementedException();
+	/// <summary>
+	/// A unit of the pool enters the battlefield on the tile, ready to act; it counts as employed.
+	/// A summoned unit (called by a skill) does not count among the active allies.
+	/// </summary>
+	public void Activate(Char chr, int x, int y, bool summoned) {
+		Remove(chr);
+		chr.SetPoolCharacter(true);
+		chr.SetSummoned(summoned);
+		chr.SetFinishedTurn(false);
+		chr.SetHidden(false);
+		chr.SetXY(x, y);
+		chr.statEmployed++;
+		mReg.sm.GetCurrentScenarioStats().statEmployedAllies++;
+		mReg.charList.Add(chr);
 	}
 
+	/// <summary>
+	/// A unit leaves the battlefield; a unit of the pool goes back to it.
+	/// </summary>
+	public void Deactivate(Char chr) {
+		mReg.charList.Remove(chr);
+		if (chr.IsPoolCharacter()) {
+			chr.SetSummoned(false);
+			Add(chr);
+		}
+	}
+
+	/// <summary>
+	/// Orders the units: 0 by class, 1 by level (highest first), else by name.
+	/// </summary>
 	public void ApplyCurrenSortAlgorithm(int algo) {
-		throw new System.NotImplementedException();
+		Sort(delegate(object a, object b) {
+			Char c1 = (Char)a, c2 = (Char)b;
+			if (algo == 0) {
+				return c1.GetClassId() <= c2.GetClassId();
+			}
+			if (algo == 1) {
+				return c1.GetLvl() >= c2.GetLvl();
+			}
+			return string.CompareOrdinal(c1.GetDisplayName(), c2.GetDisplayName()) <= 0;
+		});
 	}
 }

@@ -416,6 +416,9 @@ public class GameService {
 		mReg.buffList.Clear();
 		foreach (Char chr in mReg.allyPool) {
 			chr.SetPoolCharacter(false);
+			chr.SetSummoned(false);
+			chr.SetHidden(false);
+			chr.RemoveCondition(Char.CONDITION_PROTECTED);
 			chr.SetTurnsStillKnockedOut(0);
 			chr.SetFinishedTurn(false);
 			chr.SetHP(chr.GetMaxHP());
@@ -526,8 +529,29 @@ public class GameService {
 		textUsedSPM.SetPosition(0.01f, 0.01f, -1f);
 	}
 
+	/// <summary>
+	/// A tapped ally outpost offers the pool's units, up to the limit of active allies.
+	/// </summary>
 	public void ShowCharPool(int team) {
-		throw new NotImplementedException();
+		if (mReg.charList.GetNoOfAllies() >= mReg.allyPool.GetMaxActiveFactionMembers()) {
+			ShowMessageBox("Info", "Maximum of active allies reached (" + mReg.charList.GetNoOfAllies() + "/" + mReg.allyPool.GetMaxActiveFactionMembers() + ").");
+			return;
+		}
+		SwitchOffBattlefield();
+		panelCharPool.Show(mReg, CallbackCharPoolOutpost, PanelCharPool.MODE_OUTPOST);
+	}
+
+	/// <summary>
+	/// The unit chosen stands on the outpost, selected; a cancel sends it back to the pool.
+	/// </summary>
+	private void CallbackCharPoolOutpost(int choice) {
+		SwitchOnBattlefield();
+		if (choice != -1) {
+			Char chr = mReg.allyPool.GetCharByName(mReg.action.allyCallName);
+			mReg.allyPool.Activate(chr, mReg.cursor.GetX(), mReg.cursor.GetY(), false);
+			chr.SetActionInvokedFromPool(true);
+			mReg.action.Execute(chr);
+		}
 	}
 
 	public void SwitchOffBattlefield() {
@@ -550,16 +574,59 @@ public class GameService {
 	//----------------------------------------
 	// items and army
 	//----------------------------------------
+	private Char charPanelChr;
+	private GUICallbackDelegate charPanelCallback;
+
 	public void ShowItemMerchant() {
-		throw new NotImplementedException();
+		panelItemManager.Show(mReg, CallbackItemPanel);
 	}
 
 	public void ShowEquipItem(Char chr) {
-		throw new NotImplementedException();
+		panelItemEquipping.Show(mReg, chr, CallbackItemPanel);
 	}
 
+	private void CallbackItemPanel(int result) {
+		ShowAllyCamp();
+	}
+
+	/// <summary>
+	/// The character panels of the unit under the cursor (a long tap on the battlefield).
+	/// </summary>
 	public void MenuActionCharacters() {
-		throw new NotImplementedException();
+		Char chr = mReg.charList.Get(mReg.cursor.GetXY());
+		if (chr == null) {
+			return;
+		}
+		bool flagHud = isHudInputActive;
+		isBattlefieldInputActive = false;
+		isHudInputActive = false;
+		panelHud.SetActive(false);
+		ShowCharacterPanels(chr, delegate(int result) {
+			panelHud.SetActive(true);
+			isBattlefieldInputActive = true;
+			isHudInputActive = flagHud;
+		});
+	}
+
+	/// <summary>
+	/// The stats panel of the unit first; its tabs switch panels, back calls the callback.
+	/// </summary>
+	public void ShowCharacterPanels(Char chr, GUICallbackDelegate callback) {
+		charPanelChr = chr;
+		charPanelCallback = callback;
+		CallbackCharacterPanel(1);
+	}
+
+	private void CallbackCharacterPanel(int result) {
+		if (result == 1) {
+			panelCharacterStats.Show(mReg, charPanelChr, CallbackCharacterPanel);
+		} else if (result == 2) {
+			panelCharacterInv.Show(mReg, charPanelChr, CallbackCharacterPanel);
+		} else if (result == 3) {
+			panelCharacterStatistics.Show(mReg, charPanelChr, CallbackCharacterPanel);
+		} else {
+			charPanelCallback(result);
+		}
 	}
 
 	//----------------------------------------

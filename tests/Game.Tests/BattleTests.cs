@@ -83,7 +83,7 @@ public class BattleTests {
 			s.Send("cell 3 3");
 			Assert.Contains("text \"Wait\"", s.Screen);
 			Assert.Contains("text \"Attack\"", s.Screen);
-			Assert.Contains("text \"KNOCKOUT STRIKE\"", s.Screen);
+			Assert.Contains("text \"Knockout Strike\"", s.Screen);
 			Assert.Contains("text \"Back\"", s.Screen);
 			// Old Pete blocks the way to 3,6
 			Assert.Contains("  6 C  .+ .  .+ .  .  .  $ \n", s.Screen);
@@ -224,7 +224,7 @@ public class BattleTests {
 	//----------------------------------------
 	// rules
 	//----------------------------------------
-	private static SystemRegistry Registry(params string[] rows) {
+	internal static SystemRegistry Registry(params string[] rows) {
 		SystemRegistry reg = new SystemRegistry();
 		int[,] tiles = new int[rows.Length, rows[0].Length];
 		for (int r = 0; r < rows.Length; r++) {
@@ -243,10 +243,11 @@ public class BattleTests {
 			null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null);
 		reg.ce = new EngineCharacter(reg);
 		reg.mat = new ManagerActionTiles(reg);
+		reg.buffList = new BuffList(reg);
 		return reg;
 	}
 
-	private static Char Unit(SystemRegistry reg, byte classId, string name, int x, int y, int faction) {
+	internal static Char Unit(SystemRegistry reg, byte classId, string name, int x, int y, int faction) {
 		Char chr = CharFactory.Create(reg, true, classId, 1, name, name, x, y, faction, false, 0, false, true, 1);
 		reg.charList.Add(chr);
 		return chr;
