@@ -6,15 +6,10 @@ public class BattleTests {
 	// The tutorial's "First Steps": Aldo at 3,3; Grub (the leader, an archer) boxed in at 8,3; Brute
 	// at 1,6; Old Pete (neutral) at 3,5; a pillar at 5,2.
 	private static PlaySession StartFirstSteps() {
-		PlaySession s = new PlaySession();
-		s.Tap("text \"New Campaign\"");
-		s.Tap("text \"Tutorial\"");
-		s.Tap("sprite panel_camp.png frame 1");
-		s.Tap("sprite map_marker.png");
-		return s;
+		return PlaySession.Camp("Tutorial").Taps("sprite panel_camp.png frame 1", "sprite map_marker.png");
 	}
 
-	private static PlaySession StartBattle() {
+	internal static PlaySession StartBattle() {
 		PlaySession s = StartFirstSteps();
 		s.Send("tap 0.5 0.5");
 		s.Tap("text \"Skip\"");

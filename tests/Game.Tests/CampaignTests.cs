@@ -2,13 +2,6 @@ using UnityEngine;
 using Xunit;
 
 public class CampaignTests {
-	private static PlaySession StartBorderWar() {
-		PlaySession s = new PlaySession();
-		s.Tap("text \"New Campaign\"");
-		s.Tap("text \"The Border War\"");
-		return s;
-	}
-
 	[Fact]
 	public void NewCampaignListsTheCampaignsAndStartsTheChosenOne() {
 		using (PlaySession s = new PlaySession()) {
@@ -24,7 +17,7 @@ public class CampaignTests {
 
 	[Fact]
 	public void AllyCampShowsTheCampaignState() {
-		using (PlaySession s = StartBorderWar()) {
+		using (PlaySession s = PlaySession.Camp()) {
 			foreach (string t in new[] { "Victories: 0", "Defeats: 0", "Retreats: 0", "Silver: 1000", "Play Time 0:00" }) {
 				Assert.Contains("text \"" + t + "\"", s.Screen);
 			}
@@ -41,7 +34,7 @@ public class CampaignTests {
 
 	[Fact]
 	public void MainMenuButtonReturnsToTheMainMenu() {
-		using (PlaySession s = StartBorderWar()) {
+		using (PlaySession s = PlaySession.Camp()) {
 			s.Tap("sprite panel_camp.png frame 3");
 			s.Tap("text \"Priest   Lv.1   Xavi\"");
 			s.Tap("\"Yes\"");
@@ -90,7 +83,7 @@ public class CampaignTests {
 
 	[Fact]
 	public void MercenaryMarketHiresWhileTheSilverLasts() {
-		using (PlaySession s = StartBorderWar()) {
+		using (PlaySession s = PlaySession.Camp()) {
 			s.Tap("sprite panel_camp.png frame 3");
 			Assert.Contains("text \"Mercenary Market\"", s.Screen);
 			Assert.Contains("text \"Knight   Lv.3   Wulf\"", s.Screen);
@@ -116,7 +109,7 @@ public class CampaignTests {
 
 	[Fact]
 	public void MapListsTheScenariosAndStartsTheTappedOne() {
-		using (PlaySession s = StartBorderWar()) {
+		using (PlaySession s = PlaySession.Camp()) {
 			s.Tap("sprite panel_camp.png frame 1");
 			Assert.Contains("sprite map_bor.png", s.Screen);
 			Assert.Contains("text \"1\" white", s.Screen);

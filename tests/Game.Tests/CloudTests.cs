@@ -39,6 +39,30 @@ public class CloudTests {
 	}
 
 	[Fact]
+	public void CloudSlotsAreSavedLoadedAndDeletedOnTheSaveScreen() {
+		string data = PlaySession.NewDataDir();
+		string slot = Path.Combine(data, "icloud", "tactics_maiden_icloud1.sav");
+		using (PlaySession s = PlaySession.Camp("The Border War", data, "IPhonePlayer").Taps("sprite icon_save.png", "Cloud", "[ Empty ]")) {
+			Assert.Contains("text \"#1   Won: 0   Silver: 1000", s.Screen);
+			Assert.True(File.Exists(slot));
+			s.Taps("Cancel", "sprite panel_camp.png frame 3", "Priest   Lv.1   Xavi", "\"Yes\"", "Back", "sprite icon_load.png", "Cloud", "#1 ");
+			Assert.Contains("text \"Silver: 1000\"", s.Screen);
+			s.Taps("sprite icon_load.png", "Cloud", "Delete", "#1 ", "\"Yes\"");
+			Assert.False(File.Exists(slot));
+		}
+		string remote = PlaySession.NewDataDir(), local = PlaySession.NewDataDir();
+		DropboxService service = new DropboxService(0, remote);
+		string url = "http://127.0.0.1:" + service.port;
+		using (PlaySession s = PlaySession.Camp("The Border War", local, "Android", "--dropbox", url).Taps("sprite icon_save.png", "Cloud", "[ Empty ]")) {
+		}
+		Assert.True(File.Exists(Path.Combine(local, SLOT1)));
+		using (new PlaySession(local, "Android", "--dropbox", url)) {
+		}
+		Assert.True(File.Exists(Path.Combine(remote, SLOT1)));
+		service.Stop();
+	}
+
+	[Fact]
 	public void DeletingACloudSlotRemovesTheLocalAndTheRemoteCopy() {
 		string remote = PlaySession.NewDataDir();
 		DropboxService service = new DropboxService(0, remote);

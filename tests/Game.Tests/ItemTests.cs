@@ -2,16 +2,9 @@ using System.IO;
 using Xunit;
 
 public class ItemTests {
-	private static PlaySession StartBorderWar() {
-		PlaySession s = new PlaySession();
-		s.Tap("text \"New Campaign\"");
-		s.Tap("text \"The Border War\"");
-		return s;
-	}
-
 	[Fact]
 	public void MerchantBuysAndSells() {
-		using (PlaySession s = StartBorderWar()) {
+		using (PlaySession s = PlaySession.Camp()) {
 			s.Tap("sprite panel_camp.png frame 2");
 			Assert.Contains("text \"Silver: 1000\"", s.Screen);
 			Assert.Contains("sprite up_down.png frame 0", s.Screen);
@@ -31,7 +24,7 @@ public class ItemTests {
 
 	[Fact]
 	public void EquipAssignsAnItemToAUnit() {
-		using (PlaySession s = StartBorderWar()) {
+		using (PlaySession s = PlaySession.Camp()) {
 			s.Tap("sprite panel_camp.png frame 2");
 			s.Tap("text \"Sword 3\"");
 			s.Tap("text \"Back\"");
@@ -57,7 +50,7 @@ public class ItemTests {
 
 	[Fact]
 	public void TeamCheckSpendsFocusPointsAndPreparesTheTeam() {
-		using (PlaySession s = StartBorderWar()) {
+		using (PlaySession s = PlaySession.Camp()) {
 			Assert.Contains("sprite question_mark.png frame 2", s.Screen);
 			s.Tap("sprite panel_camp.png frame 5");
 			Assert.Contains("Mira: focus HP", s.Screen);
@@ -68,7 +61,7 @@ public class ItemTests {
 
 	[Fact]
 	public void CharacterPanelsFromTheUnitsList() {
-		using (PlaySession s = StartBorderWar()) {
+		using (PlaySession s = PlaySession.Camp()) {
 			s.Tap("sprite panel_camp.png frame 0");
 			s.Tap("text \"Details\"");
 			s.Tap("Mira\"");
@@ -117,7 +110,7 @@ public class ItemTests {
 
 	[Fact]
 	public void RenamingAUnit() {
-		using (PlaySession s = StartBorderWar()) {
+		using (PlaySession s = PlaySession.Camp()) {
 			s.Tap("sprite panel_camp.png frame 0");
 			s.Tap("text \"Details\"");
 			s.Tap("Mira\"");

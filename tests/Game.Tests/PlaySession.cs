@@ -35,6 +35,23 @@ public class PlaySession : IDisposable {
 		Screen = ReadScreen();
 	}
 
+	/// <summary>
+	/// A new start through New Campaign into the camp of the campaign.
+	/// </summary>
+	public static PlaySession Camp(string campaign = "The Border War", string dataDir = null, string platform = "Android", params string[] options) {
+		return new PlaySession(dataDir, platform, options).Taps("New Campaign", campaign);
+	}
+
+	/// <summary>
+	/// Taps each in turn: a "sprite ..." or a quoted name as it is, else the text starting so.
+	/// </summary>
+	public PlaySession Taps(params string[] what) {
+		foreach (string w in what) {
+			Tap(w.StartsWith("sprite") || w.StartsWith("\"") ? w : "text \"" + w);
+		}
+		return this;
+	}
+
 	public static string NewDataDir() {
 		string dir = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(dir);

@@ -5,25 +5,6 @@ using UnityEngine;
 using Xunit;
 
 public class SaveTests {
-	// taps each element in turn: a sprite, a quoted name, or else the text starting so
-	private static PlaySession Taps(PlaySession s, params string[] what) {
-		foreach (string w in what) {
-			s.Tap(w.StartsWith("sprite") || w.StartsWith("\"") ? w : "text \"" + w);
-		}
-		return s;
-	}
-
-	private static PlaySession Camp(string dir = null, string campaign = "The Border War") {
-		return Taps(new PlaySession(dir), "New Campaign", campaign);
-	}
-
-	// the tutorial's first battle, turn 1: Aldo at 3,3
-	private static PlaySession Battle() {
-		PlaySession s = Taps(Camp(null, "Tutorial"), "sprite panel_camp.png frame 1", "sprite map_marker.png");
-		s.Send("tap 0.5 0.5");
-		return Taps(s, "Skip");
-	}
-
 	private static string Aldo(PlaySession s) {
 		string line = Regex.Match(s.Screen, "A Aldo [^\n]* HP [^\n]*").Value;
 		Assert.NotEmpty(line);
@@ -32,38 +13,38 @@ public class SaveTests {
 
 	[Fact]
 	public void SavingFromTheCampListsTheNewSaveAndAsksBeforeOverwriting() {
-		using (PlaySession s = Taps(Camp(), "sprite icon_save.png", "[ Empty ]")) {
+		using (PlaySession s = PlaySession.Camp().Taps("sprite icon_save.png", "[ Empty ]")) {
 			Assert.Contains("text \"#1   Won: 0   Silver: 1000   ", s.Screen);
 			Assert.Contains("text \"The Border War - Play Time 0:00 - Min. difficulty: ", s.Screen);
-			Taps(s, "#1 ");
+			s.Taps("#1 ");
 			Assert.Contains("text \"Overwrite this save?\"", s.Screen);
-			Taps(s, "\"Yes\"");
+			s.Taps("\"Yes\"");
 			Assert.Contains("text \"#2   Won: 0", s.Screen);
 			Assert.DoesNotContain("#1", s.Screen);
-			Taps(s, "Cancel");
+			s.Taps("Cancel");
 			Assert.Contains("text \"Victories: 0\"", s.Screen);
 		}
 	}
 
 	[Fact]
 	public void LoadingRestoresTheCampAndFromTheMainMenuTheBattlefieldSavedThere() {
-		using (PlaySession s = Taps(Camp(), "sprite icon_save.png", "[ Empty ]", "Cancel", "sprite panel_camp.png frame 3",
+		using (PlaySession s = PlaySession.Camp().Taps("sprite icon_save.png", "[ Empty ]", "Cancel", "sprite panel_camp.png frame 3",
 				"Priest   Lv.1   Xavi", "\"Yes\"", "Back", "sprite icon_load.png")) {
 			Assert.DoesNotContain("[ Empty ]", s.Screen);
-			Taps(s, "#1 ");
+			s.Taps("#1 ");
 			Assert.Contains("text \"Silver: 1000\"", s.Screen);
 		}
 		string dir, aldo;
-		using (PlaySession s = Taps(Battle(), "End Turn")) {
+		using (PlaySession s = BattleTests.StartBattle().Taps("End Turn")) {
 			dir = s.DataDir;
 			s.Send("cell 4 4");
 			aldo = Aldo(s);
-			Taps(s, "Menu", "Save", "[ Empty ]");
+			s.Taps("Menu", "Save", "[ Empty ]");
 			Assert.Contains("text \"Tutorial - Play Time 0:00", s.Screen);
-			Taps(s, "Cancel");
+			s.Taps("Cancel");
 			Assert.Contains("battlefield 8x6, turn 2, your turn", s.Screen);
 		}
-		using (PlaySession s = Taps(new PlaySession(dir), "Load Game", "#1 ")) {
+		using (PlaySession s = new PlaySession(dir).Taps("Load Game", "#1 ")) {
 			Assert.Contains("battlefield 8x6, turn 2, your turn, cursor 4,4", s.Screen);
 			Assert.Contains(aldo, s.Screen);
 			Assert.Contains("music: game_music_battle", s.Screen);
@@ -72,9 +53,9 @@ public class SaveTests {
 
 	[Fact]
 	public void DeletingASaveAsksAndRemovesItsFile() {
-		using (PlaySession s = Taps(Camp(), "sprite icon_save.png", "[ Empty ]", "[ Empty ]", "Delete", "#1 ")) {
+		using (PlaySession s = PlaySession.Camp().Taps("sprite icon_save.png", "[ Empty ]", "[ Empty ]", "Delete", "#1 ")) {
 			Assert.Contains("text \"Delete this save?\"", s.Screen);
-			Taps(s, "\"Yes\"");
+			s.Taps("\"Yes\"");
 			Assert.DoesNotContain("#1", s.Screen);
 			Assert.Contains("text \"#2 ", s.Screen);
 			Assert.False(File.Exists(Path.Combine(s.DataDir, "game1.sav")));
@@ -84,16 +65,16 @@ public class SaveTests {
 	[Fact]
 	public void AutosavesReplayTheScenarioAndWithScumLoadingTheTurn() {
 		string dir, aldo;
-		using (PlaySession s = Taps(Battle(), "Menu", "Options", "Scum Loading - Off", "sprite img_options.png", "End Turn")) {
+		using (PlaySession s = BattleTests.StartBattle().Taps("Menu", "Options", "Scum Loading - Off", "sprite img_options.png", "End Turn")) {
 			dir = s.DataDir;
 			aldo = Aldo(s);
 		}
-		using (PlaySession s = Taps(new PlaySession(dir), "Load Game", "autosave: Replay turn.   Won: 0   Silver: 1000\"")) {
+		using (PlaySession s = new PlaySession(dir).Taps("Load Game", "autosave: Replay turn.   Won: 0   Silver: 1000\"")) {
 			Assert.Contains("turn 2, your turn", s.Screen);
 			Assert.Contains(aldo, s.Screen);
-			Taps(s, "Menu", "Options", "Scum Loading - On", "sprite img_options.png", "Menu", "Load");
+			s.Taps("Menu", "Options", "Scum Loading - On", "sprite img_options.png", "Menu", "Load");
 			Assert.DoesNotContain("Replay turn", s.Screen);
-			Taps(s, "autosave: Replay last scenario.   Won: 0   Silver: 1000\"");
+			s.Taps("autosave: Replay last scenario.   Won: 0   Silver: 1000\"");
 			Assert.Contains("text \"Victories: 0\"", s.Screen);
 			Assert.DoesNotContain("battlefield", s.Screen);
 		}
@@ -102,16 +83,16 @@ public class SaveTests {
 	[Fact]
 	public void QuittingByTheBackKeyOffersContinueUnlessTheSuspensionSaveIsUnreadable() {
 		string dir;
-		using (PlaySession s = Battle()) {
+		using (PlaySession s = BattleTests.StartBattle()) {
 			dir = s.DataDir;
 			s.Send("back");
-			Taps(s, "\"Yes\"");
+			s.Taps("\"Yes\"");
 		}
-		using (PlaySession s = Taps(new PlaySession(dir), "Continue")) {
+		using (PlaySession s = new PlaySession(dir).Taps("Continue")) {
 			Assert.Contains("battlefield 8x6, turn 1, your turn, cursor 3,3", s.Screen);
 		}
 		File.WriteAllText(Path.Combine(dir, "suspension.sav"), "broken");
-		using (PlaySession s = Taps(new PlaySession(dir), "Continue")) {
+		using (PlaySession s = new PlaySession(dir).Taps("Continue")) {
 			Assert.Contains("text \"New Campaign\"", s.Screen);
 			Assert.DoesNotContain("Continue", s.Screen);
 		}
@@ -123,12 +104,12 @@ public class SaveTests {
 	[Fact]
 	public void TheSavesListSurvivesARestartWithItsRunningNumbers() {
 		string dir;
-		using (PlaySession s = Taps(Camp(), "sprite icon_save.png", "[ Empty ]", "[ Empty ]")) {
+		using (PlaySession s = PlaySession.Camp().Taps("sprite icon_save.png", "[ Empty ]", "[ Empty ]")) {
 			dir = s.DataDir;
 		}
-		using (PlaySession s = Taps(Camp(dir), "sprite icon_save.png")) {
+		using (PlaySession s = PlaySession.Camp("The Border War", dir).Taps("sprite icon_save.png")) {
 			Assert.Matches("\\[ Empty \\][^#]*#2   [^#]*The Border War[^#]*#1   ", s.Screen);
-			Taps(s, "[ Empty ]");
+			s.Taps("[ Empty ]");
 			Assert.Contains("text \"#3   Won: 0", s.Screen);
 		}
 	}
