@@ -48,7 +48,7 @@ public static class ScreenPrint {
 				int[] seq = sprite.GetFrameSequence();
 				string frame = seq.Length == 1 ? "frame " + sprite.GetFrame() : "frames " + string.Join(",", seq);
 				float h = sprite.GetHeightInScreenSpace() * sprite.GetFillRate();
-				string name = go.name == sprite.imageName ? string.Empty : " \"" + go.name + "\"";
+				string name = go.name.EndsWith(".png") ? string.Empty : " \"" + go.name + "\"";
 				rows.Add(Row(sprite.GetX(), sprite.GetScreenY(), sprite.GetWidthInScreenSpace(), h,
 					"sprite " + sprite.imageName + " " + frame + name));
 			}
