@@ -39,18 +39,16 @@ public abstract class PanelCharacter : MonoBehaviour {
 	}
 
 	private void CreateEntries() {
-		ScreenSprite background = mReg.factory.CreateScreenSpriteTiled(mReg, mReg.game.orthoCamera, "bg_tile_non_fight.png", 7, 5);
-		background.transform.parent = gameObject.transform;
-		background.SetPosition(-0.005f, 0, 0);
+		mReg.factory.CreateBackground(mReg, mReg.game.orthoCamera, gameObject.transform);
 		spritePortrait = mReg.factory.CreateScreenSprite(mReg, mReg.game.orthoCamera, 7, 7, GetPortraitImage(), 1f);
 		spritePortrait.transform.parent = gameObject.transform;
 		spritePortrait.SetPosition(0.03f, 0.03f, -1f);
 		fontName = CreateFont(1.3f, 0.15f, 0.04f);
 		fontClass = CreateFont(1f, 0.15f, 0.11f);
 		for (int i = 0; i < TABS.Length; i++) {
-			tabs[i] = CreateButton(TABS[i], 0.015f + i * 0.145f, 0.9f);
+			tabs[i] = mReg.factory.CreateButton(mReg, gameObject.transform, TABS[i], 0.015f + i * 0.145f, 0.9f);
 		}
-		btnBack = CreateButton("Back", 0.86f, 0.9f);
+		btnBack = mReg.factory.CreateButton(mReg, gameObject.transform, "Back", 0.86f, 0.9f);
 		CreateContent();
 	}
 
@@ -59,14 +57,6 @@ public abstract class PanelCharacter : MonoBehaviour {
 		font.transform.parent = gameObject.transform;
 		font.SetPosition(x, y, -1f);
 		return font;
-	}
-
-	protected Button CreateButton(string text, float x, float y) {
-		Button button = mReg.factory.CreateButton(mReg, false);
-		button.transform.parent = gameObject.transform;
-		button.SetPosition(x, y, -1f);
-		button.SetText(text);
-		return button;
 	}
 
 	protected abstract void CreateContent();

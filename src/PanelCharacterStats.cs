@@ -26,7 +26,7 @@ public class PanelCharacterStats : PanelCharacter {
 		fontPoints = CreateFont(1f, 0.45f, 0.25f);
 		for (int i = 0; i < MAX_ELEMENTS; i++) {
 			fontElements[i] = CreateFont(1f, 0.45f, 0.335f + i * 0.07f);
-			btnRaise[i] = CreateButton("+", 0.84f, 0.32f + i * 0.07f);
+			btnRaise[i] = mReg.factory.CreateButton(mReg, gameObject.transform, "+", 0.84f, 0.32f + i * 0.07f);
 		}
 	}
 

@@ -35,15 +35,6 @@ public class PanelHud : MonoBehaviour {
 		return font;
 	}
 
-	private Button NewButton(string text, float y) {
-		Button button = mReg.factory.CreateButton(mReg, false);
-		button.transform.parent = transform;
-		button.name = "Button " + text;
-		button.SetText(text);
-		button.SetPosition(GameConfiguration.BUTTON_RIGHT_X, y, -1f);
-		return button;
-	}
-
 	public void Init(SystemRegistry reg) {
 		mReg = reg;
 		fontChar = NewFont(0.01f, 0.93f);
@@ -55,10 +46,10 @@ public class PanelHud : MonoBehaviour {
 		fontSPM = NewFont(0.875f, 0.75f);
 		fontSPMText = fontSPM.gameObject;
 		fontSPMText.SetActive(false);
-		btnEndTurn = NewButton("End Turn", 0.1f);
-		btnBack = NewButton("Back", GameConfiguration.BUTTON_RIGHT_Y);
-		btnMenu = NewButton("Menu", GameConfiguration.BUTTON_RIGHT_Y);
-		menuButtons = new Button[] { NewButton("Save", 0.1f), NewButton("Load", 0.19f), NewButton("Options", 0.28f), NewButton("Retreat", 0.37f) };
+		btnEndTurn = mReg.factory.CreateButton(mReg, transform, "End Turn", GameConfiguration.BUTTON_RIGHT_X, 0.1f);
+		btnBack = mReg.factory.CreateButton(mReg, transform, "Back", GameConfiguration.BUTTON_RIGHT_X, GameConfiguration.BUTTON_RIGHT_Y);
+		btnMenu = mReg.factory.CreateButton(mReg, transform, "Menu", GameConfiguration.BUTTON_RIGHT_X, GameConfiguration.BUTTON_RIGHT_Y);
+		menuButtons = new Button[] { mReg.factory.CreateButton(mReg, transform, "Save", GameConfiguration.BUTTON_RIGHT_X, 0.1f), mReg.factory.CreateButton(mReg, transform, "Load", GameConfiguration.BUTTON_RIGHT_X, 0.19f), mReg.factory.CreateButton(mReg, transform, "Options", GameConfiguration.BUTTON_RIGHT_X, 0.28f), mReg.factory.CreateButton(mReg, transform, "Retreat", GameConfiguration.BUTTON_RIGHT_X, 0.37f) };
 	}
 
 	public void SetActive(bool flag) {

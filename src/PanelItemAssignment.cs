@@ -37,9 +37,7 @@ public class PanelItemAssignment : MonoBehaviour {
 	}
 
 	private void CreateEntries() {
-		ScreenSprite background = mReg.factory.CreateScreenSpriteTiled(mReg, mReg.game.orthoCamera, "bg_tile_non_fight.png", 7, 5);
-		background.transform.parent = gameObject.transform;
-		background.SetPosition(-0.005f, 0, 0);
+		mReg.factory.CreateBackground(mReg, mReg.game.orthoCamera, gameObject.transform);
 		fontTitle = mReg.factory.CreateScreenFont(mReg, mReg.game.orthoCamera, 1f);
 		fontTitle.transform.parent = gameObject.transform;
 		fontTitle.SetPosition(0.015f, 0.03f, -1f);
@@ -49,17 +47,9 @@ public class PanelItemAssignment : MonoBehaviour {
 			entries[i] = new ItemAssignEntry(mReg, gameObject);
 			entries[i].Init(i, null, item);
 		}
-		btnPrev = CreateButton("Prev", 0.015f);
-		btnNext = CreateButton("Next", 0.16f);
-		btnBack = CreateButton("Back", 0.86f);
-	}
-
-	private Button CreateButton(string text, float x) {
-		Button button = mReg.factory.CreateButton(mReg, false);
-		button.transform.parent = gameObject.transform;
-		button.SetPosition(x, 0.9f, -1f);
-		button.SetText(text);
-		return button;
+		btnPrev = mReg.factory.CreateButton(mReg, gameObject.transform, "Prev", 0.015f, 0.9f);
+		btnNext = mReg.factory.CreateButton(mReg, gameObject.transform, "Next", 0.16f, 0.9f);
+		btnBack = mReg.factory.CreateButton(mReg, gameObject.transform, "Back", 0.86f, 0.9f);
 	}
 
 	private int GetNoOfPages() {

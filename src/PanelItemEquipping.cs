@@ -34,17 +34,12 @@ public class PanelItemEquipping : MonoBehaviour {
 	}
 
 	private void CreateEntries() {
-		ScreenSprite background = mReg.factory.CreateScreenSpriteTiled(mReg, mReg.game.orthoCamera, "bg_tile_non_fight.png", 7, 5);
-		background.transform.parent = gameObject.transform;
-		background.SetPosition(-0.005f, 0, 0);
+		mReg.factory.CreateBackground(mReg, mReg.game.orthoCamera, gameObject.transform);
 		FontBasic fontTitle = mReg.factory.CreateScreenFont(mReg, mReg.game.orthoCamera, 1.2f);
 		fontTitle.transform.parent = gameObject.transform;
 		fontTitle.SetText("Equip Items");
 		fontTitle.SetPosition(0.015f, 0.04f, -1f);
-		btnBack = mReg.factory.CreateButton(mReg, false);
-		btnBack.transform.parent = gameObject.transform;
-		btnBack.SetPosition(0.86f, 0.9f, -1f);
-		btnBack.SetText("Back");
+		btnBack = mReg.factory.CreateButton(mReg, gameObject.transform, "Back", 0.86f, 0.9f);
 		list = new ScrollableItemList(mReg, gameObject);
 	}
 

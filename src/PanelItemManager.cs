@@ -36,32 +36,22 @@ public class PanelItemManager : MonoBehaviour {
 	}
 
 	private void CreateEntries() {
-		ScreenSprite background = mReg.factory.CreateScreenSpriteTiled(mReg, mReg.game.orthoCamera, "bg_tile_non_fight.png", 7, 5);
-		background.transform.parent = gameObject.transform;
-		background.SetPosition(-0.005f, 0, 0);
+		mReg.factory.CreateBackground(mReg, mReg.game.orthoCamera, gameObject.transform);
 		fontTitle = mReg.factory.CreateScreenFont(mReg, mReg.game.orthoCamera, 1.2f);
 		fontTitle.transform.parent = gameObject.transform;
 		fontTitle.SetPosition(0.015f, 0.04f, -1f);
 		fontSilver = mReg.factory.CreateScreenFont(mReg, mReg.game.orthoCamera, 1f);
 		fontSilver.transform.parent = gameObject.transform;
 		fontSilver.SetColorMaterial(3);
-		btnBuy = CreateButton("Buy", 0.015f);
-		btnSell = CreateButton("Sell", 0.16f);
-		btnBack = CreateButton("Back", 0.86f);
+		btnBuy = mReg.factory.CreateButton(mReg, gameObject.transform, "Buy", 0.015f, 0.9f);
+		btnSell = mReg.factory.CreateButton(mReg, gameObject.transform, "Sell", 0.16f, 0.9f);
+		btnBack = mReg.factory.CreateButton(mReg, gameObject.transform, "Back", 0.86f, 0.9f);
 		for (byte type = 1; type < ManagerItems.GetNoOfItemTypes(); type++) {
 			for (byte lvl = 1; lvl <= ManagerItems.MAX_ITEM_LVL; lvl++) {
 				itemsForSale.Add(mReg.items.GetItem(type, lvl));
 			}
 		}
 		list = new ScrollableItemList(mReg, gameObject);
-	}
-
-	private Button CreateButton(string text, float x) {
-		Button button = mReg.factory.CreateButton(mReg, false);
-		button.transform.parent = gameObject.transform;
-		button.SetPosition(x, 0.9f, -1f);
-		button.SetText(text);
-		return button;
 	}
 
 	private void InitEntries() {

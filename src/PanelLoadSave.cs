@@ -32,24 +32,15 @@ public class PanelLoadSave : MonoBehaviour {
 	private Button btnCancel;
 	protected MouseController mouseController = new MouseController();
 
-	private Button NewButton(string text, float x, float y) {
-		Button button = mReg.factory.CreateButton(mReg, false);
-		button.transform.parent = transform;
-		button.name = "Button " + text;
-		button.SetText(text);
-		button.SetPosition(x, y, -1f);
-		return button;
-	}
-
 	public void Show(SystemRegistry reg, int loadSaveMode, GUICallbackDelegate callbackFunction) {
 		mReg = reg;
 		if (fontHeader == null) {
 			fontHeader = mReg.factory.CreateScreenFont(mReg, mReg.game.orthoCamera);
 			fontHeader.transform.parent = transform;
-			btnLocal = NewButton("Local", 0.58f, 0.03f);
-			btnCloud = NewButton("Cloud", 0.72f, 0.03f);
-			btnDelete = NewButton("Delete", 0.72f, GameConfiguration.BUTTON_RIGHT_Y);
-			btnCancel = NewButton("Cancel", GameConfiguration.BUTTON_RIGHT_X, GameConfiguration.BUTTON_RIGHT_Y);
+			btnLocal = mReg.factory.CreateButton(mReg, transform, "Local", 0.58f, 0.03f);
+			btnCloud = mReg.factory.CreateButton(mReg, transform, "Cloud", 0.72f, 0.03f);
+			btnDelete = mReg.factory.CreateButton(mReg, transform, "Delete", 0.72f, GameConfiguration.BUTTON_RIGHT_Y);
+			btnCancel = mReg.factory.CreateButton(mReg, transform, "Cancel", GameConfiguration.BUTTON_RIGHT_X, GameConfiguration.BUTTON_RIGHT_Y);
 		}
 		this.loadSaveMode = loadSaveMode;
 		callInputHandler = callbackFunction;

@@ -22,10 +22,7 @@ public class PanelMissionDescription : MonoBehaviour {
 	public void Show(SystemRegistry reg, string title, int level, string goal, GUICallbackDelegate callbackFunction) {
 		mReg = reg;
 		if (fontTitle == null) {
-			ScreenSprite background = mReg.factory.CreateScreenSpriteTiled(mReg, mReg.game.orthoCamera, "bg_tile_non_fight.png", 7, 5);
-			background.transform.parent = transform;
-			background.SetPosition(-0.005f, 0f, 0f);
-			background.name = "Background";
+			mReg.factory.CreateBackground(mReg, mReg.game.orthoCamera, transform);
 			fontTitle = NewFont(1.5f, GameConfiguration.COLOR_TEXT);
 			fontLevel = NewFont(1f, GameConfiguration.COLOR_HUD);
 			fontGoal = NewFont(1f, GameConfiguration.COLOR_TEXT);

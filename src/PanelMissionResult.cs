@@ -21,15 +21,6 @@ public class PanelMissionResult : MonoBehaviour {
 		return font;
 	}
 
-	private Button NewButton(string text, float x) {
-		Button button = mReg.factory.CreateButton(mReg, false);
-		button.transform.parent = transform;
-		button.name = "Button " + text;
-		button.SetText(text);
-		button.SetPosition(x, 0.85f, -1f);
-		return button;
-	}
-
 	private void AddLine(int i, string text, int color) {
 		if (i == fontRewards.Count) {
 			fontRewards.Add(NewFont(1f));
@@ -44,13 +35,10 @@ public class PanelMissionResult : MonoBehaviour {
 	public void Show(SystemRegistry reg, GUICallbackDelegate callbackFunction) {
 		mReg = reg;
 		if (fontTitle == null) {
-			ScreenSprite background = mReg.factory.CreateScreenSpriteTiled(mReg, mReg.game.orthoCamera, "bg_tile_non_fight.png", 7, 5);
-			background.transform.parent = transform;
-			background.SetPosition(-0.005f, 0f, 0f);
-			background.name = "Background";
+			mReg.factory.CreateBackground(mReg, mReg.game.orthoCamera, transform);
 			fontTitle = NewFont(1.5f);
-			btnReplay = NewButton("Replay", 0.3f);
-			btnContinue = NewButton("Continue", 0.57f);
+			btnReplay = mReg.factory.CreateButton(mReg, transform, "Replay", 0.3f, 0.85f);
+			btnContinue = mReg.factory.CreateButton(mReg, transform, "Continue", 0.57f, 0.85f);
 		}
 		bool victory = mReg.sm.GetScenarioState() == Scenario.STATE_VICTORY;
 		fontTitle.SetText(victory ? "Victory!" : "Defeat");

@@ -12,10 +12,7 @@ public class PanelMissionStatistics : MonoBehaviour {
 	public void Show(SystemRegistry reg, GUICallbackDelegate callbackFunction) {
 		mReg = reg;
 		if (fontStats == null) {
-			ScreenSprite background = mReg.factory.CreateScreenSpriteTiled(mReg, mReg.game.orthoCamera, "bg_tile_non_fight.png", 7, 5);
-			background.transform.parent = transform;
-			background.SetPosition(-0.005f, 0f, 0f);
-			background.name = "Background";
+			mReg.factory.CreateBackground(mReg, mReg.game.orthoCamera, transform);
 			fontStats = mReg.factory.CreateScreenFont(mReg, mReg.game.orthoCamera);
 			fontStats.transform.parent = transform;
 			fontStats.SetColorMaterial(GameConfiguration.COLOR_TEXT);

@@ -30,9 +30,7 @@ public class PanelOptimizeArmy : MonoBehaviour {
 	}
 
 	private void CreateEntries() {
-		ScreenSprite background = mReg.factory.CreateScreenSpriteTiled(mReg, mReg.game.orthoCamera, "bg_tile_non_fight.png", 7, 5);
-		background.transform.parent = gameObject.transform;
-		background.SetPosition(-0.005f, 0, 0);
+		mReg.factory.CreateBackground(mReg, mReg.game.orthoCamera, gameObject.transform);
 		FontBasic fontTitle = mReg.factory.CreateScreenFont(mReg, mReg.game.orthoCamera, 1.2f);
 		fontTitle.transform.parent = gameObject.transform;
 		fontTitle.SetText("Team Check");
@@ -40,10 +38,7 @@ public class PanelOptimizeArmy : MonoBehaviour {
 		fontChanges = mReg.factory.CreateScreenFont(mReg, mReg.game.scrollListCamera.GetComponent<Camera>(), 0.9f);
 		fontChanges.transform.parent = gameObject.transform;
 		fontChanges.SetPosition(0.025f, 0f, -1f);
-		btnOk = mReg.factory.CreateButton(mReg, false);
-		btnOk.transform.parent = gameObject.transform;
-		btnOk.SetPosition(0.86f, 0.9f, -1f);
-		btnOk.SetText("OK");
+		btnOk = mReg.factory.CreateButton(mReg, gameObject.transform, "OK", 0.86f, 0.9f);
 	}
 
 	/// <summary>

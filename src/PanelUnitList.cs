@@ -26,10 +26,7 @@ public class PanelUnitList : MonoBehaviour {
 		callInputHandler = callbackFunction;
 		if (btnBack == null) {
 			Camera cam = mReg.game.orthoCamera;
-			ScreenSprite background = mReg.factory.CreateScreenSpriteTiled(mReg, cam, "bg_tile_non_fight.png", 7, 5);
-			background.transform.parent = gameObject.transform;
-			background.SetPosition(-0.005f, 0, 0);
-			background.name = "Background";
+			mReg.factory.CreateBackground(mReg, cam, gameObject.transform);
 			fontTitle = mReg.factory.CreateScreenFont(mReg, cam, 1f);
 			fontTitle.transform.parent = gameObject.transform;
 			fontTitle.SetColorMaterial(3);
@@ -38,11 +35,7 @@ public class PanelUnitList : MonoBehaviour {
 			fontInfo.SetColorMaterial(3);
 			fontEmpty = mReg.factory.CreateScreenFont(mReg, cam, 0.9f);
 			fontEmpty.transform.parent = gameObject.transform;
-			btnBack = mReg.factory.CreateButton(mReg, false);
-			btnBack.transform.parent = gameObject.transform;
-			btnBack.SetText("Back");
-			btnBack.SetPosition(0.8665f, 0.9f, -1f);
-			btnBack.name = "Button Back";
+			btnBack = mReg.factory.CreateButton(mReg, gameObject.transform, "Back", 0.8665f, 0.9f);
 		}
 		mReg.game.scrollListCamera.SetActive(true);
 		Refresh();

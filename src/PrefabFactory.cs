@@ -116,6 +116,29 @@ public class PrefabFactory : MonoBehaviour {
 		return button;
 	}
 
+	/// <summary>
+	/// A labelled button on the panel camera, placed at x, y as a child of a panel.
+	/// </summary>
+	public Button CreateButton(SystemRegistry reg, Transform parent, string text, float x, float y) {
+		Button button = CreateButton(reg, false);
+		button.transform.parent = parent;
+		button.name = "Button " + text;
+		button.SetText(text);
+		button.SetPosition(x, y, -1f);
+		return button;
+	}
+
+	/// <summary>
+	/// The tiled background that fills a full-screen panel.
+	/// </summary>
+	public ScreenSprite CreateBackground(SystemRegistry reg, Camera cam, Transform parent) {
+		ScreenSprite background = CreateScreenSpriteTiled(reg, cam, "bg_tile_non_fight.png", 7, 5);
+		background.transform.parent = parent;
+		background.SetPosition(-0.005f, 0, 0);
+		background.name = "Background";
+		return background;
+	}
+
 	//----------------------------------------
 	// battlefield
 	//----------------------------------------
