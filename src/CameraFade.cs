@@ -11,13 +11,6 @@ public class CameraFade : MonoBehaviour {
 		alpha = 1f;
 	}
 
-	/// <summary>
-	/// How dark the screen is: 1 black, 0 clear.
-	/// </summary>
-	public float GetAlpha() {
-		return alpha;
-	}
-
 	private void Update() {
 		if (alpha > 0) {
 			alpha = Mathf.Max(0f, alpha - Time.deltaTime / fadeSeconds);

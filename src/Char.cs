@@ -15,7 +15,6 @@ public class Char {
 	public const byte CONDITION_PROTECTED = 2;
 
 	public const int EXP_PER_LVL = 100;
-	public const int MAX_LVL = 30;
 
 	private static int silver;
 
@@ -202,25 +201,6 @@ public class Char {
 
 	public void SetExp(int e) {
 		exp = e;
-	}
-
-	/// <summary>
-	/// Every EXP_PER_LVL points of experience raise the level by one, which brings a focus point and
-	/// full HP. Returns whether the level rose.
-	/// </summary>
-	public bool AddExp(int e) {
-		exp += e;
-		bool flagLvlUp = false;
-		while (exp >= EXP_PER_LVL && lvl < MAX_LVL) {
-			exp -= EXP_PER_LVL;
-			lvl++;
-			flagLvlUp = true;
-		}
-		if (flagLvlUp) {
-			focus.SetLvl(lvl);
-			hp = GetMaxHP();
-		}
-		return flagLvlUp;
 	}
 
 	//----------------------------------------

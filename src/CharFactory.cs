@@ -20,10 +20,6 @@ public static class CharFactory {
 		return CLASSES[classId];
 	}
 
-	public static int GetNoOfClasses() {
-		return CLASSES.Length;
-	}
-
 	/// <summary>
 	/// flagNewChar starts the unit with full HP; flagDefaultEquipment gives it the class's starting
 	/// equipment; focusLvl is the level whose focus points the unit has to spend.

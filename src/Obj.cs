@@ -27,10 +27,6 @@ public class Obj {
 		return type;
 	}
 
-	public void SetType(byte type) {
-		this.type = type;
-	}
-
 	/// <summary>
 	/// Free text: a treasure chest's content, for instance.
 	/// </summary>

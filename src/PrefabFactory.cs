@@ -142,8 +142,11 @@ public class PrefabFactory : MonoBehaviour {
 	//----------------------------------------
 	// battlefield
 	//----------------------------------------
+	/// <summary>
+	/// tileSet names the tiles' look, which has no part in the rules.
+	/// </summary>
 	public TileGrid CreateTileGrid(SystemRegistry reg, int tileSet, int[,] grid) {
-		return new TileGrid(reg, tileSet, grid);
+		return new TileGrid(reg, grid);
 	}
 
 	public GridCursor CreateCursor(SystemRegistry reg) {

@@ -13,7 +13,4 @@ public static class Randomizer {
 		return random.Next(min, max + 1);
 	}
 
-	public static void SetSeed(int seed) {
-		random = new Random(seed);
-	}
 }

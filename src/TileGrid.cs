@@ -7,12 +7,10 @@ using UnityEngine;
 /// </summary>
 public class TileGrid {
 	private SystemRegistry mReg;
-	private int tileSet;
 	private int[,] tiles;	// [row, column], both from 0
 
-	public TileGrid(SystemRegistry reg, int tileSet, int[,] tiles) {
+	public TileGrid(SystemRegistry reg, int[,] tiles) {
 		this.mReg = reg;
-		this.tileSet = tileSet;
 		this.tiles = tiles;
 	}
 
@@ -22,10 +20,6 @@ public class TileGrid {
 
 	public int GetRowsCount() {
 		return tiles.GetLength(0);
-	}
-
-	public int GetTileSet() {
-		return tileSet;
 	}
 
 	public bool IsInside(int x, int y) {

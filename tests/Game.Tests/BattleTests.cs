@@ -227,7 +227,7 @@ public class BattleTests {
 				tiles[r, c] = rows[r][c] == '#' ? 0 : 1;
 			}
 		}
-		reg.tileGrid = new TileGrid(reg, 0, tiles);
+		reg.tileGrid = new TileGrid(reg, tiles);
 		reg.charList = new CharList(reg);
 		reg.allyPool = new CharPool(reg, Char.TEAM_ALLY);
 		reg.items = new ManagerItems(reg);
