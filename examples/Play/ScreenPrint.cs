@@ -137,7 +137,7 @@ public static class ScreenPrint {
 				char what = chr != null ? Letter(IndexOf(reg, chr)) : obj != null ? "?123|$"[obj.GetType()] : grid.IsWalkable(c, r) ? '.' : '#';
 				char mark = reg.affectedAreaTiles.Contains(pos) ? '*' : reg.rangeTilesMov.Contains(pos) ? (reg.mat.flagGreyedOut ? ':' : '+')
 					: reg.rangeTilesSPMAttack.Contains(pos) ? (reg.mat.flagGreyedOut ? '-' : 'x') : ' ';
-				sb.Append(cursor.GetX() == c && cursor.GetY() == r ? '[' : ' ').Append(what).Append(mark);
+				sb.Append(!cursor.IsInvisible() && cursor.GetX() == c && cursor.GetY() == r ? '[' : ' ').Append(what).Append(mark);
 			}
 			sb.Append('\n');
 		}
