@@ -1,3 +1,4 @@
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -120,6 +121,45 @@ public class CampaignTests {
 			s.Tap("sprite map_marker.png");
 			Assert.DoesNotContain("map_bor.png", s.Screen);
 			Assert.DoesNotContain("Victories", s.Screen);
+		}
+	}
+
+	/// <summary>
+	/// A camp save of The Border War changed so that every scenario but the repeatable Arena (4) is
+	/// won, as after the last battle; loaded, the map ends the campaign.
+	/// </summary>
+	[Fact]
+	public void MapEndsTheCampaignWhenNoScenarioIsLeft() {
+		string dir = PlaySession.NewDataDir(), file = Path.Combine(dir, "game1.sav");
+		using (PlaySession.Camp("The Border War", dir).Taps("sprite icon_save.png", "[ Empty ]")) {
+		}
+		BinaryReader br = new BinaryReader(new MemoryStream(File.ReadAllBytes(file)));
+		MemoryStream ms = new MemoryStream();
+		BinaryWriter bw = new BinaryWriter(ms);
+		bw.Write(br.ReadString()); bw.Write(br.ReadInt32()); bw.Write(br.ReadInt32());
+		bw.Write(br.ReadString()); bw.Write(br.ReadString()); bw.Write(br.ReadString());
+		bw.Write(br.ReadString()); bw.Write(br.ReadInt32()); bw.Write(br.ReadBoolean());
+		for (int i = 0; i < 4; i++) {
+			bw.Write(br.ReadInt32());
+		}
+		br.ReadInt32();
+		bw.Write(5);
+		bw.Write(br.ReadInt64()); bw.Write(br.ReadInt64());
+		br.ReadInt32();
+		bw.Write(5);
+		foreach (int id in new[] { 1, 2, 3, 5, 9 }) {
+			bw.Write(id);
+		}
+		bw.Write(br.ReadBytes(1000000));
+		File.WriteAllBytes(file, ms.ToArray());
+		using (PlaySession s = new PlaySession(dir).Taps("Load Game", "#1 ", "sprite panel_camp.png frame 1")) {
+			Assert.Contains("text \"The border is safe again.", s.Screen);
+			Assert.DoesNotContain("map_marker.png", s.Screen);
+			s.Taps("\"No\"");
+			Assert.Contains("text \"Victories: 5\"", s.Screen);
+			s.Taps("sprite panel_camp.png frame 1", "\"Yes\"");
+			Assert.Contains("sprite map_marker.png", s.Screen);
+			Assert.Contains("text \"4\"", s.Screen);
 		}
 	}
 
