@@ -12,8 +12,7 @@ public class SkillTests {
 	}
 
 	private static PlaySession Start(string campaign, params string[] commands) {
-		PlaySession s = new PlaySession();
-		Run(s, ("New Campaign\n" + campaign).Split('\n'));
+		PlaySession s = PlaySession.Camp(campaign);
 		Run(s, "T sprite panel_camp.png frame 1", "T sprite map_marker.png", "tap 0.5 0.5", "Skip");
 		Run(s, commands);
 		return s;
