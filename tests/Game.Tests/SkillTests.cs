@@ -12,7 +12,8 @@ public class SkillTests {
 	}
 
 	private static PlaySession Start(string campaign, params string[] commands) {
-		PlaySession s = PlaySession.Camp(campaign);
+		PlaySession s = new PlaySession();
+		Run(s, ("New Campaign\n" + campaign).Split('\n'));
 		Run(s, "T sprite panel_camp.png frame 1", "T sprite map_marker.png", "tap 0.5 0.5", "Skip");
 		Run(s, commands);
 		return s;
