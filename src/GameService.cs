@@ -226,6 +226,7 @@ public class GameService {
 		mReg.noOfDefeats = 0;
 		mReg.noOfRetreats = 0;
 		mReg.rating = 0;
+		mReg.minDifficultyUsed = GameOptions.DIFFICULTY_5;
 		Char.SetSilver(STARTING_SILVER);
 		mReg.items.GetInventory().Clear();
 		mReg.sm.CreateScenario(campaignId, 0, false);
@@ -386,6 +387,7 @@ public class GameService {
 		mReg.cmdQueue.Reset();
 		flagUserTurn = true;
 		flagHurryUp = false;
+		panelHud.SetButtonMode(1);
 		SetTextUsedSPM(string.Empty);
 	}
 
@@ -678,7 +680,6 @@ public class GameService {
 			return;
 		}
 		SwitchOnBattlefield();
-		panelHud.SetButtonMode(1);
 		mReg.mgrSound.SetActiveBattleMusic(mReg.sm.GetScenId());
 		mReg.mgrSound.PlayGameMusic();
 	}
@@ -691,12 +692,10 @@ public class GameService {
 	}
 
 	/// <summary>
-	/// A user turn starts: with Scum Loading on the turn's autosave, then the suspension save.
+	/// A user turn starts: the turn's autosave (listed only with Scum Loading on), then the suspension save.
 	/// </summary>
 	public void SaveAtUserTurnStart() {
-		if (GameOptions.flagScumLoading != 0) {
-			mReg.pm.Save(mReg, GameSavesList.MODE_LOCAL, GameSavesList.FILE_ID_AUTOSAVE_TURN, mReg.sm.GetCampaignId(), mReg.sm.GetScenId(), mReg.sm.GetTurnNo(), mReg.tileGrid);
-		}
+		mReg.pm.Save(mReg, GameSavesList.MODE_LOCAL, GameSavesList.FILE_ID_AUTOSAVE_TURN, mReg.sm.GetCampaignId(), mReg.sm.GetScenId(), mReg.sm.GetTurnNo(), mReg.tileGrid);
 		SuspendSave();
 	}
 }

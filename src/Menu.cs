@@ -71,6 +71,10 @@ public class Menu : MonoBehaviour {
 	}
 
 	private void Update() {
+		// a message box on top takes the input
+		if (mReg.game.flagMainUpdateBlocked) {
+			return;
+		}
 		if (mouseController.IsButtonReleased()) {
 			for (int i = 0; i < buttonList.Count; i++) {
 				if (((ScreenSprite)buttonList[i]).HitTest(Input.mousePosition)) {

@@ -108,7 +108,7 @@ public class SPM {
 				text += " has nothing";
 				for (int i = 0; i < t.equipment.Length; i++) {
 					if (t.equipment[i].type != 0) {
-						text = mReg.objList.Loot(chr, new ChestContent(t.equipment[i].type, t.equipment[i].lvl)) + " from " + text;
+						text = mReg.objList.Loot(chr, new ChestContent(t.equipment[i].type, t.equipment[i].lvl)) + " from " + t.GetDisplayName();
 						t.equipment[i] = new MiniItem();
 						break;
 					}

@@ -199,6 +199,10 @@ public class BattleTests {
 			Assert.Contains("text \"Victories: 0\"", s.Screen);
 			s.Tap("sprite panel_camp.png frame 0");
 			Assert.Contains("Warrior  Lv.1   Aldo", s.Screen);
+			s.Taps("Back", "sprite panel_camp.png frame 1", "sprite map_marker.png");
+			s.Send("tap 0.5 0.5");
+			s.Tap("text \"Skip\"");
+			Assert.Contains("text \"End Turn\"", s.Screen);
 		}
 	}
 

@@ -35,7 +35,7 @@ public class CampaignTests {
 
 	[Fact]
 	public void MainMenuButtonReturnsToTheMainMenu() {
-		using (PlaySession s = PlaySession.Camp()) {
+		using (PlaySession s = PlaySession.Camp().Taps("sprite icon_save.png", "[ Empty ]", "Cancel")) {
 			s.Tap("sprite panel_camp.png frame 3");
 			s.Tap("text \"Priest   Lv.1   Xavi\"");
 			s.Tap("\"Yes\"");
@@ -44,9 +44,12 @@ public class CampaignTests {
 			s.Tap("sprite icon_menu.png");
 			Assert.Contains("text \"New Campaign\"", s.Screen);
 			Assert.Contains("Logo", s.Screen);
+			s.Taps("Options", "Difficulty", "sprite img_options.png");
 			s.Tap("text \"New Campaign\"");
 			s.Tap("text \"The Border War\"");
 			Assert.Contains("text \"Silver: 1000\"", s.Screen);
+			s.Taps("sprite icon_save.png", "[ Empty ]");
+			Assert.Contains("Min. difficulty: 4", s.Screen);
 		}
 	}
 

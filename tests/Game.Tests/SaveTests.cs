@@ -65,7 +65,9 @@ public class SaveTests {
 	[Fact]
 	public void AutosavesReplayTheScenarioAndWithScumLoadingTheTurn() {
 		string dir, aldo;
-		using (PlaySession s = BattleTests.StartBattle().Taps("Menu", "Options", "Scum Loading - Off", "sprite img_options.png", "End Turn")) {
+		using (PlaySession s = BattleTests.StartBattle().Taps("Menu", "Options", "Scum Loading - Off", "sprite img_options.png", "Menu", "Load")) {
+			Assert.Contains("text \"autosave: Replay turn.", s.Screen);
+			s.Taps("Cancel", "End Turn");
 			dir = s.DataDir;
 			aldo = Aldo(s);
 		}
@@ -111,6 +113,13 @@ public class SaveTests {
 			Assert.Matches("\\[ Empty \\][^#]*#2   [^#]*The Border War[^#]*#1   ", s.Screen);
 			s.Taps("[ Empty ]");
 			Assert.Contains("text \"#3   Won: 0", s.Screen);
+		}
+		File.WriteAllText(Path.Combine(dir, "game1.sav"), "ab");
+		using (PlaySession s = new PlaySession(dir).Taps("Load Game", "#1 ")) {
+			Assert.Contains("text \"The save could not be read.\"", s.Screen);
+			s.Send("tap 0.5 0.5");
+			Assert.Contains("text \"New Campaign\"", s.Screen);
+			Assert.DoesNotContain("Tutorial", s.Screen);
 		}
 	}
 

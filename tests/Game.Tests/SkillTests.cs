@@ -137,6 +137,7 @@ public class SkillTests {
 		Assert.True(sid.GetHP() < 20 && aldo.GetHP() == 30 && sid.GetTurnsStillKnockedOut() == 1 && sid.HasFinishedTurn());
 		Assert.Equal((int)SPM.RANGETYPE.near, SPMFactory.Create(reg, (int)ID.SWIPHT_STRIKE).GetRangeType(aldo));
 		Use(reg, ID.ITEM_LIFT, cora, 2, 1);
+		Assert.Equal("Item Lift: Sword 1 from Sid", reg.game.textUsedSPM.GetText());
 		Use(reg, ID.PICK_POCKET, cora, 2, 1);
 		Assert.Equal("Sword 1|10 Silver", reg.sm.collectedChests[0].GetText(reg) + "|" + reg.sm.collectedChests[1].GetText(reg));
 		Assert.True(sid.equipment[0].type == 0 && cora.IsHidden());
