@@ -10,7 +10,6 @@ public class Char {
 	public const int TEAM_ENEMY = 1;
 
 	// conditions (bit flags)
-	public const byte CONDITION_NONE = 0;
 	public const byte CONDITION_BEWITCHED = 1;
 	public const byte CONDITION_PROTECTED = 2;
 

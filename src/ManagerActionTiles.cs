@@ -121,9 +121,6 @@ public class ManagerActionTiles {
 	public void RemoveSelectionTile() {
 		selectionTile = null;
 	}
-	public Coord GetSelectionTile() {
-		return selectionTile;
-	}
 
 	/// <summary>
 	/// The tile aimed at; a cross-shaped or same-faction area adds its four neighbours.

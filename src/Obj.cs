@@ -3,7 +3,6 @@
 /// </summary>
 public class Obj {
 	public const byte TYPE_OUTPOST_ALLY = 1;
-	public const byte TYPE_OUTPOST_ENEMY = 2;
 	public const byte TYPE_OUTPOST_NEUTRAL = 3;
 	public const byte TYPE_PILLAR = 4;
 	public const byte TYPE_TREASURE = 5;

@@ -7,7 +7,6 @@ using System.Collections.Generic;
 /// </summary>
 public class PrefabFactory : MonoBehaviour {
 	public const string IMG_MAP_MARKER = "map_marker.png";
-	public const string IMG_CURSOR = "cursor.png";
 
 	private static Dictionary<string, Material> materials = new Dictionary<string, Material>();
 

@@ -141,10 +141,6 @@ public class ScreenSprite : MonoBehaviour {
 		return (1f - GetWidthInScreenSpace()) / 2f;
 	}
 
-	public float GetCenterY() {
-		return (1f - GetHeightInScreenSpace()) / 2f;
-	}
-
 	/// <summary>
 	/// Where the sprite's top edge is on the screen; sprites of a scroll list move with it.
 	/// </summary>

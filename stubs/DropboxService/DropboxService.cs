@@ -95,12 +95,7 @@ public class DropboxService {
 		string json = JsonSerializer.Serialize(new {
 			tag = isFile ? "file" : "folder",
 			name = Path.GetFileName(local),
-			path_lower = path.ToLowerInvariant(),
-			path_display = path,
-			id = "id:" + path,
-			client_modified = Time(local),
 			server_modified = Time(local),
-			rev = "0",
 			size = isFile ? new FileInfo(local).Length : 0,
 		}).Replace("\"tag\"", "\".tag\"");
 		if (call == "/2/files/delete") {

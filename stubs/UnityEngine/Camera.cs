@@ -9,7 +9,6 @@ namespace UnityEngine
 		public float orthographicSize = 5f;
 		public float fieldOfView = 60f;
 		public Rect rect = new Rect(0f, 0f, 1f, 1f);
-		public float depth;
 
 		/// <summary>The Camera on the first active live GameObject tagged "MainCamera".</summary>
 		public static Camera main

@@ -179,7 +179,6 @@ namespace UnityEngine
 		public static float time { get; private set; }
 		public static float deltaTime { get; private set; }
 		public static int frameCount { get; private set; }
-		public static float realtimeSinceStartup { get { return time; } }
 
 		internal static void Advance()
 		{
@@ -199,8 +198,6 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) { Console.Error.WriteLine("[Log] " + message); }
-		public static void LogWarning(object message) { Console.Error.WriteLine("[Warning] " + message); }
-		public static void LogError(object message) { Console.Error.WriteLine("[Error] " + message); }
 
 		public static void LogException(Exception exception)
 		{

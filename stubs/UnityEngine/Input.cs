@@ -5,12 +5,11 @@ using System.IO;
 
 namespace UnityEngine
 {
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+	public enum TouchPhase { Moved }
 
 	public enum KeyCode
 	{
-		None, Backspace, Tab, Return, Escape, Space,
-		UpArrow, DownArrow, LeftArrow, RightArrow,
+		Escape,
 	}
 
 	public struct Touch
@@ -31,10 +30,6 @@ namespace UnityEngine
 		private static Touch[] touches = new Touch[0];
 		private static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
 		private static readonly HashSet<KeyCode> keysHeld = new HashSet<KeyCode>();
-		private static readonly HashSet<KeyCode> keysWereHeld = new HashSet<KeyCode>();
-		private static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
-		private static readonly HashSet<KeyCode> keysUp = new HashSet<KeyCode>();
-		private static string typed = "";
 
 		// Game-facing.
 
@@ -46,9 +41,6 @@ namespace UnityEngine
 		public static Touch GetTouch(int index) { return touches[index]; }
 		public static float GetAxis(string axisName) { return axes.TryGetValue(axisName, out float value) ? value : 0f; }
 		public static bool GetKey(KeyCode key) { return keysHeld.Contains(key); }
-		public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return keysUp.Contains(key); }
-		public static string inputString { get { return typed; } }
 
 		// Host-facing: set before FrameLoop.Step; values stay until changed.
 
@@ -69,25 +61,12 @@ namespace UnityEngine
 				keysHeld.Remove(key);
 		}
 
-		public static void SetInputString(string s) { typed = s ?? ""; }
-
 		/// <summary>Derives this frame's down/up edges from the previous frame's state.</summary>
 		internal static void BeginFrame()
 		{
 			mouseDown = mouseHeld && !mouseWasHeld;
 			mouseUp = !mouseHeld && mouseWasHeld;
 			mouseWasHeld = mouseHeld;
-
-			keysDown.Clear();
-			keysUp.Clear();
-			foreach (KeyCode k in keysHeld)
-				if (!keysWereHeld.Contains(k))
-					keysDown.Add(k);
-			foreach (KeyCode k in keysWereHeld)
-				if (!keysHeld.Contains(k))
-					keysUp.Add(k);
-			keysWereHeld.Clear();
-			keysWereHeld.UnionWith(keysHeld);
 		}
 
 		internal static void Reset()
@@ -97,10 +76,6 @@ namespace UnityEngine
 			touches = new Touch[0];
 			axes.Clear();
 			keysHeld.Clear();
-			keysWereHeld.Clear();
-			keysDown.Clear();
-			keysUp.Clear();
-			typed = "";
 		}
 	}
 
@@ -120,7 +95,6 @@ namespace UnityEngine
 		/// <summary>Set by Quit(); the host ends its loop when it sees it.</summary>
 		public static bool quitRequested;
 
-		public static bool isPlaying { get { return true; } }
 		public static void Quit() { quitRequested = true; }
 	}
 }

@@ -37,7 +37,6 @@ namespace UnityEngine
 		public float uploadProgress { get; private set; }
 		public byte[] bytes { get; private set; } = new byte[0];
 		public string error { get; private set; }
-		public Dictionary<string, string> responseHeaders { get; } = new Dictionary<string, string>();
 
 		public string text { get { return Encoding.UTF8.GetString(bytes); } }
 
@@ -66,10 +65,6 @@ namespace UnityEngine
 					using (HttpResponseMessage response = client.SendAsync(request).GetAwaiter().GetResult())
 					{
 						bytes = response.Content.ReadAsByteArrayAsync().GetAwaiter().GetResult() ?? new byte[0];
-						foreach (KeyValuePair<string, IEnumerable<string>> h in response.Headers)
-							responseHeaders[h.Key] = string.Join(", ", h.Value);
-						foreach (KeyValuePair<string, IEnumerable<string>> h in response.Content.Headers)
-							responseHeaders[h.Key] = string.Join(", ", h.Value);
 						if (!response.IsSuccessStatusCode)
 							error = (int)response.StatusCode + " " + response.ReasonPhrase;
 					}
@@ -98,7 +93,6 @@ namespace UnityEngine
 		};
 
 		public static T FromJson<T>(string json) { return JsonSerializer.Deserialize<T>(json, options); }
-		public static object FromJson(string json, Type type) { return JsonSerializer.Deserialize(json, type, options); }
 
 		public static string ToJson(object obj)
 		{

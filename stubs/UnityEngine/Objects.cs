@@ -122,12 +122,6 @@ namespace UnityEngine
 		public GameObject gameObject { get; internal set; }
 		public Transform transform { get { return gameObject.transform; } }
 
-		public string tag
-		{
-			get { return gameObject.tag; }
-			set { gameObject.tag = value; }
-		}
-
 		public override string name
 		{
 			get { return gameObject != null ? gameObject.name : base.name; }
@@ -162,13 +156,6 @@ namespace UnityEngine
 			if (FrameLoop.StepCoroutine(co))
 				coroutines.Add(co);
 			return co;
-		}
-
-		public void StopAllCoroutines()
-		{
-			foreach (Coroutine co in coroutines)
-				co.done = true;
-			coroutines.Clear();
 		}
 	}
 

@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine: assets (TextAsset, Texture2D) loaded from a Resources folder on disk.
 using System;
 using System.IO;
-using System.Text;
 
 namespace UnityEngine
 {
@@ -11,7 +10,6 @@ namespace UnityEngine
 
 		internal TextAsset(byte[] data) { this.data = data ?? new byte[0]; }
 		public byte[] bytes { get { return data; } }
-		public string text { get { return Encoding.UTF8.GetString(data); } }
 	}
 
 	public class Texture2D : Object
@@ -69,7 +67,6 @@ namespace UnityEngine
 			return texture;
 		}
 
-		public static T Load<T>(string path) where T : Object { return Load(path) as T; }
 		public static void UnloadAsset(Object assetToUnload) { }
 	}
 }

@@ -7,12 +7,7 @@ namespace Boxit2.Responses
     {
         public string tag;
         public string name;
-        public string path_lower;
-        public string path_display;
-        public string id;
-        public string client_modified;
         public string server_modified;
-        public string rev;
         public long size;
     }
 }
