@@ -39,6 +39,7 @@ namespace Boxit2
 
         private static void Log(string message)
         {
+            Debug.Log(message);
         }
 
         private static string PathArg(string remotePath)
