@@ -10,7 +10,7 @@ using System.Text;
 using System.Text.Json;
 using System.Threading;
 
-public class DropboxService {
+public class DropboxService : IDisposable {
 	private HttpListener listener = new HttpListener();
 	private string folder;
 	public int port;
@@ -33,6 +33,11 @@ public class DropboxService {
 
 	public void Stop() {
 		listener.Close();
+	}
+
+	/// <summary>Stops serving like Stop; a test's using stops it even when an assertion fails.</summary>
+	public void Dispose() {
+		Stop();
 	}
 
 	public static void Main(string[] args) {

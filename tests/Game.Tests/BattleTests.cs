@@ -2,6 +2,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
+[Collection("Shared state")]
 public class BattleTests {
 	// The tutorial's "First Steps": Aldo at 3,3; Grub (the leader, an archer) boxed in at 8,3; Brute
 	// at 1,6; Old Pete (neutral) at 3,5; a pillar at 5,2.

@@ -2,6 +2,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
+[Collection("Shared state")]
 public class CampaignTests {
 	[Fact]
 	public void NewCampaignListsTheCampaignsAndStartsTheChosenOne() {

@@ -8,13 +8,14 @@ using Boxit2.Responses;
 using UnityEngine;
 using Xunit;
 
+[Collection("Shared state")]
 public class CloudTests {
 	private const string SLOT1 = "tactics_maiden_dropbox1.sav";
 
 	[Fact]
 	public void DropboxSyncAtStartPullsPushesAndStartsWithoutTheService() {
 		string remote = PlaySession.NewDataDir(), a = PlaySession.NewDataDir(), b = PlaySession.NewDataDir();
-		DropboxService service = new DropboxService(0, remote);
+		using DropboxService service = new DropboxService(0, remote);
 		string url = "http://127.0.0.1:" + service.port;
 		File.WriteAllText(Path.Combine(a, SLOT1), "one");
 		File.WriteAllText(Path.Combine(a, "tactics_maiden_dropbox4.sav"), "four");
@@ -51,7 +52,7 @@ public class CloudTests {
 			Assert.False(File.Exists(slot));
 		}
 		string remote = PlaySession.NewDataDir(), local = PlaySession.NewDataDir();
-		DropboxService service = new DropboxService(0, remote);
+		using DropboxService service = new DropboxService(0, remote);
 		string url = "http://127.0.0.1:" + service.port;
 		using (PlaySession s = PlaySession.Camp("The Border War", local, "Android", "--dropbox", url).Taps("sprite icon_save.png", "Cloud", "[ Empty ]")) {
 		}
@@ -65,7 +66,7 @@ public class CloudTests {
 	[Fact]
 	public void DeletingACloudSlotRemovesTheLocalAndTheRemoteCopy() {
 		string remote = PlaySession.NewDataDir();
-		DropboxService service = new DropboxService(0, remote);
+		using DropboxService service = new DropboxService(0, remote);
 		Application.persistentDataPath = PlaySession.NewDataDir();
 		SystemRegistry reg = new SystemRegistry();
 		reg.gameSavesList = new GameSavesList();
@@ -96,7 +97,7 @@ public class CloudTests {
 	[Fact]
 	public void SyncMapTheNewerSideWins() {
 		string remote = PlaySession.NewDataDir();
-		DropboxService service = new DropboxService(0, remote);
+		using DropboxService service = new DropboxService(0, remote);
 		Application.persistentDataPath = PlaySession.NewDataDir();
 		BoxitClient client = new BoxitClient();
 		client.baseUrl = "http://127.0.0.1:" + service.port;
@@ -159,7 +160,7 @@ public class CloudTests {
 	[Fact]
 	public void BoxitRequestsReachSuccessAndFailure() {
 		string remote = PlaySession.NewDataDir();
-		DropboxService service = new DropboxService(0, remote);
+		using DropboxService service = new DropboxService(0, remote);
 		Application.persistentDataPath = PlaySession.NewDataDir();
 		string url = "http://127.0.0.1:" + service.port + "/2/files/";
 		string found = "?arg=" + Uri.EscapeDataString("{\"path\":\"/a.png\"}"), missing = "?arg=" + Uri.EscapeDataString("{\"path\":\"/none\"}");

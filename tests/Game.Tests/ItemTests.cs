@@ -1,6 +1,7 @@
 using System.IO;
 using Xunit;
 
+[Collection("Shared state")]
 public class ItemTests {
 	[Fact]
 	public void MerchantBuysAndSells() {

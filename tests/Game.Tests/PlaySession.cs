@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Globalization;
 using System.IO;
@@ -10,6 +11,7 @@ using Xunit;
 /// printed screen after each.
 /// </summary>
 public class PlaySession : IDisposable {
+	private static List<string> dataDirs = new List<string>();
 	private Process process;
 	public string DataDir;
 	public string Screen;
@@ -52,10 +54,33 @@ public class PlaySession : IDisposable {
 		return this;
 	}
 
+	static PlaySession() {
+		AppDomain.CurrentDomain.ProcessExit += (s, e) => RemoveDataDirs();
+	}
+
 	public static string NewDataDir() {
 		string dir = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(dir);
+		lock (dataDirs) {
+			dataDirs.Add(dir);
+		}
 		return dir;
+	}
+
+	/// <summary>
+	/// Removes the folders NewDataDir made. They go when the test run ends, not with their session:
+	/// tests start again on a folder or read its files after its session has ended, and the
+	/// in-process tests use such folders with no session at all.
+	/// </summary>
+	private static void RemoveDataDirs() {
+		lock (dataDirs) {
+			foreach (string dir in dataDirs) {
+				if (Directory.Exists(dir)) {
+					Directory.Delete(dir, true);
+				}
+			}
+			dataDirs.Clear();
+		}
 	}
 
 	private string ReadScreen() {
@@ -104,7 +129,17 @@ public class PlaySession : IDisposable {
 	public void Dispose() {
 		if (!process.HasExited) {
 			process.Kill();
+			process.WaitForExit();
 		}
 		process.Dispose();
 	}
+}
+
+/// <summary>
+/// The test classes whose in-process tests change static state (the silver, the data folders, the
+/// options, the engine stand-in's list of game objects) run one at a time in this collection,
+/// beside the classes that only use the start.
+/// </summary>
+[CollectionDefinition("Shared state")]
+public class SharedState {
 }

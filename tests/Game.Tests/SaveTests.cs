@@ -4,6 +4,7 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
+[Collection("Shared state")]
 public class SaveTests {
 	private static string Aldo(PlaySession s) {
 		string line = Regex.Match(s.Screen, "A Aldo [^\n]* HP [^\n]*").Value;

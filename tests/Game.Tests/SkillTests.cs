@@ -4,6 +4,7 @@ using Xunit;
 using static BattleTests;
 using ID = SPM.ID;
 
+[Collection("Shared state")]
 public class SkillTests {
 	// "Border Village": Aldo 1,3, Mira 2,4, Tam (mage) 1,5, Bern (priest) 2,6, ally outpost 1,7, a chest
 	// (50 silver) 3,6; Vex (enemy) 6,5 beside the Mayor (neutral) 6,6. Camp steps may follow the campaign.
