@@ -10,7 +10,7 @@ using System.Text;
 using System.Text.Json;
 using System.Threading;
 
-public class DropboxService {
+public class DropboxService : IDisposable {
 	private HttpListener listener = new HttpListener();
 	private string folder;
 	public int port;
@@ -33,6 +33,11 @@ public class DropboxService {
 
 	public void Stop() {
 		listener.Close();
+	}
+
+	/// <summary>Stops serving like Stop; a test's using stops it even when an assertion fails.</summary>
+	public void Dispose() {
+		Stop();
 	}
 
 	public static void Main(string[] args) {
@@ -95,12 +100,7 @@ public class DropboxService {
 		string json = JsonSerializer.Serialize(new {
 			tag = isFile ? "file" : "folder",
 			name = Path.GetFileName(local),
-			path_lower = path.ToLowerInvariant(),
-			path_display = path,
-			id = "id:" + path,
-			client_modified = Time(local),
 			server_modified = Time(local),
-			rev = "0",
 			size = isFile ? new FileInfo(local).Length : 0,
 		}).Replace("\"tag\"", "\".tag\"");
 		if (call == "/2/files/delete") {
