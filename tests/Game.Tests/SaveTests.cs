@@ -49,6 +49,9 @@ public class SaveTests {
 			Assert.Contains("battlefield 8x6, turn 2, your turn, cursor 4,4", s.Screen);
 			Assert.Contains(aldo, s.Screen);
 			Assert.Contains("music: game_music_battle", s.Screen);
+			s.Send("cell 5 2");
+			s.Taps("Menu", "Load", "#1 ");
+			Assert.Contains("cursor 4,4", s.Screen);
 		}
 	}
 
