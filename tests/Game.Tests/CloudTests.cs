@@ -60,7 +60,6 @@ public class CloudTests {
 		using (new PlaySession(local, "Android", "--dropbox", url)) {
 		}
 		Assert.True(File.Exists(Path.Combine(remote, SLOT1)));
-		service.Stop();
 	}
 
 	[Fact]
@@ -91,7 +90,6 @@ public class CloudTests {
 		Assert.False(reg.myCloud.ExistsFile("tactics_maiden_icloud2.sav"));
 		Assert.Null(reg.pm.GetGameSavesEntryFromCloudFile("tactics_maiden_icloud2.sav"));
 		GameOptions.cloud = GameOptions.CLOUD_DROPBOX;
-		service.Stop();
 	}
 
 	[Fact]
@@ -118,7 +116,6 @@ public class CloudTests {
 		}
 		Assert.Equal(new[] { SyncResultEnum.Downloaded, SyncResultEnum.NoChange }, results);
 		Assert.Equal("new", File.ReadAllText(local));
-		service.Stop();
 	}
 
 	[Fact]
@@ -187,6 +184,5 @@ public class CloudTests {
 		ParameterCollection upMissing = new ParameterCollection();
 		upMissing.AddHeader("Dropbox-API-Arg", "{\"path\":\"/no/up.png\"}");
 		Assert.Equal("p0,p1,p-1,fail,rm", Trace((t, r) => r.UploadFile(url + "upload", upMissing, "a.png", "/no/up.png", (id, m) => t.Add("ok"), (id, p) => t.Add("p" + p), (id, m) => t.Add("fail"), log, x => t.Add("rm"))));
-		service.Stop();
 	}
 }
