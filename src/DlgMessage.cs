@@ -42,9 +42,6 @@ public class DlgMessage : MonoBehaviour
     public void Show(SystemRegistry reg, string header, string message, int color, GUICallbackDelegate callbackFunction)
     {
         this.mReg = reg;
-        // The handler is replaced even when the call is rejected below, so an ignored second Show
-        // swaps the callback of the box already on screen.
-        this.callInputHandler = callbackFunction;
 
         // prohibit multiple usages until closed / multi thread resource locking
         if (currentlyCalled)
@@ -52,6 +49,7 @@ public class DlgMessage : MonoBehaviour
             return;
         }
         currentlyCalled = true;
+        this.callInputHandler = callbackFunction;
 
         isBattelfieldBackup = mReg.game.isBattlefieldInputActive;
         isScrollListBackup = mReg.game.isScrollListInputActive;

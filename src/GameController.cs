@@ -261,15 +261,15 @@ public class GameController : MonoBehaviour {
 				// The camera depth is captured only at the start of a wheel gesture, so it stays
 				// the reference point for the whole zoom.
 				mReg.game.panelHud.previousDistance = mReg.camera.transform.position.z;
-				timestampMouseWheelActivation = Time.time;
 			}
+			timestampMouseWheelActivation = Time.time;
 			mReg.camera.Magnify(1.0f);
 		} else if (scroll < 0) {
 			if(!flagMouseWheelActive) {
 				flagMouseWheelActive = true;
 				mReg.game.panelHud.previousDistance = mReg.camera.transform.position.z;
-				timestampMouseWheelActivation = Time.time;
 			}
+			timestampMouseWheelActivation = Time.time;
 			mReg.camera.Minify(1.0f);
 		}
 
@@ -338,7 +338,7 @@ public class GameController : MonoBehaviour {
 							// move onto the tapped tile while an action is pending
 						if(mReg.action.uiState != ManagerAction.UI_STATE_START) {	
 							// verify that the target is not occupied by another character
-							if(mReg.charList.Get(position) == null) {
+							if(position != null && mReg.charList.Get(position) == null) {
 								mReg.game.previouslyTappedGridPos.Set(mReg.cursor.GetX(), mReg.cursor.GetY());
 								mReg.cursor.SetXY(position);			
 								this.mouseClickStarted = false;

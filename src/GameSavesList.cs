@@ -96,9 +96,6 @@ public class GameSavesList {
 		gameSavesEntry.silver = silver;
 		gameSavesEntry.rating = rating;
 		gameSavesEntry.ratingMax = ratingMax;
-		// The recorded minimum difficulty can only go down: if the current difficulty is lower
-		// than the stored one, the lower value is kept.
-		minDifficultyUsed = Mathf.Min(minDifficultyUsed, GameOptions.difficulty);
 		gameSavesEntry.minDifficultyUsed = minDifficultyUsed;
 		gameSavesEntry.playtime = playtime;
 		

@@ -170,8 +170,8 @@ public class ManagerPersistency {
 	
 	/// <summary>
 	/// Registers the slot in the saves list first, then writes the file. The running number comes
-	/// from the list's save counter. The whole operation holds mSaveLock so two saves or a save and
-	/// a delete never interleave.
+	/// from the list's save counter; a save that could not be written returns -1. The whole
+	/// operation holds mSaveLock so two saves or a save and a delete never interleave.
 	/// </summary>
 	public int Save(SystemRegistry reg, int modeLocalCloud, int fileId, string campaignId, int scenId, int turnNo, TileGrid tileGrid)
 	{
@@ -188,9 +188,22 @@ public class ManagerPersistency {
 				Char.GetSilver(), 
 				mReg.rating,
 				mReg.game.Cmp().GetMaxRating(),
-				mReg.minDifficultyUsed, -1);
+				Mathf.Min(mReg.minDifficultyUsed, GameOptions.difficulty), -1);
 
 			runningNo = mReg.gameSavesList.GetSaveCounter();
+			
+			//in memory cache as byte array first, so a failed write changes no file and takes no slot:
+			//the list goes back to what its file holds
+			byte[] byteArray;
+			try
+			{
+				byteArray = GetByteArrayForSaving(runningNo, fileId, campaignId, scenId, turnNo, tileGrid, campaignInfo);
+			}
+			catch
+			{
+				mReg.gameSavesList.Load();
+				return -1;
+			}
 			
 			// Mode 2 goes to the cloud only when cloud use is enabled. Otherwise it falls through
 			// and is written as a local file under the mode-2 filename.
@@ -198,9 +211,6 @@ public class ManagerPersistency {
 			{
 				if ((GameOptions.cloud != 0))
 				{
-					//in memory cache as byte array first
-					byte[] byteArray;
-					byteArray = GetByteArrayForSaving(runningNo, fileId, campaignId, scenId, turnNo, tileGrid, campaignInfo);
 					mReg.myCloud.SaveToCloudFile(mReg.gameSavesList.GetFilename(modeLocalCloud, fileId), byteArray);
 					mReg.gameSavesList.Save();
 					return runningNo;
@@ -211,12 +221,7 @@ public class ManagerPersistency {
 			using (FileStream fs = new FileStream(Application.persistentDataPath + "/" + 
 				mReg.gameSavesList.GetFilename(modeLocalCloud, fileId), FileMode.OpenOrCreate, FileAccess.Write))
 			{
-				using (BinaryWriter bw = new BinaryWriter(fs))
-				{
-					WriteContents(bw, fileId, runningNo, campaignId, scenId, turnNo, tileGrid, campaignInfo);
-
-					bw.Close();
-				}
+				fs.Write(byteArray, 0, byteArray.Length);
 			}
 			
 			mReg.gameSavesList.Save();	
@@ -468,6 +473,7 @@ public class ManagerPersistency {
 		catch
 		{
 			Debug.Log("Error while saving the game");
+			throw;
 		}
 	}
 	
@@ -567,6 +573,8 @@ public class ManagerPersistency {
 		}
 		catch
 		{
+			// a character written in part would misalign every later field
+			throw;
 		}
 	}
 	
