@@ -25,7 +25,7 @@ public class BoxitWrapper : ICloudStore {
 		return GameSavesList.DROPBOX_APP_PATH + "/" + filename;
 	}
 
-	public void DelteFile(string filename) {
+	public void DeleteFile(string filename) {
 		string error;
 		File.Delete(LocalPath(filename));
 		client.DeleteFile(RemotePath(filename), out error);

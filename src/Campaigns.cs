@@ -74,7 +74,7 @@ public class CampaignRecord
 	public				string				mapName;
 	public				int					accomplishedScenarios;
 						private FlexList	scenarioRecords;
-	protected			FlexList			hirableCharClasses;
+	protected			FlexList			hirableMercs;
 	public				int					maxLvlUnits;
 	public				int					maxLvlScenarios;
 	public				bool				flagFinishedCampaign;
@@ -96,7 +96,7 @@ public class CampaignRecord
 		this.maxLvlUnits			= maxLvlUnits;
 		this.maxLvlScenarios		= maxLvlScenarios;
 		scenarioRecords				= new FlexList();
-		hirableCharClasses			= new FlexList();
+		hirableMercs			= new FlexList();
 		charClassSelections			= new System.Collections.Generic.List<CampaignCharSelectionRecord>();
 		accomplishedScenarios		= 0;
 		this.finalMessage			= finalMessage;
@@ -362,9 +362,9 @@ public class CampaignRecord
 	
 	
 	/// <summary>
-	/// Returns the live list of all scenarios, not only bonus ones, and callers can change it.
+	/// Returns the live list of all scenarios, and callers can change it.
 	/// </summary>
-	public FlexList GetBonusScenarios()
+	public FlexList GetScenarioRecords()
 	{
 		return	scenarioRecords;
 	}
@@ -388,9 +388,9 @@ public class CampaignRecord
 		
 		if(!flagAddAfterLoading)
 		{
-			for(int i=0, s=hirableCharClasses.Count; i<s; i++)
+			for(int i=0, s=hirableMercs.Count; i<s; i++)
 			{
-				MercRecord				rec				= (MercRecord) hirableCharClasses[i];
+				MercRecord				rec				= (MercRecord) hirableMercs[i];
 				if(rec.name.Equals(name))
 				{
 					exists				= true;
@@ -412,11 +412,11 @@ public class CampaignRecord
 
 			if(flagAddAfterLoading)
 			{
-				hirableCharClasses.Add(record);	
+				hirableMercs.Add(record);	
 			}
 			else
 			{
-				hirableCharClasses.Insert(0, record);
+				hirableMercs.Insert(0, record);
 			}
 		}
 	}
@@ -424,13 +424,13 @@ public class CampaignRecord
 	
 	public void RemoveHirableMerc(string name)
 	{
-		for(int i=0, s=hirableCharClasses.Count; i<s; i++)
+		for(int i=0, s=hirableMercs.Count; i<s; i++)
 		{
-			MercRecord						record		= (MercRecord) hirableCharClasses[i];
+			MercRecord						record		= (MercRecord) hirableMercs[i];
 			if(record.name.Equals(name))
 			{
 				// Only the first merc with that name is removed.
-				hirableCharClasses.RemoveAt(i);
+				hirableMercs.RemoveAt(i);
 				break;
 			}
 		}
@@ -439,13 +439,13 @@ public class CampaignRecord
 	
 	public FlexList GetHirableMercs()
 	{
-		return	hirableCharClasses;
+		return	hirableMercs;
 	}
 	
 	
 	public void ResetHirableMercs()
 	{
-		hirableCharClasses.Clear();
+		hirableMercs.Clear();
 	}
 
 	

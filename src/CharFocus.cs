@@ -92,7 +92,7 @@ public class CharFocus {
 	/// <summary>
 	/// The focus counts the unit's current level; attribute bonuses are read when needed.
 	/// </summary>
-	public void ApplyFocusBasedChangesAferCharReload(Char chr) {
+	public void ApplyFocusBasedChangesAfterCharReload(Char chr) {
 		charLvl = chr.GetLvl();
 	}
 }

@@ -96,7 +96,7 @@ public class CharPool : FlexList {
 	/// <summary>
 	/// Orders the units: 0 by class, 1 by level (highest first), else by name.
 	/// </summary>
-	public void ApplyCurrenSortAlgorithm(int algo) {
+	public void ApplyCurrentSortAlgorithm(int algo) {
 		Sort(delegate(object a, object b) {
 			Char c1 = (Char)a, c2 = (Char)b;
 			if (algo == 0) {

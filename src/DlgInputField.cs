@@ -29,7 +29,7 @@ public class DlgInputField : MonoBehaviour
 	private GUICallbackDelegateInputField callbackOk;
     SystemRegistry mReg;
 
-    bool isBattelfieldBackup;
+    bool isBattlefieldBackup;
     bool isScrollListBackup;
     bool isCharPanelBackup;
     bool isHudBackup;
@@ -52,7 +52,7 @@ public class DlgInputField : MonoBehaviour
 
         // Each input flag is saved before being cleared, so CloseDialog can put back exactly what
         // was active before the dialog opened.
-        isBattelfieldBackup = mReg.game.isBattlefieldInputActive;
+        isBattlefieldBackup = mReg.game.isBattlefieldInputActive;
         isScrollListBackup = mReg.game.isScrollListInputActive;
         isCharPanelBackup = mReg.game.isCharPanelInputActive;
         isPanelSaveBackup = mReg.game.panelLoadSave.isInputActive;
@@ -111,7 +111,7 @@ public class DlgInputField : MonoBehaviour
         this.SetActive(false);
         mouseController.SetExclusiveUsage(false);
 
-        mReg.game.isBattlefieldInputActive = isBattelfieldBackup;
+        mReg.game.isBattlefieldInputActive = isBattlefieldBackup;
         mReg.game.isScrollListInputActive = isScrollListBackup;
         mReg.game.isCharPanelInputActive = isCharPanelBackup;
         mReg.game.isHudInputActive = isHudBackup;

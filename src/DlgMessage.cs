@@ -21,7 +21,7 @@ public class DlgMessage : MonoBehaviour
 
     public FontBasic fontHeader;
 
-    bool isBattelfieldBackup;
+    bool isBattlefieldBackup;
     bool isScrollListBackup;
     bool isCharPanelBackup;
     bool isHudBackup;
@@ -51,7 +51,7 @@ public class DlgMessage : MonoBehaviour
         currentlyCalled = true;
         this.callInputHandler = callbackFunction;
 
-        isBattelfieldBackup = mReg.game.isBattlefieldInputActive;
+        isBattlefieldBackup = mReg.game.isBattlefieldInputActive;
         isScrollListBackup = mReg.game.isScrollListInputActive;
         isCharPanelBackup = mReg.game.isCharPanelInputActive;
         isHudBackup = mReg.game.isHudInputActive;
@@ -113,7 +113,7 @@ public class DlgMessage : MonoBehaviour
         {
             this.gameObject.SetActive(false);
 
-            mReg.game.isBattlefieldInputActive = isBattelfieldBackup;
+            mReg.game.isBattlefieldInputActive = isBattlefieldBackup;
             mReg.game.isScrollListInputActive = isScrollListBackup;
             mReg.game.isCharPanelInputActive = isCharPanelBackup;
             mReg.game.isHudInputActive = isHudBackup;

@@ -27,7 +27,7 @@ public class DlgYesNo : MonoBehaviour
 
     public FontBasic fontHeader;
 
-    bool isBattelfieldBackup;
+    bool isBattlefieldBackup;
     bool isScrollListBackup;
     bool isCharPanelBackup;
     bool isHudBackup;
@@ -52,7 +52,7 @@ public class DlgYesNo : MonoBehaviour
 
         this.mReg = reg;
         
-        isBattelfieldBackup = mReg.game.isBattlefieldInputActive;
+        isBattlefieldBackup = mReg.game.isBattlefieldInputActive;
         isScrollListBackup = mReg.game.isScrollListInputActive;
         isCharPanelBackup = mReg.game.isCharPanelInputActive;
         isHudBackup = mReg.game.isHudInputActive;
@@ -140,7 +140,7 @@ public class DlgYesNo : MonoBehaviour
     void ReturnResult( int result )
     {
         mouseController.SetExclusiveUsage(false);
-        mReg.game.isBattlefieldInputActive = isBattelfieldBackup;
+        mReg.game.isBattlefieldInputActive = isBattlefieldBackup;
         mReg.game.isScrollListInputActive = isScrollListBackup;
         mReg.game.isCharPanelInputActive = isCharPanelBackup;
         mReg.game.isHudInputActive = isHudBackup;

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 public interface ICloudStore {
-	void DelteFile(string filename);
+	void DeleteFile(string filename);
 	bool ExistsFile(string filename);
 	byte[] LoadFromCloudFile(string filename);
 	void SaveToCloudFile(string filename, byte[] data);

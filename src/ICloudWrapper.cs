@@ -11,7 +11,7 @@ public class ICloudWrapper : ICloudStore {
 		}
 	}
 
-	public void DelteFile(string filename) {
+	public void DeleteFile(string filename) {
 		ICloudPlugin.Delete(filename);
 	}
 

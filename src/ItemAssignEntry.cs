@@ -189,7 +189,7 @@ public class ItemAssignEntry
             fontDelta.SetColorMaterial(0);
         } else
         {
-            fontDelta.SetColorMaterial( mReg.items.GetAttributeDelatColor(chr, newItem));
+            fontDelta.SetColorMaterial( mReg.items.GetAttributeDeltaColor(chr, newItem));
         }
         fontDelta.SetText(deltaStr, 0.15f, 0f);
 

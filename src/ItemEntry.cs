@@ -131,7 +131,7 @@ public class ItemEntry {
         {
             // A null chrPanelCalledFor means the character to compare against is picked from the
             // whole ally pool.
-            chr = mReg.items.GetCharNameForItemImprovement(mReg.allyPool.GetChars(), item);
+            chr = mReg.items.GetCharForItemImprovement(mReg.allyPool.GetChars(), item);
         }
 
         // not in use case - nothing known that could be compared

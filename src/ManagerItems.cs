@@ -55,7 +55,7 @@ public class ManagerItems {
 	/// <summary>
 	/// Green when the item is better than what the unit has in its slot, red when worse.
 	/// </summary>
-	public int GetAttributeDelatColor(Char chr, Item item) {
+	public int GetAttributeDeltaColor(Char chr, Item item) {
 		int gain = GetQualityGain(chr, item);
 		return gain > 0 ? FontColor.COLOR_POSITIVE : gain < 0 ? FontColor.COLOR_NEGATIVE : FontColor.COLOR_UTILITY;
 	}
@@ -69,7 +69,7 @@ public class ManagerItems {
 	/// <summary>
 	/// The unit whose slot the item improves most; null when it improves nobody's.
 	/// </summary>
-	public Char GetCharNameForItemImprovement(FlexList chars, Item item) {
+	public Char GetCharForItemImprovement(FlexList chars, Item item) {
 		Char best = null;
 		int bestGain = 0;
 		for (int i = 0; i < chars.Count; i++) {
@@ -107,7 +107,7 @@ public class ManagerItems {
 			Char bestChr = null;
 			int bestGain = 0;
 			foreach (Item item in inventory) {
-				Char chr = GetCharNameForItemImprovement(chars, item);
+				Char chr = GetCharForItemImprovement(chars, item);
 				if (chr != null && GetQualityGain(chr, item) > bestGain) {
 					bestItem = item;
 					bestChr = chr;

@@ -287,10 +287,10 @@ public class ManagerPersistency {
 			{
 				File.Delete(Application.persistentDataPath + "/" + 
 					mReg.gameSavesList.GetFilename(modeLocalCloud, fileId));
-				mReg.myCloud.DelteFile(mReg.gameSavesList.GetFilename(modeLocalCloud, fileId));
+				mReg.myCloud.DeleteFile(mReg.gameSavesList.GetFilename(modeLocalCloud, fileId));
 			} else
 			{
-				mReg.myCloud.DelteFile(mReg.gameSavesList.GetFilename(modeLocalCloud, fileId));
+				mReg.myCloud.DeleteFile(mReg.gameSavesList.GetFilename(modeLocalCloud, fileId));
 			}
 			
 			mReg.gameSavesList.RemoveEntry(modeLocalCloud, fileId);
@@ -945,7 +945,7 @@ public class ManagerPersistency {
 		chr.statDamageThisTurn = br.ReadInt32();
 
 		//final bonus for char from focus elements, which got updated in the meantime
-		chr.focus.ApplyFocusBasedChangesAferCharReload(chr);
+		chr.focus.ApplyFocusBasedChangesAfterCharReload(chr);
 		chr.SetHP(chr.GetHP());
 		
 		chr.FaceWest(isFacingWest);

@@ -140,7 +140,7 @@ public class ManagerScenario {
 	}
 
 	public ScenarioRecord GetScenarioRecord() {
-		FlexList all = GetCampaignRecord().GetBonusScenarios();
+		FlexList all = GetCampaignRecord().GetScenarioRecords();
 		for (int i = 0; i < all.Count; i++) {
 			if (((ScenarioRecord)all[i]).id == scenId) {
 				return (ScenarioRecord)all[i];

@@ -39,7 +39,7 @@ public class PanelAllyCamp : MonoBehaviour
 
 	private bool flagSkillPointsDistributed = false;
 
-	private bool flagOptimizedEquimpent = false;
+	private bool flagOptimizedEquipment = false;
 
 	const float ROW_1 = 0.13f;
 	const float ROW_2 = 0.44f;
@@ -233,7 +233,7 @@ public class PanelAllyCamp : MonoBehaviour
 		if (flagSkillPointsDistributed == false) {
 			spriteTeamCheckStatusIcon.SetFrameSequence(new int[] { 2 } );
 		} else {
-			if (flagOptimizedEquimpent == false) {
+			if (flagOptimizedEquipment == false) {
 				spriteTeamCheckStatusIcon.SetFrameSequence(new int[] { 1 } );
 			} else {
 				spriteTeamCheckStatusIcon.SetFrameSequence(new int[] { 0 } );
@@ -267,7 +267,7 @@ public class PanelAllyCamp : MonoBehaviour
 	private bool IsTeamWellPrepared () {
 		
 		flagSkillPointsDistributed = true;
-		flagOptimizedEquimpent = true;  
+		flagOptimizedEquipment = true;  
 		
 		FlexList mercs = mReg.allyPool;
 		
@@ -276,18 +276,18 @@ public class PanelAllyCamp : MonoBehaviour
 			Char merc = mercs.GetChar(i2);
 			
 			if (mReg.items.IsOptimizedBestStats(merc) == false) {
-				flagOptimizedEquimpent = false;
+				flagOptimizedEquipment = false;
 			}
 			
 			if (merc.focus.GetPoints() > 0) {
 				flagSkillPointsDistributed = false;
 			}
 			
-			if (!flagOptimizedEquimpent && !flagSkillPointsDistributed) {
+			if (!flagOptimizedEquipment && !flagSkillPointsDistributed) {
 				break;
 			}
 		}
-		if (flagSkillPointsDistributed && flagOptimizedEquimpent) {
+		if (flagSkillPointsDistributed && flagOptimizedEquipment) {
 			return true;
 		} else {
 			return false;
@@ -382,7 +382,7 @@ public class PanelAllyCamp : MonoBehaviour
 				this.gameObject.SetActive(false);
 				
 				// The pool is sorted with the current option before the item screen opens.
-				mReg.allyPool.ApplyCurrenSortAlgorithm(GameOptions.currentSortAlgorithm); 
+				mReg.allyPool.ApplyCurrentSortAlgorithm(GameOptions.currentSortAlgorithm); 
 				
 				mReg.game.ShowItemMerchant();
 				

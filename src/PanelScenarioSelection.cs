@@ -186,7 +186,7 @@ public class PanelScenarioSelection : MonoBehaviour {
 				if (isTutorial) {
 					// Tutorial markers use a larger hit area of 0.120 by 0.120 through a separate
 					// test.
-					if (sp.HitTestRightAll(Input.mousePosition, 0.120f, 0.120f)) {
+					if (sp.HitTestAroundCenter(Input.mousePosition, 0.120f, 0.120f)) {
 						ScenarioRecord record = (ScenarioRecord)scenarios[i];					
 						ReturnResult(record.id);
 						return;

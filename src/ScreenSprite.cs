@@ -164,7 +164,7 @@ public class ScreenSprite : MonoBehaviour {
 	/// <summary>
 	/// Tests an area of w x h around the sprite's centre, whatever the sprite's own size.
 	/// </summary>
-	public bool HitTestRightAll(Vector3 pos, float w, float h) {
+	public bool HitTestAroundCenter(Vector3 pos, float w, float h) {
 		float cx = x + GetWidthInScreenSpace() / 2f;
 		float cy = GetScreenY() + GetHeightInScreenSpace() / 2f;
 		return PrefabFactory.IsInside(pos, cx - w / 2f, cy - h / 2f, w, h);

@@ -211,11 +211,11 @@ public class CampaignTests {
 		reg.factory = new GameObject("PrefabFactory").AddComponent<PrefabFactory>();
 		reg.cmps = new Campaigns(reg);
 		Assert.Equal("Tut Bor", ((CampaignRecord)reg.cmps.GetCampaigns()[0]).id + " " + ((CampaignRecord)reg.cmps.GetCampaigns()[1]).id);
-		Assert.Equal("1 6 7", Ids(reg.cmps.GetCampaignRecord("Tut").GetBonusScenarios()));
+		Assert.Equal("1 6 7", Ids(reg.cmps.GetCampaignRecord("Tut").GetScenarioRecords()));
 		CampaignRecord bor = reg.cmps.GetCampaignRecord("Bor");
 		Assert.Equal("map_bor.png", bor.mapName);
 		Assert.Equal("The Border War", bor.GetName());
-		Assert.Equal("1 2 3 4 5 9", Ids(bor.GetBonusScenarios()));
+		Assert.Equal("1 2 3 4 5 9", Ids(bor.GetScenarioRecords()));
 		reg.sm = new ManagerScenario(reg);
 		reg.sm.CreateScenario("Bor", 0, false);
 		Assert.Equal(24, reg.sm.units.Count);

@@ -148,7 +148,7 @@ public class ItemTests {
 		SystemRegistry reg = NewRegistry();
 		ManagerItems items = reg.items;
 		FlexList pool = new FlexList();
-		Assert.Null(items.GetCharNameForItemImprovement(pool, items.GetItem(1, 2)));
+		Assert.Null(items.GetCharForItemImprovement(pool, items.GetItem(1, 2)));
 		Char strong = Warrior(reg, "Strong", 3);
 		Char weak = Warrior(reg, "Weak", 1);
 		pool.Add(strong);
@@ -156,9 +156,9 @@ public class ItemTests {
 		// a holy mace of the same attack beats the sword, a weaker one does not
 		Assert.True(items.GetItemQuality(items.GetItem(4, 2)) > items.GetItemQuality(items.GetItem(1, 1)));
 		Assert.True(items.GetItemQuality(items.GetItem(4, 1)) < items.GetItemQuality(items.GetItem(1, 1)));
-		Assert.Same(weak, items.GetCharNameForItemImprovement(pool, items.GetItem(1, 2)));
-		Assert.Null(items.GetCharNameForItemImprovement(pool, items.GetItem(1, 1)));
-		Assert.Same(strong, items.GetCharNameForItemImprovement(pool, items.GetItem(8, 1)));
+		Assert.Same(weak, items.GetCharForItemImprovement(pool, items.GetItem(1, 2)));
+		Assert.Null(items.GetCharForItemImprovement(pool, items.GetItem(1, 1)));
+		Assert.Same(strong, items.GetCharForItemImprovement(pool, items.GetItem(8, 1)));
 	}
 
 	[Fact]
@@ -167,11 +167,11 @@ public class ItemTests {
 		ManagerItems items = reg.items;
 		Char chr = Warrior(reg, "A", 1);
 		Assert.Equal("ATK +4", items.GetAttributeDeltaInfo(chr, items.GetItem(1, 3)));
-		Assert.Equal(FontColor.COLOR_POSITIVE, items.GetAttributeDelatColor(chr, items.GetItem(1, 3)));
+		Assert.Equal(FontColor.COLOR_POSITIVE, items.GetAttributeDeltaColor(chr, items.GetItem(1, 3)));
 		Assert.Equal("ATK -1", items.GetAttributeDeltaInfo(chr, items.GetItem(4, 1)));
-		Assert.Equal(FontColor.COLOR_NEGATIVE, items.GetAttributeDelatColor(chr, items.GetItem(4, 1)));
+		Assert.Equal(FontColor.COLOR_NEGATIVE, items.GetAttributeDeltaColor(chr, items.GetItem(4, 1)));
 		Assert.Equal("", items.GetAttributeDeltaInfo(chr, items.GetItem(1, 1)));
-		Assert.Equal(FontColor.COLOR_UTILITY, items.GetAttributeDelatColor(chr, items.GetItem(1, 1)));
+		Assert.Equal(FontColor.COLOR_UTILITY, items.GetAttributeDeltaColor(chr, items.GetItem(1, 1)));
 		Assert.Equal("DEF +4", items.GetAttributeDeltaInfo(chr, items.GetItem(6, 2)));
 		Assert.Equal("ATK +2 Holy", items.GetItemInfo(items.GetItem(4, 2)));
 	}
@@ -229,9 +229,9 @@ public class ItemTests {
 		pool.Add(CharFactory.Create(reg, true, CharClassIds.CLASS_ID_MAGE, 2, "Cy", "Cy", 0, 0, Faction.ALLY, false, 0, false, true, 2));
 		pool.Add(CharFactory.Create(reg, true, CharClassIds.CLASS_ID_ARCHER, 5, "Bo", "Bo", 0, 0, Faction.ALLY, false, 0, false, true, 5));
 		pool.Add(CharFactory.Create(reg, true, CharClassIds.CLASS_ID_WARRIOR, 3, "Al", "Al", 0, 0, Faction.ALLY, false, 0, false, true, 3));
-		pool.ApplyCurrenSortAlgorithm(1);
+		pool.ApplyCurrentSortAlgorithm(1);
 		Assert.Equal("Bo Al Cy", pool.GetChar(0).GetFirstName() + " " + pool.GetChar(1).GetFirstName() + " " + pool.GetChar(2).GetFirstName());
-		pool.ApplyCurrenSortAlgorithm(0);
+		pool.ApplyCurrentSortAlgorithm(0);
 		Assert.Equal("Al Bo Cy", pool.GetChar(0).GetFirstName() + " " + pool.GetChar(1).GetFirstName() + " " + pool.GetChar(2).GetFirstName());
 	}
 }
