@@ -28,7 +28,7 @@ public class GameSavesEntry
 		timestamp			= string.Empty;
 		rating				= 0;
 		ratingMax			= 0;
-		minDifficultyUsed	= 2;
+		minDifficultyUsed	= GameOptions.DIFFICULTY_5;
 		content				= string.Empty;
 		campaignInfo		= string.Empty;
 		playtime			= 0;

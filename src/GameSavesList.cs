@@ -54,9 +54,9 @@ public class GameSavesList {
 	
 	public int GetListSizeMax(int localCloudMode) {
 		if (localCloudMode == MODE_LOCAL) {
-			return 100;
+			return GameConfiguration.MAX_LOCAL_SAVES;
 		} else {
-			return 20;
+			return GameConfiguration.MAX_CLOUD_SAVES;
 		}
 	}
 	
@@ -150,7 +150,7 @@ public class GameSavesList {
 		cloudSaves = new FlexList();
 		for (int i = 1; i <= GetListSizeMax(MODE_CLOUD); i++) {
 			GameSavesEntry gameSavesEntry;
-			if (GameOptions.cloud == 0) {
+			if (GameOptions.cloud == GameOptions.CLOUD_DROPBOX) {
 				gameSavesEntry = reg.pm.GetGameSavesEntryFromFile(GetFilename(MODE_CLOUD, i));
 			} else {
 				gameSavesEntry = reg.pm.GetGameSavesEntryFromCloudFile(GetFilename(MODE_CLOUD, i));
@@ -194,7 +194,7 @@ public class GameSavesList {
 			if (modeLocalCloud == MODE_LOCAL) {
 				return "game" + fileId + ".sav";
 			} else {
-				if (GameOptions.cloud == 1) {
+				if (GameOptions.cloud == GameOptions.CLOUD_ICLOUD) {
 					return CLOUD_FILENAME_ICLOUD_PREFIX + fileId + ".sav";
 				} else {
 					return CLOUD_FILENAME_DROPBOX_PREFIX + fileId + ".sav";

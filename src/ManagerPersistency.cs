@@ -129,7 +129,7 @@ public class ManagerPersistency {
 	}
 	
 	/// <summary>
-	/// Mode 2 with cloud enabled reads from the cloud; every other case reads the local file. Any
+	/// Mode 2 with iCloud reads from the iCloud store; every other case reads the local file. Any
 	/// failure yields null.
 	/// </summary>
 	public TileGrid Load(int modeLocalCloud, int fileId)
@@ -138,9 +138,9 @@ public class ManagerPersistency {
 		
 		try
 		{
-			if (modeLocalCloud == 2)
+			if (modeLocalCloud == GameSavesList.MODE_CLOUD)
 			{
-				if ((GameOptions.cloud != 0))
+				if ((GameOptions.cloud != GameOptions.CLOUD_DROPBOX))
 				{					
 					byte[] byteArray;
 					byteArray = mReg.myCloud.LoadFromCloudFile(mReg.gameSavesList.GetFilename(modeLocalCloud, fileId));					
@@ -205,11 +205,11 @@ public class ManagerPersistency {
 				return -1;
 			}
 			
-			// Mode 2 goes to the cloud only when cloud use is enabled. Otherwise it falls through
-			// and is written as a local file under the mode-2 filename.
-			if (modeLocalCloud == 2)
+			// Mode 2 goes to the iCloud store only when iCloud is in use. With Dropbox it falls
+			// through and is written as a local file under the mode-2 filename.
+			if (modeLocalCloud == GameSavesList.MODE_CLOUD)
 			{
-				if ((GameOptions.cloud != 0))
+				if ((GameOptions.cloud != GameOptions.CLOUD_DROPBOX))
 				{
 					mReg.myCloud.SaveToCloudFile(mReg.gameSavesList.GetFilename(modeLocalCloud, fileId), byteArray);
 					mReg.gameSavesList.Save();
@@ -271,19 +271,19 @@ public class ManagerPersistency {
 	}
 	
 	/// <summary>
-	/// Mode 1 removes only the local file. Any other mode with cloud disabled removes both the
-	/// local file and the cloud copy, and with cloud enabled only the cloud copy. The list entry is
+	/// Mode 1 removes only the local file. Any other mode with Dropbox removes both the local
+	/// file and the Dropbox copy, and with iCloud only the iCloud copy. The list entry is
 	/// removed in every case.
 	/// </summary>
 	public void Delete(int modeLocalCloud, int fileId)
 	{
 		lock (mSaveLock)
 		{
-			if (modeLocalCloud == 1)
+			if (modeLocalCloud == GameSavesList.MODE_LOCAL)
 			{
 				File.Delete(Application.persistentDataPath + "/" + 
 					mReg.gameSavesList.GetFilename(modeLocalCloud, fileId));				
-			} else if (GameOptions.cloud == 0)
+			} else if (GameOptions.cloud == GameOptions.CLOUD_DROPBOX)
 			{
 				File.Delete(Application.persistentDataPath + "/" + 
 					mReg.gameSavesList.GetFilename(modeLocalCloud, fileId));
@@ -368,7 +368,7 @@ public class ManagerPersistency {
 			{
 				Reward reward = mReg.sm.collectedChests[i];								
 				//id
-				if (reward.type == 1)
+				if (reward.type == Reward.TYPE_SILVER)
 				{
 					// A type-1 reward is written as id -1. On load, -1 becomes type 1 and any
 					// other id becomes type 2 with that subtype.
@@ -668,7 +668,7 @@ public class ManagerPersistency {
 			int noOfDefeats = br.ReadInt32();		
 			// File id 0 keeps the current defeat count and cursor and builds scenario 0 in its
 			// special mode, although the stored values are still consumed to stay aligned.
-			if (fileId != 0)
+			if (fileId != GameSavesList.FILE_ID_AUTOSAVE)
 			{
 				mReg.noOfDefeats = noOfDefeats;
 			}
@@ -679,14 +679,14 @@ public class ManagerPersistency {
 			mReg.sm.collectedChests = new RewardList();
 			for (int i = 0; i < rewardSize; i++)
 			{
-				int id1 = br.ReadInt32();
+				int subType = br.ReadInt32();
 				int lvl = br.ReadInt32();			
-				if (id1 == -1)
+				if (subType == -1)
 				{
-					mReg.sm.collectedChests.Add(1, 0, lvl);
+					mReg.sm.collectedChests.Add(Reward.TYPE_SILVER, 0, lvl);
 				} else
 				{			
-					mReg.sm.collectedChests.Add(2, id1, lvl);
+					mReg.sm.collectedChests.Add(Reward.TYPE_ITEM, subType, lvl);
 				}
 			}
 
@@ -698,11 +698,11 @@ public class ManagerPersistency {
 				string name = br.ReadString();
 				string displayName = br.ReadString();
 				int lvl = br.ReadInt32();
-				int exp = br.ReadInt32();
 				int eliteLvl = br.ReadInt32();
+				int exp = br.ReadInt32();
 				bool wasBought = br.ReadBoolean();
 				
-				cmpRecord.AddHirableMerc(classId, name, displayName, lvl, exp, eliteLvl, wasBought, true);
+				cmpRecord.AddHirableMerc(classId, name, displayName, lvl, eliteLvl, exp, wasBought, true);
 			}
 
 			int scenId = br.ReadInt32();
@@ -712,7 +712,7 @@ public class ManagerPersistency {
 			
 			// The scenario must be created before the camera is initialised and before objects and
 			// characters are added, since those are placed onto this grid.
-			if (fileId == 0)				
+			if (fileId == GameSavesList.FILE_ID_AUTOSAVE)				
 			{
 				tileGrid = sm.CreateScenario(campaignId, 0, true);
 			}
@@ -725,7 +725,7 @@ public class ManagerPersistency {
 
 			int x = br.ReadInt32();				
 			int y = br.ReadInt32();				
-			if (fileId != 0)
+			if (fileId != GameSavesList.FILE_ID_AUTOSAVE)
 			{
 				mReg.cursor.SetXY(x, y);
 			}
@@ -856,7 +856,7 @@ public class ManagerPersistency {
 		int x = br.ReadInt32();
 		int y = br.ReadInt32();
 		int faction = br.ReadInt32();
-		bool anonymous = br.ReadBoolean();
+		bool keyChar = br.ReadBoolean();
 		int eliteLvl = br.ReadInt32();
 		bool isSummoned = br.ReadBoolean();
 		// A character with this first name is never restored below elite level 1, so saves that
@@ -866,7 +866,7 @@ public class ManagerPersistency {
 			eliteLvl = 1;
 		}
 		
-		Char chr = CharFactory.Create(mReg, true, classId, lvl, firstName, displayName, x, y, faction, anonymous, eliteLvl, isSummoned, 
+		Char chr = CharFactory.Create(mReg, true, classId, lvl, firstName, displayName, x, y, faction, keyChar, eliteLvl, isSummoned, 
 			true, lvl);
 
 		chr.SetNoOfTimesDefeated(br.ReadInt32()); 

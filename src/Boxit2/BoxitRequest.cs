@@ -18,7 +18,7 @@ namespace Boxit2
         {
             // The counter cycles 1..1000, so its four-digit suffix keeps request ids from
             // colliding within the same tenth of a millisecond, up to 1000 requests.
-            _requestCounter = (_requestCounter > 0x3e7) ? 1 : (_requestCounter + 1);
+            _requestCounter = (_requestCounter > 999) ? 1 : (_requestCounter + 1);
             // Example: a timestamp of 0612143005 1234 with counter 7 gives 061214300512340007,
             // which is 18 digits and fits in a long. The id is not unique across years, because
             // the format has no year.

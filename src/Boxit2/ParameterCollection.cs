@@ -44,9 +44,9 @@ namespace Boxit2
                 i++;
             }
             i = 0;
-            foreach (KeyValuePair<string, string> item2 in this.fields)
+            foreach (KeyValuePair<string, string> field in this.fields)
             {
-                output = output + string.Format("field {0}={1}", item2.Key, item2.Value) + ((i == (this.fields.Count - 1)) ? string.Empty : "&");
+                output = output + string.Format("field {0}={1}", field.Key, field.Value) + ((i == (this.fields.Count - 1)) ? string.Empty : "&");
                 i++;
             }
             if (!string.IsNullOrEmpty(output))
