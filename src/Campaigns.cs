@@ -196,7 +196,7 @@ public class CampaignRecord
 			
 			if(record.id == id)
 			{
-				if(record.type != 2)
+				if(record.type != ScenarioRecord.TYPE_BONUS_REPEAT)
 				{
 					record.flagAccomplished		= true;
 				}
@@ -237,10 +237,10 @@ public class CampaignRecord
 			CampaignRecord cr, 
 			bool highscore)
 	{
-		ScenarioRecord					record				= null;
+		ScenarioRecord					finalScenario		= null;
 		FlexList						allAvailable		= new FlexList();
 		int	nrOfAllScens									= scenarioRecords.Count;
-		int	nrOfMandatoryNonTutorialScensFinished			= 0;
+		int	nrOfBonusRepeatScensAvailable			= 0;
 		
 				
 		for(int i=0, s=nrOfAllScens; i<s; i++)
@@ -278,21 +278,19 @@ public class CampaignRecord
 						// The first unlocked type 3 scenario is held back as the final one instead
 						// of being listed.
 						if(
-							(scenRec.type == 3) &&
-							(record == null)
+							(scenRec.type == ScenarioRecord.TYPE_MAIN_STORY_BOTTLENECK) &&
+							(finalScenario == null)
 						)
 						{
-							record			= scenRec;
+							finalScenario	= scenRec;
 						}
 						else
 						{							
 							allAvailable.Add(scenRec);
 							
-							if(scenRec.type == 2)
+							if(scenRec.type == ScenarioRecord.TYPE_BONUS_REPEAT)
 							{
-								// Despite the name, this counts type 2 scenarios that are now
-								// available.
-								nrOfMandatoryNonTutorialScensFinished++;
+								nrOfBonusRepeatScensAvailable++;
 							}
 							
 							// Stops after the first match so a scenario is not added twice.
@@ -305,18 +303,18 @@ public class CampaignRecord
 	
 		
 		// Final scenario
-		if(record != null)
+		if(finalScenario != null)
 		{
 			// The final scenario is added only when every listed scenario is type 2; with one
 			// ordinary scenario listed it stays hidden.
-			if(allAvailable.Count == nrOfMandatoryNonTutorialScensFinished)
+			if(allAvailable.Count == nrOfBonusRepeatScensAvailable)
 			{
-				allAvailable.Add(record);	
+				allAvailable.Add(finalScenario);	
 			}
 		}
 		
-		if((record == null) &&
-			(allAvailable.Count == nrOfMandatoryNonTutorialScensFinished) &&	// all mandatories finished
+		if((finalScenario == null) &&
+			(allAvailable.Count == nrOfBonusRepeatScensAvailable) &&	// all mandatories finished
 			(!cr.flagFinishedCampaign)							// but campaign not yet "won"	
 		)
 		{
@@ -567,6 +565,6 @@ public class Campaigns
 	
 	public bool IsCampScenario(int scenId)
 	{
-		return	(scenId == 0);
+		return	(scenId == GameConfiguration.DEF_SCENARIO_CAMP);
 	}
 }

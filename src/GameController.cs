@@ -192,7 +192,7 @@ public class GameController : MonoBehaviour {
 					if(mReg.sm.GetScenarioState() == Scenario.STATE_DEFEAT) {
 						flagFallen = true;
 					}
-					mReg.game.CallbackLoadGame(0,1);
+					mReg.game.CallbackLoadGame(GameSavesList.FILE_ID_AUTOSAVE, GameSavesList.MODE_LOCAL);
 					if(flagFallen) {
 						mReg.noOfDefeats++;
 					}
@@ -204,7 +204,7 @@ public class GameController : MonoBehaviour {
 					mReg.game.panelMissionResult.flagReplayChosen = false;
 					nextScenario = prevScenario;
 				}else if(mReg.sm.GetScenarioState() == Scenario.STATE_DEFEAT) {
-					mReg.game.CallbackLoadGame(0,1);
+					mReg.game.CallbackLoadGame(GameSavesList.FILE_ID_AUTOSAVE, GameSavesList.MODE_LOCAL);
 					mReg.noOfDefeats++;
 					mReg.mgrSound.FadeToDialogMusic();
 					mReg.game.ShowAllyCamp();
@@ -397,7 +397,7 @@ public class GameController : MonoBehaviour {
 						ray = Camera.main.ScreenPointToRay(Input.mousePosition);
 						if (Physics.Raycast(ray, out hit)) {
 							Coord position = mReg.tileGrid.GetHitPosition(hit);
-							GridTap((int)position.GetX(), (int)position.GetY());
+							GridTap(position.GetX(), position.GetY());
 						}
 					}
 				}
@@ -464,8 +464,7 @@ public class GameController : MonoBehaviour {
 	    panelItemAssignment, panelMercenaryMarket, panelOptimizeArmy, dlgYesNo, dlgMessage, panelLoadSave, messageDisplayer,
 	    mainMenu, gameLogo, panelScenarioSelection, gameVersion, starTwinkle);
 	    mReg.cfg             = new GameConfiguration();
-		AndroidBackButton a  = gameObject.GetComponent<AndroidBackButton>();
-		a.Init(mReg);
+		gameObject.GetComponent<AndroidBackButton>().Init(mReg);
 	    
 		gameLogo.Init(mReg, mReg.game.orthoCamera);
 		gameLogo.SetPosition(0f, 0f, 1f);
