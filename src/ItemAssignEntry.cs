@@ -186,7 +186,7 @@ public class ItemAssignEntry
         if ( string.IsNullOrEmpty(deltaStr))
         {
             deltaStr = "No change";
-            fontDelta.SetColorMaterial(0);
+            fontDelta.SetColorMaterial(GameConfiguration.COLOR_WHITE);
         } else
         {
             fontDelta.SetColorMaterial( mReg.items.GetAttributeDeltaColor(chr, newItem));

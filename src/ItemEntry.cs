@@ -68,7 +68,7 @@ public class ItemEntry {
 
         fontCharNameBestFit = mReg.factory.CreateScreenFont(mReg, mReg.game.scrollListCamera.GetComponent<Camera>(), localScale - 0.22f );
         fontCharNameBestFit.transform.parent = parent.transform;
-        fontCharNameBestFit.SetColorMaterial(1);
+        fontCharNameBestFit.SetColorMaterial(GameConfiguration.COLOR_BLUE);
 
         fontAttributes = mReg.factory.CreateScreenFont(mReg, mReg.game.scrollListCamera.GetComponent<Camera>(), localScale - 0.15f);
         fontAttributes.transform.parent = parent.transform;
@@ -166,7 +166,7 @@ public class ItemEntry {
         }
 
         // equipped marker
-        if (shopMode != 1 && item.flagEquipped)
+        if (shopMode != ScrollableItemList.SHOP_MODE_BUY && item.flagEquipped)
         {
             spriteEquipped.SetActive(true);
         } else
@@ -177,9 +177,9 @@ public class ItemEntry {
         // in assign mode show the equip state instead of a price
         if ( shopMode == ScrollableItemList.SHOP_MODE_ASSIGN)
         {
-            fontPrice.SetColorMaterial(0);
+            fontPrice.SetColorMaterial(GameConfiguration.COLOR_WHITE);
             fontName.SetColorMaterial(item.GetColor());
-            fontAttributes.SetColorMaterial(0);
+            fontAttributes.SetColorMaterial(GameConfiguration.COLOR_WHITE);
             spriteCoins.SetActive(false);
             // No character to compare against means the item is shown as no longer needed by
             // anyone.
@@ -211,25 +211,25 @@ public class ItemEntry {
             int price = item.price;
             // In shopMode 3 the price shown is 20 percent, using integer division. For example,
             // 137 * 20 / 100 = 27.
-            if ( shopMode == 3)
+            if ( shopMode == ScrollableItemList.SHOP_MODE_SELL)
             {
                 // ratio-sell-back
-                price = price * 20 / 100;
+                price = price * GameConfiguration.SELL_PER_CENT / 100;
             }
 
             fontPrice.SetText( price + string.Empty );
             // The full price is checked, not the reduced one; in shopMode 1 an item the player
             // cannot afford is drawn in color 8.
-            if (shopMode == 1 && item.price > Char.GetSilver())
+            if (shopMode == ScrollableItemList.SHOP_MODE_BUY && item.price > Char.GetSilver())
             {
-                fontName.SetColorMaterial(8);
-                fontPrice.SetColorMaterial(8);
-                fontAttributes.SetColorMaterial(8);
+                fontName.SetColorMaterial(GameConfiguration.COLOR_GREY_DARK);
+                fontPrice.SetColorMaterial(GameConfiguration.COLOR_GREY_DARK);
+                fontAttributes.SetColorMaterial(GameConfiguration.COLOR_GREY_DARK);
             }
             else
             {
-                fontPrice.SetColorMaterial(0);
-                fontAttributes.SetColorMaterial(0);
+                fontPrice.SetColorMaterial(GameConfiguration.COLOR_WHITE);
+                fontAttributes.SetColorMaterial(GameConfiguration.COLOR_WHITE);
                 fontName.SetColorMaterial(item.GetColor());
             }
         }

@@ -43,8 +43,8 @@ public class ManagerAction
 		ce = mReg.ce;
 		res = mReg.cfg;
 		mat = mReg.mat;
-		uiState = 0; // start
-		charState = 0; // start
+		uiState = UI_STATE_START; // start
+		charState = ST_START; // start
 		actionPanel = theActionPanel;
 	}
 
@@ -381,7 +381,7 @@ public class ManagerAction
 		// A unit with an active effect on its tile cannot move; a sound signals the refusal.
 		if (mReg.effects.ExistsActiveEffectForTarget(ce.GetActionChar().GetXY()))
 		{
-			try{ mReg.mgrSound.PlaySound(12); }catch{}
+			try{ mReg.mgrSound.PlaySound(GameConfiguration.SOUND_BTN_CLICK); }catch{}
 			return;
 		}
 		
@@ -428,7 +428,7 @@ public class ManagerAction
 			
 			// Movement finishes asynchronously; CallbackMoved then redraws ranges around the new
 			// position.
-			ce.GetActionChar().MoveTo(mReg.cursor.GetXY(), 0.16f, movCoords);
+			ce.GetActionChar().MoveTo(mReg.cursor.GetXY(), GameConfiguration.CHAR_MOVE_SPEED, movCoords);
 		}
 
 	}
@@ -747,7 +747,7 @@ public class ManagerAction
 			if (spm.GetId() == (int)SPM.ID.CALL_UNIT)
 			{
 				allyCallName = null;
-				if (mReg.objList.GetCoords(1).GetSize() == 0)
+				if (mReg.objList.GetCoords(Obj.TYPE_OUTPOST_ALLY).GetSize() == 0)
 				{
 					mReg.game.ShowMessageBox("Info", "The Ally faction doesn't have any outposts here.");
 					return false;
@@ -816,7 +816,7 @@ public class ManagerAction
 			if (spm.GetId() == (int)SPM.ID.REPLACE)
 			{
 				allyCallName = null;
-				if (mReg.objList.GetCoords(1).GetSize() == 0)
+				if (mReg.objList.GetCoords(Obj.TYPE_OUTPOST_ALLY).GetSize() == 0)
 				{
 					mReg.game.ShowMessageBox("Info", "The Ally faction doesn't have any outposts here.");
 					return false;

@@ -42,7 +42,7 @@ public class PanelItemManager : MonoBehaviour {
 		fontTitle.SetPosition(0.015f, 0.04f, -1f);
 		fontSilver = mReg.factory.CreateScreenFont(mReg, mReg.game.orthoCamera, 1f);
 		fontSilver.transform.parent = gameObject.transform;
-		fontSilver.SetColorMaterial(3);
+		fontSilver.SetColorMaterial(GameConfiguration.COLOR_TEXT);
 		btnBuy = mReg.factory.CreateButton(mReg, gameObject.transform, "Buy", 0.015f, 0.9f);
 		btnSell = mReg.factory.CreateButton(mReg, gameObject.transform, "Sell", 0.16f, 0.9f);
 		btnBack = mReg.factory.CreateButton(mReg, gameObject.transform, "Back", 0.86f, 0.9f);
