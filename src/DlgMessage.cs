@@ -35,8 +35,8 @@ public class DlgMessage : MonoBehaviour
 
     public void Show(SystemRegistry reg, string header, string message)
     {
-        // Uses color material 4 and no callback.
-        Show(reg, header, message, 4, null);
+        // Uses black text and no callback.
+        Show(reg, header, message, GameConfiguration.COLOR_BLACK, null);
     }
 
     public void Show(SystemRegistry reg, string header, string message, int color, GUICallbackDelegate callbackFunction)
@@ -99,7 +99,7 @@ public class DlgMessage : MonoBehaviour
 
         // header information
         fontHeader.Init(mReg, mReg.game.orthoCamera);
-        fontHeader.SetColorMaterial( 4 );
+        fontHeader.SetColorMaterial( GameConfiguration.COLOR_BLACK );
         fontHeader.SetText(header);
         fontHeader.SetPosition(fontHeader.GetCenterX(), bgTitleBar.GetY() + 0.014f, -3f);
     }

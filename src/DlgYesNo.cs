@@ -82,7 +82,7 @@ public class DlgYesNo : MonoBehaviour
 
         // Text
         font.Init(mReg, mReg.game.orthoCamera);
-        font.SetColorMaterial( 4 );
+        font.SetColorMaterial( GameConfiguration.COLOR_BLACK );
         font.SetText(message, 0.4f, -0.004f);
         // move to absolute center
         font.SetPosition(font.GetCenterX(), font.GetCenterY() - mReg.camera.GetComponent<Camera>().rect.y / 2, -7f);
@@ -111,7 +111,7 @@ public class DlgYesNo : MonoBehaviour
         
         // header information
         fontHeader.Init(mReg, mReg.game.orthoCamera);
-        fontHeader.SetColorMaterial(4);
+        fontHeader.SetColorMaterial(GameConfiguration.COLOR_BLACK);
         fontHeader.SetText(header);
         fontHeader.SetPosition(fontHeader.GetCenterX(), bgTitleBar.GetY() + 0.014f, -7f);
     }

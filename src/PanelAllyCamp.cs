@@ -95,27 +95,27 @@ public class PanelAllyCamp : MonoBehaviour
 
 		fontVictories = mReg.factory.CreateScreenFont(mReg, mReg.game.orthoCamera.GetComponent<Camera>(), 0.9f);
 		fontVictories.transform.parent = this.gameObject.transform;
-		fontVictories.SetColorMaterial(3); 
+		fontVictories.SetColorMaterial(GameConfiguration.COLOR_TEXT); 
 
 		fontDefeats = mReg.factory.CreateScreenFont(mReg, mReg.game.orthoCamera.GetComponent<Camera>(), 0.9f);
 		fontDefeats.transform.parent = this.gameObject.transform;
-		fontDefeats.SetColorMaterial(3); 
+		fontDefeats.SetColorMaterial(GameConfiguration.COLOR_TEXT); 
 
 		fontRetreats = mReg.factory.CreateScreenFont(mReg, mReg.game.orthoCamera.GetComponent<Camera>(), 0.9f);
 		fontRetreats.transform.parent = this.gameObject.transform;
-		fontRetreats.SetColorMaterial(3); 
+		fontRetreats.SetColorMaterial(GameConfiguration.COLOR_TEXT); 
 
 		fontSilver = mReg.factory.CreateScreenFont(mReg, mReg.game.orthoCamera.GetComponent<Camera>(), 0.9f);
 		fontSilver.transform.parent = this.gameObject.transform;
-		fontSilver.SetColorMaterial(3); 
+		fontSilver.SetColorMaterial(GameConfiguration.COLOR_TEXT); 
 
 		fontPlayTime = mReg.factory.CreateScreenFont(mReg, mReg.game.orthoCamera.GetComponent<Camera>(), 0.8f);
 		fontPlayTime.transform.parent = this.gameObject.transform;
-		fontPlayTime.SetColorMaterial(9); 
+		fontPlayTime.SetColorMaterial(GameConfiguration.COLOR_HUD); 
 
-		fontTutorialHint = mReg.factory.CreateScreenFont(mReg, mReg.game.orthoCamera.GetComponent<Camera>(), ROW_3);
+		fontTutorialHint = mReg.factory.CreateScreenFont(mReg, mReg.game.orthoCamera.GetComponent<Camera>(), 0.75f);
 		fontTutorialHint.transform.parent = this.gameObject.transform;
-		fontTutorialHint.SetColorMaterial(9); 
+		fontTutorialHint.SetColorMaterial(GameConfiguration.COLOR_HUD); 
 
 		spriteMap = mReg.factory.CreateScreenSprite(mReg, mReg.game.orthoCamera.GetComponent<Camera>(), 3, 2, "panel_camp.png", 1.0f);
 		spriteMap.transform.parent = this.gameObject.transform;

@@ -72,14 +72,14 @@ public class PanelOptions : MonoBehaviour {
 		int buttonSize = textList.Count;
 
 		// tip of the day
-		spriteTipOfTheDay = (ScreenSprite)mReg.factory.CreateScreenSprite(mReg, mReg.game.orthoCamera.GetComponent<Camera>(), 1, 2, "bg_tip_of_the_day.png");
+		spriteTipOfTheDay = mReg.factory.CreateScreenSprite(mReg, mReg.game.orthoCamera.GetComponent<Camera>(), 1, 2, "bg_tip_of_the_day.png");
 		spriteTipOfTheDay.SetFrameSequence(new int[]{1});
 		spriteTipOfTheDay.transform.parent = this.gameObject.transform;
 		fontTipOfTheDay = mReg.factory.CreateScreenFont(mReg, mReg.game.orthoCamera, 0.8f);
 		fontTipOfTheDay.transform.parent = this.gameObject.transform;
 		
 		// settings button
-		spriteSettings = (ScreenSprite)mReg.factory.CreateScreenSprite(mReg, mReg.game.orthoCamera.GetComponent<Camera>(), 2, 1, "img_options.png", 0.8f);
+		spriteSettings = mReg.factory.CreateScreenSprite(mReg, mReg.game.orthoCamera.GetComponent<Camera>(), 2, 1, "img_options.png", 0.8f);
 		spriteSettings.transform.parent = this.gameObject.transform;
 		spriteSettings.SetPosition(0.875f, 0.690f, -1);
 		spriteSettings.SetFrameSequence(FRAME_SEQUENCE_NOT_TOUCHED);
@@ -155,9 +155,9 @@ public class PanelOptions : MonoBehaviour {
 		if (GameOptions.flagBlockingBuddies) blockingBuddies = "On";
 		text[7].SetText("Blocking buddies - " + blockingBuddies);
 		
-		String autosave = "Off";
-		if (GameOptions.flagScumLoading!=0) autosave = "On";
-		text[8].SetText("Scum Loading - " + autosave);
+		String scumLoading = "Off";
+		if (GameOptions.flagScumLoading!=0) scumLoading = "On";
+		text[8].SetText("Scum Loading - " + scumLoading);
 
 		// align left
 		int size = textList.Count;

@@ -52,7 +52,7 @@ public class PanelScenarioSelection : MonoBehaviour {
 			btnCancel.transform.parent = this.gameObject.transform;
 			btnCancel.SetStateBlackAndWhite();
 			btnCancel.SetText("Cancel");
-			btnCancel.SetPosition(0.8665f, 0.866f, -1f);	
+			btnCancel.SetPosition(GameConfiguration.BUTTON_RIGHT_X, GameConfiguration.BUTTON_RIGHT_Y, -1f);	
 			btnCancel.name = "Button Cancel";
 		}
 		
@@ -98,7 +98,7 @@ public class PanelScenarioSelection : MonoBehaviour {
 		int size = scenarios.Count;
 		for (int i=currSize; i<size; i++) {			
 			ScenarioRecord record = (ScenarioRecord)scenarios[i];
-			ScreenSprite sp = (ScreenSprite)mReg.factory.CreateMapMarker(mReg, mReg.game.orthoCamera.GetComponent<Camera>());
+			ScreenSprite sp = mReg.factory.CreateMapMarker(mReg, mReg.game.orthoCamera.GetComponent<Camera>());
 			sp.transform.parent = this.gameObject.transform;
 			sp.SetFrameSequence(FRAME_SEQ_MAIN_SCENE);
 			sp.SetFrameSequenceSpeed(0.3f);
@@ -165,7 +165,7 @@ public class PanelScenarioSelection : MonoBehaviour {
 			}
 			fontLvl.SetText(lvl);
 			fontLvl.SetPosition(sp.GetX() + (sp.GetWidthInScreenSpace() - fontLvl.GetWidthInScreenSpace())/2, sp.GetY() + 0.057f, z-0.0001f);
-			fontLvl.SetColorMaterial(3);
+			fontLvl.SetColorMaterial(GameConfiguration.COLOR_TEXT);
 		}
 	}
 

@@ -89,7 +89,7 @@ public class PanelTalk : MonoBehaviour{
         }
         btnCancel.SetStateBlackAndWhite();
         btnCancel.SetText("Skip");
-        btnCancel.SetPosition(0.8665f, 0.866f, -0.9f);
+        btnCancel.SetPosition(GameConfiguration.BUTTON_RIGHT_X, GameConfiguration.BUTTON_RIGHT_Y, -0.9f);
               
         fontSpeakerText.Init( reg, mReg.game.orthoCamera );		
 		fontSpeakerName.Init( reg, mReg.game.orthoCamera );		
@@ -196,7 +196,7 @@ public class PanelTalk : MonoBehaviour{
 
         mReg.camera.GetComponent<Camera>().rect = new Rect(mReg.camera.GetComponent<Camera>().rect.x,
             mReg.camera.GetComponent<Camera>().rect.y,
-            0.865f,
+            GameConfiguration.BATTLEFIELD_WIDTH,
             mReg.camera.GetComponent<Camera>().rect.height);
         mReg.cameraObjects.rect = mReg.camera.GetComponent<Camera>().rect;
 
@@ -215,7 +215,7 @@ public class PanelTalk : MonoBehaviour{
 	private void StartNextMonolog(){
 		Char		from;
 		int			i;
-		int			noOfAllies;
+		int			noOfChars;
 
 		flagSkipNextMonolog = false;
 		monologCounter++;
@@ -235,8 +235,8 @@ public class PanelTalk : MonoBehaviour{
 				if(!String.IsNullOrEmpty(mReg.sm.randomName) && (mReg.charList.GetCharByName(mReg.sm.randomName) != null)){
 					name = mReg.sm.randomName;
 				}else{
-					noOfAllies = mReg.charList.GetSize();
-					for( i=0; i< noOfAllies; i++ ){
+					noOfChars = mReg.charList.GetSize();
+					for( i=0; i< noOfChars; i++ ){
 						Char	c = mReg.charList.GetCharByIndex(i);
 						if( c.IsAlly() == true && c.GetEliteLvl() == 0 ){
 							name = c.GetFirstName();
@@ -248,10 +248,10 @@ public class PanelTalk : MonoBehaviour{
 			
 			from = mReg.charList.GetCharByName( name );
 			if( from == null ){		//try reserve units in the pool
-				// A reserve ally is moved to the first coordinate from GetCoords(1), if there is
+				// A reserve ally is moved to the first ally outpost's tile, if there is
 				// one, so the cursor and camera have a place to go.
 				from = mReg.allyPool.GetCharByName( conversation[monologCounter,0] );
-				CoordList availableCoords = mReg.objList.GetCoords(1);
+				CoordList availableCoords = mReg.objList.GetCoords(Obj.TYPE_OUTPOST_ALLY);
 				if( from != null && availableCoords != null && availableCoords.IsEmpty()==false){
 					from.SetXY( availableCoords.GetFirst().GetX(), availableCoords.GetFirst().GetY() );
 				}
@@ -271,11 +271,11 @@ public class PanelTalk : MonoBehaviour{
 				
 				// Colour material 1 is for allies, 2 for enemies, 3 for anyone else.
 				if( from.IsAlly() == true ){
-					fontSpeakerName.SetColorMaterial(1);
+					fontSpeakerName.SetColorMaterial(GameConfiguration.COLOR_BLUE);
 				}else if( from.IsEnemy() == true ){
-					fontSpeakerName.SetColorMaterial(2);
+					fontSpeakerName.SetColorMaterial(GameConfiguration.COLOR_RED);
 				}else{
-					fontSpeakerName.SetColorMaterial(3);			
+					fontSpeakerName.SetColorMaterial(GameConfiguration.COLOR_TEXT);			
 				}
 
 				// Centres the name over the portrait. For example, with portrait width 0.12 and

@@ -29,10 +29,10 @@ public class PanelUnitList : MonoBehaviour {
 			mReg.factory.CreateBackground(mReg, cam, gameObject.transform);
 			fontTitle = mReg.factory.CreateScreenFont(mReg, cam, 1f);
 			fontTitle.transform.parent = gameObject.transform;
-			fontTitle.SetColorMaterial(3);
+			fontTitle.SetColorMaterial(GameConfiguration.COLOR_TEXT);
 			fontInfo = mReg.factory.CreateScreenFont(mReg, cam, 0.9f);
 			fontInfo.transform.parent = gameObject.transform;
-			fontInfo.SetColorMaterial(3);
+			fontInfo.SetColorMaterial(GameConfiguration.COLOR_TEXT);
 			fontEmpty = mReg.factory.CreateScreenFont(mReg, cam, 0.9f);
 			fontEmpty.transform.parent = gameObject.transform;
 			btnBack = mReg.factory.CreateButton(mReg, gameObject.transform, "Back", 0.8665f, 0.9f);

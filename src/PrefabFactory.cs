@@ -106,10 +106,10 @@ public class PrefabFactory : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// flag is true for a button on the scroll list camera, false for one on the panel camera.
+	/// onScrollList is true for a button on the scroll list camera, false for one on the panel camera.
 	/// </summary>
-	public Button CreateButton(SystemRegistry reg, bool flag) {
-		Camera cam = flag ? reg.cameraScroll : reg.game.orthoCamera;
+	public Button CreateButton(SystemRegistry reg, bool onScrollList) {
+		Camera cam = onScrollList ? reg.cameraScroll : reg.game.orthoCamera;
 		Button button = new GameObject("Button").AddComponent<Button>();
 		button.Create(CreateScreenSprite(reg, cam, 1, 2, Button.IMG_BUTTON), CreateScreenFont(reg, cam));
 		return button;
