@@ -137,8 +137,7 @@ public class GameOptions {
 				
 				// read the stored game id
 				try {
-					string storedGameId = reader.ReadString();
-					gameId = storedGameId;
+					gameId = reader.ReadString();
 					flagPortraits = reader.ReadInt32();
 				} catch {}
 			
